@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class TestOpenSmallGame : MonoBehaviour {
+    public Transform window;
+
+    public void ShowGame()
+    {
+        GameObject g = Resources.Load("Game/EatEnemy") as GameObject;
+        GameObject miniG = GameObject.Instantiate(g.gameObject);
+        miniG.transform.SetParent(window, false);
+        miniG.transform.localPosition = Vector3.zero;
+
+        AppGlobal.UM.loding.showLoding();
+
+    }
+
+    public void ShowFlyGame()
+    {
+        GameObject g = Resources.Load("Game/FlyGame") as GameObject;
+        GameObject miniG = GameObject.Instantiate(g);
+        miniG.transform.SetParent(window,false);
+        miniG.transform.localPosition = Vector3.zero;
+        AppGlobal.UM.loding.showLoding();
+    }
+
+
+    public void ShowTankeGame()
+    {
+        GameObject g = Resources.Load("Game/TankGame") as GameObject;
+        GameObject miniG = GameObject.Instantiate(g);
+        miniG.transform.SetParent(window, false);
+        miniG.transform.localPosition = Vector3.zero;
+        AppGlobal.UM.loding.showLoding();
+    }
+
+
+}

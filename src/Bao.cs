@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Bao : MonoBehaviour {
+	public KaoGu dm;
+	public void hideWp()
+	{
+		dm.hideWp();
+	}
+}
