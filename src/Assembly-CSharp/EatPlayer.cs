@@ -163,7 +163,7 @@ public class EatPlayer : MonoBehaviour
         sizeEffect.SetActive(false);
         if (Eat_Mananger.Instance.gameStates == GameStates.Pause&& isEattingByEnemy)
         {
-            StopCoroutine("ToEnemy");
+            StopCoroutine("EnlargeSize");
             transform.SetParent(parentLayer);
             Eat_Mananger.Instance.StopGame();
         }

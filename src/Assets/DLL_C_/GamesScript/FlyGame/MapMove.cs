@@ -14,7 +14,7 @@ public class MapMove : MonoBehaviour
 
     void Update()
     {
-        if (FlyPlayerController.Instance.gameStates == GameStates.Playing)
+        if (FlyPlayerController.Instance.gameStates == GameStates.Run)
         {
             transform.Translate(Vector3.left * speed * Time.deltaTime);
         }

@@ -23,7 +23,7 @@ public class SnakeGameCtrl : MonoBehaviour
     private List<SnakeItem> snakeBodys = new List<SnakeItem>();
     private SnakeItem food;
     private SnakeGameState s_state = SnakeGameState.Dead;
-    private MEat_JoyStick js;
+    private Eat_JoyStick js;
     public static SnakeGameCtrl instance;
     private SnakeDir currentJoySticDir;
     private float updateTime = 0.11f;
@@ -35,7 +35,7 @@ public class SnakeGameCtrl : MonoBehaviour
     public Transform thingsLayer;
 
     public GameObject BgPrefab;
-    public MEat_JoyStick stickBg;
+    public Eat_JoyStick stickBg;
 
     public AudioClip gameOverClip;
     public AudioClip eatClip;
@@ -94,7 +94,7 @@ public class SnakeGameCtrl : MonoBehaviour
     void Awake()
     {
         instance = this;
-        js = FindObjectOfType<MEat_JoyStick>();
+        js = FindObjectOfType<Eat_JoyStick>();
         js.OnJoyStickTouchMove += OnJoyStickMove;
         initMap();
         beginButton = startPanel.transform.Find("BeginButton").GetComponent<Button>();

@@ -14,7 +14,7 @@ public class DialogisOK : MonoBehaviour {
 	public Text bt2Txt;
 	public UIUtilManager UM;
 
-	public void openDialog (string stitle, string bt1name, string bt2name, DialogDelegate result, DialogDelegate cenClick = null)
+	public void openDialog (string stitle, string bt1name, string bt2name, DialogDelegate result = null, DialogDelegate cenClick = null)
 	{
 		UM.setActiveForAnim (gameObject, true);
 		titleTxt.text = stitle;

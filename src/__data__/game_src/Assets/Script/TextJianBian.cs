@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine.UI;
+using UnityEngine;
 
 [UnityEngine.AddComponentMenu("UI/Effects/TextJianBian")]
 public class TextJianBian : BaseMeshEffect

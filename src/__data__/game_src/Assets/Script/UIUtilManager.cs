@@ -148,7 +148,7 @@ public class UIUtilManager : MonoBehaviour
 	}
 
 	///Anim
-	public  void setActiveForAnim (GameObject gm, bool b, float delay = 0, bool isAudio = true)
+	public  void setActiveForAnim (GameObject gm, bool b = true, float delay = 0, bool isAudio = true)
 	{
 		StartCoroutine (WaitAndPrint (delay, gm, b, isAudio));
 	}

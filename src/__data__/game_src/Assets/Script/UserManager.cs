@@ -9,7 +9,7 @@ using System;
 public class AppGlobal
 {
 
-	public static readonly string MAIN_SERVER_IP = "http://mainjh.game-server.example/mainjh/";
+	public static readonly string MAIN_SERVER_IP = System.Environment.GetEnvironmentVariable("JH_MAIN_SERVER_IP") ?? "http://mainjh.game-server.example/mainjh/";
 	public static readonly string pakage = "com.example.jh";
 	public static string COOKIE = string.Empty;
 
@@ -17,7 +17,7 @@ public class AppGlobal
 	public static string TokenKey = string.Empty;
 	public static string Single;
 	public static string USER_ID = "0";
-	public static string RegAndLoginKey = "YOUR_REG_LOGIN_KEY";
+	public static string RegAndLoginKey = System.Environment.GetEnvironmentVariable("JH_REG_LOGIN_KEY") ?? "YOUR_REG_LOGIN_KEY";
 	public static int key = 1;
 	public static string serverId = "-1";
 	public static string serverName = "未选择";

@@ -468,7 +468,7 @@ public class PKControl : MonoBehaviour
     /// <param name="jd"></param>
     /// <param name="PkNames">战斗的双方阵法名字（玩家1，2）</param>
     /// <param name="pl"></param>
-    public void startPK(JsonData jd, string[] PkNames,  PKControl.PkCloseHandle pl, int bgIndex = -1, int star = 0)
+    public void startPK(JsonData jd, string[] PkNames,  PKControl.PkCloseHandle pl = null, int bgIndex = -1, int star = 0)
     {
         maoXianGuanQia = currentMaoXianLv.ToString();
         

@@ -8,8 +8,6 @@ public enum BulletType { Normal, Shot, Penetrate, Multiple, Cut, Bomb}
 
 public enum EnemyType { Enemy1, Enemy2, Enemy3, Enemy4}
 
-public enum GameStates { Run, Pause, Stop}
-
 public enum ImageType { Skill, Prop, New}
 
 public enum MBulletType { None, Normal, Moon, Shot, Penetrate, Circle, BossType}
@@ -25,10 +23,6 @@ public enum MonDir { Up, Left, Down, Right}
 public enum MoveState { mapMoving, playerMoving}
 
 public enum ObjectType { Enemy, Reward, Protect, Accelerate}
-
-public enum PropType { ShotBullet, PenetrateBullet, MultipleBullet, StoneProp, LeafProp, HpProp, SpeedProp, BaseHpProp}
-
-public enum PropsType { Accelerate, AddScore, AddSize}
 
 public delegate void ResultEvent(GameObject go);
 

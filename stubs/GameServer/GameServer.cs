@@ -1,0 +1,310 @@
+// Stand-in for the game's PHP server (jhd/index.php/<Controller>/<action>): an HttpListener on 127.0.0.1.
+// getServers, xingRegister, xingLogin, xingLogin2 and setNickName are answered here with accounts kept in memory;
+// every other action answers the file answers/<Controller>/<action>.json beside this assembly.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using System.Web;
+
+public class GameServer
+{
+    const string Iv = "1567864564688787";   // JHCodeUtil's fixed IV
+    const string Alnum = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+
+    class Account
+    {
+        public int id;
+        public string uname, pwd, xingId, nickName, headGid = "1";
+        public JsonArray mos = new JsonArray();
+    }
+
+    // the five starting races of FirstLogin.selectMon(0..4): model id, race key, race name
+    static readonly string[][] Races =
+    {
+        new[] { "1", "shouzu", "兽族" }, new[] { "10", "wangling", "亡灵" }, new[] { "8", "juyan", "巨岩" },
+        new[] { "14", "najia", "娜迦" }, new[] { "50", "jingling", "精灵" },
+    };
+
+    static readonly JsonSerializerOptions JsonOpts = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+    readonly object gate = new object();
+    readonly List<Account> accounts = new List<Account>();
+    readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();   // PHPSESSID -> account
+    HttpListener listener;
+    int nextId = 10001;
+
+    public string Url { get; private set; }
+    public string RegLoginKey { get; private set; }
+    /// <summary>Payment actions (AlipayJh/*) answer unpaid unless a test sets this.</summary>
+    public bool Paid;
+
+    public static GameServer Start(string regLoginKey = null)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+
+        var s = new GameServer { Url = "http://127.0.0.1:" + port + "/", RegLoginKey = regLoginKey ?? RandomNumberGenerator.GetString(Alnum, 16) };
+        s.listener = new HttpListener();
+        s.listener.Prefixes.Add(s.Url);
+        s.listener.Start();
+        Task.Run(s.Loop);
+        return s;
+    }
+
+    public void Stop()
+    {
+        listener.Close();
+    }
+
+    async Task Loop()
+    {
+        while (listener.IsListening)
+        {
+            HttpListenerContext ctx;
+            try { ctx = await listener.GetContextAsync(); }
+            catch (Exception) { return; }   // stopped
+            _ = Task.Run(() => Serve(ctx));
+        }
+    }
+
+    void Serve(HttpListenerContext ctx)
+    {
+        string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();
+        NameValueCollection form = HttpUtility.ParseQueryString(body);
+        string[] parts = ctx.Request.Url.AbsolutePath.Trim('/').Split('/');
+        string action = parts.Length >= 2 ? parts[parts.Length - 2] + "/" + parts[parts.Length - 1] : parts[0];
+
+        string answer;
+        try
+        {
+            lock (gate)
+            {
+                answer = Answer(action, form, ctx.Request.Headers["Cookie"], ctx.Response);
+            }
+        }
+        catch (Exception e)   // e.g. a field not encrypted with the expected key: answer it rather than leave the client waiting
+        {
+            answer = State("0", "服务器错误: " + action + ": " + e.Message);
+        }
+        byte[] bytes = Encoding.UTF8.GetBytes(answer);
+        ctx.Response.ContentType = "application/json; charset=utf-8";
+        ctx.Response.ContentLength64 = bytes.Length;
+        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        ctx.Response.Close();
+    }
+
+    string Answer(string action, NameValueCollection form, string cookie, HttpListenerResponse response)
+    {
+        switch (action)
+        {
+            case "Command/getServers": return GetServers();
+            case "Command/xingRegister": return Register(form);
+            case "Command/xingLogin": return Login(form);
+            case "Command/xingLogin2": return Login2(form, response);
+            case "UserInfo/setNickName": return SetNickName(form, cookie);
+        }
+        if (action.StartsWith("AlipayJh/") && !Paid)
+        {
+            return State("0", "未支付");
+        }
+        string file = Path.Combine(AppContext.BaseDirectory, "answers", action + ".json");
+        if (File.Exists(file))
+        {
+            return File.ReadAllText(file);
+        }
+        return State("0", "未实现: " + action);
+    }
+
+    static string State(string state, string msg)
+    {
+        return new JsonObject { ["state"] = state, ["msg"] = msg }.ToJsonString(JsonOpts);
+    }
+
+    string GetServers()
+    {
+        return new JsonObject
+        {
+            ["state"] = "1",
+            ["servers"] = new JsonArray(new JsonObject { ["id"] = "1", ["name"] = "本地服", ["ip"] = Url + "mainjh/" }),
+            ["notices"] = new JsonArray(
+                new JsonObject { ["title"] = "欢迎", ["content"] = "欢迎来到进化岛!\\n这是本机的测试服务器。" },
+                new JsonObject { ["title"] = "开服公告", ["content"] = "新服开启,\\n创建角色即可开始冒险。" }),
+        }.ToJsonString(JsonOpts);
+    }
+
+    static string Decrypt(string value, string key)
+    {
+        using Aes aes = Aes.Create();
+        aes.Key = Encoding.UTF8.GetBytes(key);
+        aes.IV = Encoding.UTF8.GetBytes(Iv);
+        aes.Mode = CipherMode.CBC;
+        aes.Padding = PaddingMode.PKCS7;
+        byte[] input = Convert.FromBase64String(value.Replace(' ', '+'));
+        return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(input, 0, input.Length));
+    }
+
+    Account Find(string uname)
+    {
+        return accounts.Find(a => a.uname == uname);
+    }
+
+    string Register(NameValueCollection form)
+    {
+        string uname = Decrypt(form["uname"], RegLoginKey);
+        string pwd = Decrypt(form["pwd"], RegLoginKey);
+        if (Find(uname) != null)
+        {
+            return State("0", "该账号已被注册");
+        }
+        accounts.Add(new Account { id = nextId++, uname = uname, pwd = pwd });
+        return State("1", "注册成功");
+    }
+
+    string Login(NameValueCollection form)
+    {
+        Account a = Find(Decrypt(form["uname"], RegLoginKey));
+        if (a == null)
+        {
+            return State("0", "账号不存在");
+        }
+        if (a.pwd != Decrypt(form["pwd"], RegLoginKey))
+        {
+            return State("0", "密码错误");
+        }
+        a.xingId = RandomNumberGenerator.GetString(Alnum, 24);
+        return new JsonObject { ["state"] = "1", ["msg"] = "登录成功", ["xingId"] = a.xingId }.ToJsonString(JsonOpts);
+    }
+
+    string Login2(NameValueCollection form, HttpListenerResponse response)
+    {
+        string xingId = Decrypt(form["sid"], RegLoginKey);
+        Account a = accounts.Find(x => x.xingId != null && x.xingId == xingId);
+        if (a == null)
+        {
+            return State("0", "登录已失效,请重新登录");
+        }
+        string sessionId = RandomNumberGenerator.GetString("abcdefghijklmnopqrstuvwxyz0123456789", 26);
+        sessions[sessionId] = a;   // the client's MMKey is the last 16 characters of this id
+        response.Headers["Set-Cookie"] = "PHPSESSID=" + sessionId + "; path=/";
+
+        var skills = new JsonArray();
+        var shuliandu = new JsonObject { ["longzu"] = "0", ["putong"] = "0" };
+        for (int i = 0; i < Races.Length; i++)
+        {
+            skills.Add(new JsonObject
+            {
+                ["id"] = (i + 1).ToString(), ["name"] = Races[i][2] + "之击", ["description"] = "对单个敌人造成120%的伤害",
+                ["mp"] = "10", ["race"] = Races[i][2], ["jilv"] = "30", ["shiji"] = "攻击时", ["isZhuDong"] = "1",
+            });
+            shuliandu[Races[i][1]] = "0";
+        }
+        var vipdes = new JsonArray();
+        int[] needRmb = { 0, 10, 50, 100, 200, 500, 1000, 2000, 5000, 10000, 20000 };
+        for (int i = 0; i < needRmb.Length; i++)
+        {
+            vipdes.Add(new JsonObject { ["vipLevel"] = i.ToString(), ["needRmb"] = needRmb[i].ToString(), ["des"] = "VIP" + i + "特权:体力上限+" + (i * 10) });
+        }
+        var swlList = new JsonArray();
+        for (int lv = 1; lv <= 60; lv++)
+        {
+            swlList.Add(new JsonObject { ["lv"] = lv.ToString(), ["needExp"] = (lv * 100).ToString() });
+        }
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        return new JsonObject
+        {
+            ["state"] = "1",
+            ["msg"] = "登录成功",
+            ["id"] = a.id.ToString(),
+            ["jinbi"] = "10000",
+            ["zuanshi"] = "100",
+            ["headGid"] = a.headGid,
+            ["maxShangZhen"] = "3",
+            ["blId"] = "0",
+            ["skills"] = skills,
+            ["xingGe"] = new JsonArray(
+                new JsonObject { ["id"] = "1", ["xname"] = "勇敢", ["des"] = "力量+5,速度-5%", ["val1"] = "5", ["val2"] = "-0.05", ["ziduan1"] = "liliang", ["ziduan2"] = "speed" },
+                new JsonObject { ["id"] = "2", ["xname"] = "胆小", ["des"] = "速度+5,力量-5%", ["val1"] = "5", ["val2"] = "-0.05", ["ziduan1"] = "speed", ["ziduan2"] = "liliang" },
+                new JsonObject { ["id"] = "3", ["xname"] = "聪明", ["des"] = "魔力+5,生命-5%", ["val1"] = "5", ["val2"] = "-0.05", ["ziduan1"] = "moli", ["ziduan2"] = "shengming" }),
+            ["userWupin"] = new JsonArray(),
+            ["firends"] = new JsonArray(),
+            ["shuliandu"] = shuliandu,
+            ["mos"] = a.mos.DeepClone(),
+            ["vipdes"] = vipdes,
+            ["allWPiconIds"] = new JsonArray(new JsonObject { ["id"] = "1", ["iconId"] = "1" }, new JsonObject { ["id"] = "2", ["iconId"] = "2" }),
+            ["createTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+            ["isshouchong"] = null,   // null: no first purchase yet, the first-purchase offer stays
+            ["level"] = "1",
+            ["maoxianlevel"] = "1",
+            ["vipLevel"] = "0",
+            ["rechargeRMB"] = "0",
+            ["mingWang"] = "0",
+            ["tiLi"] = "40",
+            ["loginTime"] = now.ToString(),
+            ["nickName"] = a.nickName,   // null until setNickName: the client then opens the character creation
+            ["jinState"] = "0|",
+            ["data"] = new JsonArray(),
+            ["starInfo"] = new JsonArray(),
+            ["swlList"] = swlList,
+        }.ToJsonString(JsonOpts);
+    }
+
+    string SetNickName(NameValueCollection form, string cookie)
+    {
+        Account a = null;
+        string sessionId = null;
+        foreach (string c in (cookie ?? "").Split(';'))
+        {
+            string[] kv = c.Trim().Split('=', 2);
+            if (kv.Length == 2 && kv[0] == "PHPSESSID" && sessions.TryGetValue(kv[1], out a))
+            {
+                sessionId = kv[1];
+                break;
+            }
+        }
+        if (a == null)
+        {
+            return State("-1", "登录超时");
+        }
+        string key = sessionId.Substring(sessionId.Length - 16);
+        string nick = Decrypt(form["nickName"], key);
+        int select = int.Parse(Decrypt(form["selectId"], key));
+        if (a.nickName != null)
+        {
+            return State("0", "你已经创建过角色了");
+        }
+        if (accounts.Exists(x => x.nickName == nick))
+        {
+            return State("0", "该昵称已被使用");
+        }
+        if (select < 0 || select >= Races.Length)
+        {
+            return State("0", "请选择种族");
+        }
+        string[] race = Races[select];
+        a.nickName = nick;
+        a.headGid = race[0];
+        a.mos.Add(new JsonObject
+        {
+            ["id"] = "1", ["mid"] = race[0], ["name"] = race[2] + "幼体", ["zhongzu"] = race[1], ["level"] = "1",
+            ["liliang"] = "10", ["minjie"] = "10", ["moli"] = "10", ["liliangAdd"] = "1.2", ["minjieAdd"] = "1.2", ["moliAdd"] = "1.2",
+            ["sAttack"] = "20", ["sHujia"] = "5", ["sFakang"] = "5", ["speed"] = "10", ["shengming"] = "100", ["mofa"] = "20",
+            ["baoji"] = "5", ["baojish"] = "1.5", ["lingQi"] = "5", ["teGong"] = "10", ["huiGen"] = "0", ["akJhValue"] = "0",
+            ["Skills"] = "0|" + (select + 1), ["byColor"] = "0", ["isBY"] = "0", ["exp"] = "0", ["needExp"] = "100",
+            ["pkPostion"] = "1", ["xingGeId"] = "1", ["pingJia"] = "1.2", ["czLv"] = "1.2", ["canJPCount"] = "0",
+            ["canRest"] = "0", ["jinJie"] = "0",
+        });
+        return new JsonObject { ["state"] = "1", ["msg"] = "创建角色成功", ["mos"] = a.mos.DeepClone(), ["headGid"] = a.headGid }.ToJsonString(JsonOpts);
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for the Unity player's scene files: the host's scene table. For each scene that the code loads, the game's own
+// scripts it holds, the object each sits on and whether that object starts active; everything else comes from the wiring
+// (UnityEngine.Engine) and the lenient blank placeholders.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+    // path of the object (parents are made on the way), the script on it, active at start
+    static readonly Dictionary<string, (string path, Type script, bool active)[]> table = new Dictionary<string, (string, Type, bool)[]>
+    {
+        ["loading"] = new[]
+        {
+            ("loading", typeof(LoadingInit), true),
+        },
+        ["main"] = new[]
+        {
+            ("MainCameraUM", typeof(UIUtilManager), true),
+            ("AudioManager", typeof(AudioManager), true),
+            ("Window/login", typeof(LoginInit), true),
+            ("Window/login/serverRect", typeof(SelectServer), true),
+            ("Window/login/GG", typeof(GongGao), true),
+            ("Window/login/loginGm", typeof(Login), false),
+            ("Window/firstSelectRole", typeof(FirstLogin), false),
+            ("Window/scenceWindow", typeof(InitScenceWindowMain), false),
+            ("Window/dialog/getMsg", typeof(HttpGetMsg), true),
+            ("Window/PkEvent", typeof(PKControl), true),
+        },
+    };
+
+    public static void Build(string name)
+    {
+        if (!table.TryGetValue(name, out var entries)) { Debug.LogError("Scene '" + name + "' couldn't be loaded"); return; }
+        Engine.BuildScene(() =>
+        {
+            var made = new List<(GameObject, bool)>();
+            foreach (var e in entries)
+            {
+                GameObject go = Make(e.path);
+                go.AddComponent(e.script);
+                made.Add((go, e.active));
+            }
+            foreach (var m in made) m.Item1.SetActive(m.Item2);
+        });
+    }
+
+    static GameObject Make(string path)
+    {
+        string[] parts = path.Split('/');
+        GameObject root = null;
+        foreach (GameObject g in Engine.AllSceneObjects())
+            if (g.transform.parent == null && g.name == parts[0]) { root = g; break; }
+        if (root == null) root = Engine.MakeBlank(parts[0], null);
+        return parts.Length == 1 ? root : root.transform.Find(string.Join("/", parts, 1, parts.Length - 1)).gameObject;
+    }
+}
