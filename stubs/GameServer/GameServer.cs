@@ -23,7 +23,7 @@ public class GameServer
     class Account
     {
         public int id;
-        public string uname, pwd, xingId, nickName, headGid = "1";
+        public string uname, pwd, xingId, nickName, headGid = "1", level = "1", maoxianlevel = "1";
         public JsonArray mos = new JsonArray();
     }
 
@@ -113,6 +113,7 @@ public class GameServer
             case "Command/xingLogin": return Login(form);
             case "Command/xingLogin2": return Login2(form, response);
             case "UserInfo/setNickName": return SetNickName(form, cookie);
+            case "ViVo/login": return SdkLogin(form, response);
         }
         if (action.StartsWith("AlipayJh/") && !Paid)
         {
@@ -186,6 +187,26 @@ public class GameServer
         return new JsonObject { ["state"] = "1", ["msg"] = "登录成功", ["xingId"] = a.xingId }.ToJsonString(JsonOpts);
     }
 
+    /// A test's own call: the food-chain and adventure level an account logs in with.
+    public void SetLevel(string uname, int level, int maoxianlevel)
+    {
+        Account a = Find(uname);
+        a.level = level.ToString();
+        a.maoxianlevel = maoxianlevel.ToString();
+    }
+
+    // the channel SDK's login: the account of the channel's user id, made on its first login
+    string SdkLogin(NameValueCollection form, HttpListenerResponse response)
+    {
+        string uname = "vivo_" + Decrypt(form["cid"], RegLoginKey);
+        Account a = Find(uname);
+        if (a == null)
+        {
+            accounts.Add(a = new Account { id = nextId++, uname = uname });
+        }
+        return Login2(a, response);
+    }
+
     string Login2(NameValueCollection form, HttpListenerResponse response)
     {
         string xingId = Decrypt(form["sid"], RegLoginKey);
@@ -194,6 +215,11 @@ public class GameServer
         {
             return State("0", "登录已失效,请重新登录");
         }
+        return Login2(a, response);
+    }
+
+    string Login2(Account a, HttpListenerResponse response)
+    {
         string sessionId = RandomNumberGenerator.GetString("abcdefghijklmnopqrstuvwxyz0123456789", 26);
         sessions[sessionId] = a;   // the client's MMKey is the last 16 characters of this id
         response.Headers["Set-Cookie"] = "PHPSESSID=" + sessionId + "; path=/";
@@ -245,8 +271,8 @@ public class GameServer
             ["allWPiconIds"] = new JsonArray(new JsonObject { ["id"] = "1", ["iconId"] = "1" }, new JsonObject { ["id"] = "2", ["iconId"] = "2" }),
             ["createTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
             ["isshouchong"] = null,   // null: no first purchase yet, the first-purchase offer stays
-            ["level"] = "1",
-            ["maoxianlevel"] = "1",
+            ["level"] = a.level,
+            ["maoxianlevel"] = a.maoxianlevel,
             ["vipLevel"] = "0",
             ["rechargeRMB"] = "0",
             ["mingWang"] = "0",

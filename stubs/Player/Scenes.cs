@@ -17,20 +17,34 @@ public static class Scenes
         ["main"] = new[]
         {
             ("MainCameraUM", typeof(UIUtilManager), true),
+            ("InitJhData", typeof(InitJhData), true),
+            ("JHAndroidCallBack", typeof(JHAndroidCallBack), true),
             ("AudioManager", typeof(AudioManager), true),
             ("Window/login", typeof(LoginInit), true),
             ("Window/login/serverRect", typeof(SelectServer), true),
             ("Window/login/GG", typeof(GongGao), true),
             ("Window/login/loginGm", typeof(Login), false),
+            ("Window/login/RegGm", typeof(Register), false),
             ("Window/firstSelectRole", typeof(FirstLogin), false),
             ("Window/scenceWindow", typeof(InitScenceWindowMain), false),
             ("Window/dialog/getMsg", typeof(HttpGetMsg), true),
             ("Window/PkEvent", typeof(PKControl), true),
+            ("Window/firents", typeof(FirendsControls), false),
+            ("Window/firents/bg/selectFirendWindow", typeof(AddFriend), false),
+            ("Window/maps", typeof(MapControl), false),
+            ("Window/Adventure", typeof(Adventure), false),
         },
+    };
+
+    // lengths of the serialized arrays that the scenes and prefabs hold, as the code indexes them
+    static readonly Dictionary<string, int> arrays = new Dictionary<string, int>
+    {
+        ["FirstLogin.selectItemGms"] = 5, ["FirstLogin.choiceBtList"] = 5, ["FirstLogin.moSounds"] = 5, ["FirstLogin.raceImgSprites"] = 5,
     };
 
     public static void Build(string name)
     {
+        foreach (var a in arrays) Engine.ArrayLengths[a.Key] = a.Value;
         if (!table.TryGetValue(name, out var entries)) { Debug.LogError("Scene '" + name + "' couldn't be loaded"); return; }
         Engine.BuildScene(() =>
         {

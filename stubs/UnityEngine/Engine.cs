@@ -449,7 +449,7 @@ namespace UnityEngine
                 {
                     if (!Serialized(f) || f.IsInitOnly || f.IsDefined(typeof(HideInInspector))) continue;
                     if (f.GetValue(mb) != null) continue;
-                    object v = WireValue(mb, f.FieldType, f.Name, scope, depth);
+                    object v = WireValue(mb, f.FieldType, f.Name, scope, depth, t.Name + "." + f.Name);
                     if (v != null) f.SetValue(mb, v);
                 }
             }
@@ -457,11 +457,25 @@ namespace UnityEngine
 
         static IEnumerable<GameObject> Candidates(GameObject scope) { return scope == null ? AllSceneObjects() : Subtree(scope); }
 
-        static object WireValue(MonoBehaviour mb, Type ft, string name, GameObject scope, int depth)
+        /// Lengths of the serialized arrays and lists that the missing scenes and prefabs held, by "Type.field" (the host fills it);
+        /// each element is wired like a single field named field0, field1, ...
+        public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
+
+        static object WireValue(MonoBehaviour mb, Type ft, string name, GameObject scope, int depth, string key = null)
         {
             if (ft == typeof(string)) return "";
-            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
-            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
+            if (ft.IsArray || list)
+            {
+                Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                int n = key != null && ArrayLengths.TryGetValue(key, out int len) ? len : 0;
+                Array arr = Array.CreateInstance(et, n);
+                for (int i = 0; i < n; i++) arr.SetValue(WireValue(mb, et, name + i, scope, depth) ?? (et.IsValueType ? Activator.CreateInstance(et) : null), i);
+                if (ft.IsArray) return arr;
+                IList l = (IList)Activator.CreateInstance(ft);
+                foreach (object x in arr) l.Add(x);
+                return l;
+            }
             if (ft == typeof(GameObject) || ft == typeof(Transform) || ft == typeof(RectTransform))
             {
                 GameObject g = Subtree(mb.gameObject).Concat(Candidates(scope)).FirstOrDefault(x => x.name == name && x != mb.gameObject) ?? MakeBlank(name, mb.transform);

@@ -22,6 +22,48 @@ public static class Game
         Engine.Run(0.2f);
     }
 
+    static int accounts;
+
+    /// Registers an account through the register screen (its own checks run).
+    public static void Register(string user, string pwd, string pwd2 = null)
+    {
+        Host.Open("Register");
+        Host.Set("Register.uname", user);
+        Host.Set("Register.pwd1", pwd);
+        Host.Set("Register.pwd2", pwd2 ?? pwd);
+        Host.Call("Register.submit");
+        Until(() => AppGlobal.UM.messageRect.txt.text.Length > 0 && !AppGlobal.UM.loding.gameObject.activeSelf);
+    }
+
+    /// Logs in through the login screen; returns when the main window or the character screen shows, or a message.
+    public static void Login(string user, string pwd)
+    {
+        Host.Set("Login.uname", user);
+        Host.Set("Login.pwd", pwd);
+        AppGlobal.UM.messageRect.txt.text = "";
+        Host.Call("Login.LoginGo");
+        Until(() => Shown("Login.scenceWindow") || Shown("Login.firstSelectRole") || Message.Length > 0 && !AppGlobal.UM.loding.gameObject.activeSelf);
+        Engine.Run(0.5f);
+    }
+
+    /// A fresh game, a new account logged in with its character made (race 0), at the main window.
+    public static string NewPlayer(string nick = null)
+    {
+        nick = nick ?? "勇者" + (accounts + 1);
+        Start();
+        string user = "p" + (++accounts) + DateTime.Now.ToString("HHmmssfff");
+        Register(user, "secret123");
+        Login(user, "secret123");
+        Host.Call("FirstLogin.selectMon", "0");
+        Host.Set("FirstLogin.nickNameTxt", nick);
+        Host.Call("FirstLogin.submitNickName");
+        Assert.True(Until(() => Shown("Login.scenceWindow")), "main window not shown: " + Message);
+        Engine.Run(1f);
+        return user;
+    }
+
+    public static bool Shown(string spec) { return Host.Target(spec).activeInHierarchy; }
+
     public static bool Until(Func<bool> cond, float seconds = 15) { return Engine.RunUntil(cond, seconds); }
 
     public static string Message { get { return AppGlobal.UM.messageRect.txt.text; } }

@@ -440,8 +440,20 @@ public class BombEnemyBase : MonoBehaviour
         BombGameCtrl ctrl = BombGameCtrl.instance;
         BombBullet b = Instantiate(bulletPrefab);
         b.transform.SetParent(ctrl.gameLayer, false);
-        b.initBullet(transform.localPosition, new Vector3(dirCol(d), -dirRow(d), 0), bulletSpeed, gird_width,
-            gird_height, attack);
+        //子弹从怪物所在格子的中线射出
+        Vector2 m = getRowAndCol();
+        Vector3 pos = transform.localPosition;
+        Vector3 center = getCenterPos((int) m.x, (int) m.y);
+        if (d == Bomb_Direction.LEFT || d == Bomb_Direction.RIGHT)
+        {
+            pos.y = center.y;
+        }
+        else
+        {
+            pos.x = center.x;
+        }
+
+        b.initBullet(pos, new Vector3(dirCol(d), -dirRow(d), 0), bulletSpeed, gird_width, gird_height, attack);
         ctrl._enemyBullets.Add(b);
         if (DistacneForPlayer())
         {
