@@ -33,6 +33,12 @@ public static class Scenes
             ("Window/firents/bg/selectFirendWindow", typeof(AddFriend), false),
             ("Window/maps", typeof(MapControl), false),
             ("Window/Adventure", typeof(Adventure), false),
+            // jobs-A
+            // jobs-B
+            // jobs-C
+            // jobs-D
+            // jobs-E
+            // mini-games
         },
     };
 
@@ -40,6 +46,12 @@ public static class Scenes
     static readonly Dictionary<string, int> arrays = new Dictionary<string, int>
     {
         ["FirstLogin.selectItemGms"] = 5, ["FirstLogin.choiceBtList"] = 5, ["FirstLogin.moSounds"] = 5, ["FirstLogin.raceImgSprites"] = 5,
+        // jobs-A
+        // jobs-B
+        // jobs-C
+        // jobs-D
+        // jobs-E
+        // mini-games
     };
 
     public static void Build(string name)
