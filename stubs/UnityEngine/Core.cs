@@ -127,6 +127,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             foreach (T t in GetComponentsInChildren<T>(includeInactive)) return t;
+            Type ty = typeof(T);
+            if (lenient && typeof(Component).IsAssignableFrom(ty) && !ty.IsAbstract && !ty.IsInterface)
+                return (T)(object)Engine.CreateComponent(Engine.MakeBlank(ty.Name, transform), ty, true);
             return default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
