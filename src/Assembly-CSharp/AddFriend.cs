@@ -53,6 +53,7 @@ public class AddFriend : MonoBehaviour
         {
             init();
             FC.addFirendView(jd["fuid"].ToString(), nickNameTxt.text, jd["headGid"].ToString(), jd["level"].ToString(), jd["vipLevel"].ToString(), true);
+            UserInfoJH.friends[jd["fuid"].ToString()].isFriend = true;
             if (UM.level.text == "19" && haveYinDao)
             {
                 gameObject.SetActive(false);

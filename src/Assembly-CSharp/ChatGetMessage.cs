@@ -235,6 +235,12 @@ public class ChatGetMessage : MonoBehaviour
         {
             string text = jsonData[i]["content"].ToString();
             int num = int.Parse(jsonData[i]["id"].ToString());
+            if (this.MessageId < num && jsonData[i]["type"].ToString() == "系统消息")
+            {
+                //系统公告和红包进通知栏
+                JHnotify notify = UnityEngine.GameObject.Find("Window").transform.Find("notify").GetComponent<JHnotify>();
+                this.UM.StartCoroutine(notify.addMes(text, "0", JHJsonUtils.optionString(jsonData[i], "hbId") ?? "0"));
+            }
             if (i < 2)
             {
                 this.scrollDialog.addMeg(jsonData[i]["nickName"].ToString(), text);

@@ -115,7 +115,7 @@ public class GameServer
             case "UserInfo/setNickName": return SetNickName(form, cookie);
             case "ViVo/login": return SdkLogin(form, response);
         }
-        if (action.StartsWith("AlipayJh/") && !Paid)
+        if (action.StartsWith("AlipayJh/") && action != "AlipayJh/createOrder" && !Paid)   // an order is created; paying it answers unpaid
         {
             return State("0", "未支付");
         }

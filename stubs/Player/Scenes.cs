@@ -34,11 +34,103 @@ public static class Scenes
             ("Window/maps", typeof(MapControl), false),
             ("Window/Adventure", typeof(Adventure), false),
             // jobs-A
+            ("Window/Chat", typeof(ChatGetMessage), false),
+            ("Window/scenceWindow/scrollDialog", typeof(ScrollDialog), true),
+            ("Window/Chat/chatItemMe", typeof(CharItem), true), ("Window/Chat/chatItemOther", typeof(CharItem), true),
+            ("Window/firents/firendSayItem", typeof(CharItem), true), ("Window/firents/meSayItem", typeof(CharItem), true),
+            ("Window/firents/firendItem", typeof(FirendItem), true),
+            ("Window/firents/bg/selectFirendWindow/tJFriends0", typeof(FirendItem), true), ("Window/firents/bg/selectFirendWindow/tJFriends1", typeof(FirendItem), true), ("Window/firents/bg/selectFirendWindow/tJFriends2", typeof(FirendItem), true),
+            ("Window/dialog/createMoester/xibaoMons/cell0", typeof(CreateItemDown), true),
+            ("Window/testOpenSmallGame", typeof(TestOpenSmallGame), true),
+            ("Window/PkEvent/PkResultDialog", typeof(UnityEngine.UI.Image), false),
             // jobs-B
+            // B1
+            ("Window/dialog/createMoester/xibaoMons", typeof(CreateMoester), false),
+            ("Window/dialog/createMoester/resultGm", typeof(CreateMoResult), false),
+            ("Window/dialog/createMoester/xibaoMons/xiBaoPlace/1", typeof(UnityEngine.UI.Image), true), ("Window/dialog/createMoester/xibaoMons/xiBaoPlace/2", typeof(UnityEngine.UI.Image), true), ("Window/dialog/createMoester/xibaoMons/xiBaoPlace/3", typeof(UnityEngine.UI.Image), true),
+            ("Window/dialog/Monsters", typeof(MonsterSelect), false),
+            ("Window/dialog/canMonsterInfo", typeof(CanMonsterInfo), true),
+            ("Window/dialog/buZhens", typeof(BuZhenSelectMonster), false),
+            ("Window/dialog/changeHead", typeof(ChangeHead), false),
+            ("Window/dialog/gaiMing", typeof(GaiMing), false),
+            ("Window/dialog/canMonsterInfo/sksParent/sk1", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk1/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk1/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk2", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk2/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk2/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk3", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk3/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk3/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk4", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk4/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk4/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk5", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk5/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk5/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk6", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk6/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk6/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk7", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk7/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk7/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk8", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk8/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk8/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk9", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk9/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk9/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/canMonsterInfo/sksParent/sk10", typeof(PKCanMoInfoDown), true), ("Window/dialog/canMonsterInfo/sksParent/sk10/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/canMonsterInfo/sksParent/sk10/des/descriptionGm", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/buZhens/parentGw/0/0", typeof(BuZhenDragMe), true), ("Window/dialog/buZhens/parentGw/1/1", typeof(BuZhenDragMe), true), ("Window/dialog/buZhens/parentGw/2/2", typeof(BuZhenDragMe), true), ("Window/dialog/buZhens/parentGw/3/3", typeof(BuZhenDragMe), true),
+            ("Window/dialog/buZhens/parentGw/4/4", typeof(BuZhenDragMe), true), ("Window/dialog/buZhens/parentGw/5/5", typeof(BuZhenDragMe), true), ("Window/dialog/buZhens/parentGw/6/6", typeof(BuZhenDragMe), true), ("Window/dialog/buZhens/parentGw/7/7", typeof(BuZhenDragMe), true),
+            ("Window/dialog/buZhens/postions/1", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/2", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/3", typeof(BuZhenDropMe), true),
+            ("Window/dialog/buZhens/postions/4", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/5", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/6", typeof(BuZhenDropMe), true),
+            ("Window/dialog/buZhens/postions/7", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/8", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/9", typeof(BuZhenDropMe), true),
+            ("Window/Adventure/getRewardItem/RewardImagePanel/i0", typeof(UnityEngine.UI.Image), true), ("Window/Adventure/getRewardItem/RewardImagePanel/i1", typeof(UnityEngine.UI.Image), true), ("Window/Adventure/getRewardItem/RewardImagePanel/i2", typeof(UnityEngine.UI.Image), true), ("Window/Adventure/getRewardItem/RewardImagePanel/i3", typeof(UnityEngine.UI.Image), true),
+            // B2
+            ("Window/dialog/daTiGm", typeof(DaTi), false),
+            ("Window/dialog/huSongGm", typeof(Escort), false),
+            ("Window/dialog/huoyue", typeof(HuoYue), false),
             // jobs-C
+            ("Window/notify", typeof(JHnotify), false),
+            ("Window/dialog/shops", typeof(ShopManager), false),
+            ("Window/dialog/setting", typeof(JhSetting), false),
+            ("Window/dialog/chuShouMon", typeof(ShopChuShouMon), false),
+            ("Window/Adventure", typeof(LevelControl), false), ("Window/Adventure", typeof(MaoXianControl), false),
+            ("Window/dialog/shouChong", typeof(ShouChongGm), false),
+            ("Window/ScenceWinowMain/fuLi", typeof(ShowFuli), true),
+            ("Window/dialog/handbook", typeof(HandBook), false),
+            ("Window/dialog/userInfo", typeof(UserScript), false),
+            ("Window/dialog/userInfo/shulianParent/wangling", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/shouzu", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/najia", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/juyan", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/putong", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/jingling", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/longzu", typeof(UnityEngine.UI.Image), true),
+            ("Window/NamalTools", typeof(OpenTools), true),
             // jobs-D
+            // D1
+            ("Window/dialog/riChang", typeof(RiChang), false),
+            ("Window/dialog/lingDiGm", typeof(LingDi), false),
+            ("Window/dialog/lingDiGm/parentTf/ld1", typeof(UnityEngine.UI.Button), true), ("Window/dialog/lingDiGm/parentTf/ld2", typeof(UnityEngine.UI.Button), true), ("Window/dialog/lingDiGm/parentTf/ld3", typeof(UnityEngine.UI.Button), true),
+            ("Window/dialog/paiWeiGm", typeof(PaiWei), false),
+            ("Window/dialog/paiWeiGm/pa1", typeof(PaiWeiModel), true), ("Window/dialog/paiWeiGm/pa2", typeof(PaiWeiModel), true),
+            ("Window/dialog/paiHangBang", typeof(PaiHangBang), false),
+            // D2
+            ("Window/dialog/qianCengTaGm", typeof(QianChengTa), false),
+            ("Window/dialog/qianCengTaGm/modelInfo", typeof(PaiWeiModel), true),
+            ("Window/dialog/ranshaoGm", typeof(RanShaoJunTuan), false),
+            ("Window/dialog/ranshaoGm/itemParent/p1", typeof(UnityEngine.UI.Text), true), ("Window/dialog/ranshaoGm/itemParent/p2", typeof(UnityEngine.UI.Text), true), ("Window/dialog/ranshaoGm/itemParent/p3", typeof(UnityEngine.UI.Text), true), ("Window/dialog/ranshaoGm/itemParent/p4", typeof(UnityEngine.UI.Text), true), ("Window/dialog/ranshaoGm/itemParent/p5", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/ranshaoGm/itemParent/p6", typeof(UnityEngine.UI.Text), true), ("Window/dialog/ranshaoGm/itemParent/p7", typeof(UnityEngine.UI.Text), true), ("Window/dialog/ranshaoGm/itemParent/p8", typeof(UnityEngine.UI.Text), true), ("Window/dialog/ranshaoGm/itemParent/p9", typeof(UnityEngine.UI.Text), true), ("Window/dialog/ranshaoGm/itemParent/p10", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/backPack", typeof(Backpacks), false),
+            ("Window/dialog/backPack/wupinItemGm", typeof(WuPinGmselect), true),
+            ("Window/dialog/backPack/backPackParent", typeof(UnityEngine.UI.GridLayoutGroup), true),
+            ("Window/dialog/fanZhiGm", typeof(FanZhi), false),
+            ("Window/dialog/storeHouse", typeof(StoreHouse), false),
+            ("Window/dialog/storeHouse/wupinItemGm", typeof(WuPinGmselect), true),
+            ("Window/dialog/storeHouse/cangKuParent", typeof(UnityEngine.UI.GridLayoutGroup), true),
+            ("Window/dialog/storeHouse/backPackParent", typeof(UnityEngine.UI.GridLayoutGroup), true),
+            ("Window/dialog/storeHouse/model", typeof(CkswModel), true),
+            ("Window/dialog/storeHouse/model/model", typeof(UnityEngine.UI.Image), true),
+            ("Window/dialog/storeHouse/sDialog", typeof(StoreDialog), false),
+            ("Window/dialog/shopMoInfo", typeof(ShopMonsterInfo), true),
+            ("Window/dialog/shopMoInfo/sksParent/sk1", typeof(PKCanMoInfoDown), true), ("Window/dialog/shopMoInfo/sksParent/sk2", typeof(PKCanMoInfoDown), true), ("Window/dialog/shopMoInfo/sksParent/sk3", typeof(PKCanMoInfoDown), true), ("Window/dialog/shopMoInfo/sksParent/sk4", typeof(PKCanMoInfoDown), true), ("Window/dialog/shopMoInfo/sksParent/sk5", typeof(PKCanMoInfoDown), true),
+            ("Window/dialog/shopMoInfo/sksParent/sk6", typeof(PKCanMoInfoDown), true), ("Window/dialog/shopMoInfo/sksParent/sk7", typeof(PKCanMoInfoDown), true), ("Window/dialog/shopMoInfo/sksParent/sk8", typeof(PKCanMoInfoDown), true), ("Window/dialog/shopMoInfo/sksParent/sk9", typeof(PKCanMoInfoDown), true), ("Window/dialog/shopMoInfo/sksParent/sk10", typeof(PKCanMoInfoDown), true),
+            ("Window/zhuangBeiDes", typeof(ZhuangBeiDes), false),
+            ("Window/dialog/monGaiMing", typeof(MonGaiMing), false),
+            ("Window/dialog/userInfo/chenHao", typeof(UserChenHao), false),
             // jobs-E
+            ("Window/ScenceWinowMain/fuLi", typeof(ShowFuli), true),
+            ("Window/dialog/jingjichang", typeof(JinJiChang), false),
+            ("Window/dialog/daomuGM", typeof(KaoGu), false),
+            ("Window/ScenceWinowMain/chengJiu", typeof(ChengJiu), false),
+            ("Window/dialog/chongzhi", typeof(ChongZhi), false),
+            ("Window/dialog/vipDescription", typeof(VipDescription), false),
+            ("Window/dialog/selectShuLianGm", typeof(SelectShuLianDu), false),
+            ("Window/dialog/Monsters/baozi", typeof(BaoZi), false),
+            ("Window/dialog/shiWuLian", typeof(ShiWuLian), false),
+            ("Window/NamalTools/chatBtn/chats", typeof(UnityEngine.UI.Image), true),
+            ("Window/dialog/Monsters/baozi/p1/baoziImgArr0", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p2/baoziImgArr1", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p3/baoziImgArr2", typeof(UnityEngine.UI.Image), true),
+            ("Window/dialog/Monsters/baozi/p4/baoziImgArr3", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p5/baoziImgArr4", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p6/baoziImgArr5", typeof(UnityEngine.UI.Image), true),
             // mini-games
+            ("Window/scenceWindow/otherGameManager", typeof(OtherGameManager), true),
         },
     };
 
@@ -47,16 +139,50 @@ public static class Scenes
     {
         ["FirstLogin.selectItemGms"] = 5, ["FirstLogin.choiceBtList"] = 5, ["FirstLogin.moSounds"] = 5, ["FirstLogin.raceImgSprites"] = 5,
         // jobs-A
+        ["ChatGetMessage.btns"] = 5, ["ChatSelectMos.skils"] = 10, ["AddFriend.tJFriends"] = 3,
+        ["SmallAssistant.TogList"] = 11, ["SmallAssistant.iconOriginal"] = 14, ["SmallAssistant.zhongZuIcon"] = 7, ["evolution.Fragments"] = 4,
         // jobs-B
+        // B1
+        ["CreateMoester.txtCount"] = 7, ["MonsterSelect.huiGenTxts"] = 3, ["Adventure.levelList"] = 7,
+        // B2
+        ["Escort.xiangSprite"] = 4, ["HuoYue.baoXiangs"] = 5, ["HuoYue.opendedImgs"] = 5, ["HuoYue.notOpendedImgs"] = 5,
         // jobs-C
+        ["MaoXianControl.lv"] = 7, ["PKControl.bgList"] = 3, ["PKControl.nameTxts"] = 2, ["MapControl.lands"] = 7, ["SignSystem.signItemLists"] = 7,
         // jobs-D
+        // D1
+        ["PaiHangBang.firstLeftBts"] = 4, ["KofFifger.leftImgs"] = 3, ["KofFifger.rightImgs"] = 3, ["RiskGame.gameIcons"] = 6,
+        ["Eat_Mananger.enemyNumberList"] = 12,
+        // D2
+        ["StoreHouse.btnTrs"] = 2, ["StoreHouse.cangKuBtImages"] = 5, ["StoreDialog.skillDesDowns"] = 10, ["EquipsHandBook.LeftButtons"] = 6,
+        ["FanZhi.models"] = 2, ["FanZhi.names"] = 2, ["FanZhi.attTxts"] = 2, ["FanZhi.skParents"] = 2,
         // jobs-E
+        ["KaiFuSignSys.signItemLists"] = 7, ["KaiFuSignSys.signs"] = 7, ["KaiFuSignSys.signImage"] = 2,
+        ["KaoGu.muImgs"] = 9,
+        ["ChongZhi.czLockGms"] = 6,
+        ["BaoZi.baoziImgArr"] = 6,
+        ["ShiWuLian.getFameList"] = 3,
         // mini-games
+        ["BombGameCtrl.enemyPrefab"] = 6, ["BombGameCtrl.wallSp"] = 2, ["BombGameCtrl.girdSp"] = 3, ["BombGameCtrl.dirBt"] = 4,
+        ["TankGameCtrl.EnemyPrefabs"] = 4, ["TankGameCtrl.enemyBornTime"] = 4,
+    };
+
+    // serialized references that the scenes point at the same object as another field of the script ("Type.fieldN" -> field)
+    static readonly Dictionary<string, string> same = new Dictionary<string, string>
+    {
+        // jobs-B
+        // B1
+        ["MonsterSelect.huiGenTxts0"] = "hgLiLiang", ["MonsterSelect.huiGenTxts1"] = "hgMinJie", ["MonsterSelect.huiGenTxts2"] = "ghMoLi",
+        // B2
+        ["HuoYue.huSong"] = "huSongGm",
+        // jobs-E
+        ["MapControl.lands0"] = "luoSenDe", ["MapControl.lands1"] = "baiYangGu", ["MapControl.lands2"] = "daLaRan", ["MapControl.lands3"] = "bianYuan",
+        ["MapControl.lands4"] = "heiSe", ["MapControl.lands5"] = "hanYu", ["MapControl.lands6"] = "chengHai",
     };
 
     public static void Build(string name)
     {
         foreach (var a in arrays) Engine.ArrayLengths[a.Key] = a.Value;
+        foreach (var a in same) Engine.SameAs[a.Key] = a.Value;
         if (!table.TryGetValue(name, out var entries)) { Debug.LogError("Scene '" + name + "' couldn't be loaded"); return; }
         Engine.BuildScene(() =>
         {

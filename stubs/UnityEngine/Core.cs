@@ -181,7 +181,12 @@ namespace UnityEngine
         public Transform parent { get { return _parent; } set { SetParent(value); } }
         public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
+        public Transform GetChild(int i)
+        {
+            // a blank placeholder has the children that a full prefab would have (as transform.Find makes them)
+            if (gameObject.lenient) while (children.Count <= i) Engine.MakeBlank("child" + children.Count, this);
+            return children[i];
+        }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }

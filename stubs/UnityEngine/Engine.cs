@@ -14,7 +14,9 @@ namespace UnityEngine
         public static event Action<float> Tick;
         public static Action<string> LogSink = Console.WriteLine;
         public static Action<string> SceneLoader;
-        public static string ResourcesRoot = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+        // src/Assets/Resources as the build copies it beside the program (Assets/Resources/...), or a Resources folder there
+        public static string ResourcesRoot = System.IO.Directory.Exists(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources"))
+            ? System.IO.Path.Combine(AppContext.BaseDirectory, "Resources") : System.IO.Path.Combine(AppContext.BaseDirectory, "Assets", "Resources");
         public static bool QuitRequested;
 
         static readonly List<GameObject> roots = new List<GameObject>();
@@ -399,7 +401,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly))
                 {
-                    if (skip.Contains(f.Name) || f.IsInitOnly && t.Assembly == stubAssembly && f.FieldType.IsClass && !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    if (skip.Contains(f.Name) && t.Assembly == stubAssembly || f.IsInitOnly && t.Assembly == stubAssembly && f.FieldType.IsClass && !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     bool stub = t.Assembly == stubAssembly;
                     if (!stub && !Serialized(f)) continue;
@@ -448,7 +450,14 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(All | BindingFlags.DeclaredOnly))
                 {
                     if (!Serialized(f) || f.IsInitOnly || f.IsDefined(typeof(HideInInspector))) continue;
-                    if (f.GetValue(mb) != null) continue;
+                    object cur = f.GetValue(mb);
+                    // an empty array or list that the scene sizes is filled even when the field has an initializer (the scene's data wins)
+                    if (cur != null && !(cur is ICollection empty && ArrayLengths.ContainsKey(t.Name + "." + f.Name) && empty.Count == 0)) {
+                        // an initializer's array of empty references (new Image[3]) gets the scene's objects, element by element
+                        if (cur is Object[] refs && refs.Length > 0 && refs.All(r => ReferenceEquals(r, null)))
+                            for (int i = 0; i < refs.Length; i++) refs.SetValue(WireValue(mb, f.FieldType.GetElementType(), f.Name + i, scope, depth, t.Name + "." + f.Name + i), i);
+                        continue;
+                    }
                     object v = WireValue(mb, f.FieldType, f.Name, scope, depth, t.Name + "." + f.Name);
                     if (v != null) f.SetValue(mb, v);
                 }
@@ -456,21 +465,45 @@ namespace UnityEngine
         }
 
         static IEnumerable<GameObject> Candidates(GameObject scope) { return scope == null ? AllSceneObjects() : Subtree(scope); }
+        /// An object inside another script's object whose own field of that name points at it (itemParent, sksParent, ...) is that script's,
+        /// not a namesake's elsewhere in the scene.
+        static bool HeldByOther(GameObject x, MonoBehaviour mb)
+        {
+            for (Transform a = x.transform.parent; a != null; a = a.parent)
+            {
+                if (mb.transform.IsChildOf(a)) return false;
+                foreach (Component c in a.gameObject.components)
+                    if (c is MonoBehaviour o && o.GetType().Assembly != stubAssembly && o.GetType().GetField(x.name, All) is FieldInfo f
+                        && (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Transform) || f.FieldType == typeof(RectTransform))) return true;
+            }
+            return false;
+        }
 
         /// Lengths of the serialized arrays and lists that the missing scenes and prefabs held, by "Type.field" (the host fills it);
         /// each element is wired like a single field named field0, field1, ...
         public static readonly Dictionary<string, int> ArrayLengths = new Dictionary<string, int>();
 
-        static object WireValue(MonoBehaviour mb, Type ft, string name, GameObject scope, int depth, string key = null)
+        /// "Type.field" (or "Type.fieldN", an element) that the scene points at the same object as another field of that script,
+        /// or at the object of that name when the script has no such field.
+        public static readonly Dictionary<string, string> SameAs = new Dictionary<string, string>();
+
+        static object WireValue(MonoBehaviour mb, Type ft, string name, GameObject scope, int depth, string key = null, bool element = false)
         {
             if (ft == typeof(string)) return "";
+            if (key != null && SameAs.TryGetValue(key, out string other))
+            {
+                FieldInfo of = mb.GetType().GetField(other, All);
+                if (of == null) return WireValue(mb, ft, other, scope, depth);   // not a field: the scene object of that name (lands0 -> luoSenDe)
+                if (of.GetValue(mb) == null) of.SetValue(mb, WireValue(mb, of.FieldType, other, scope, depth));
+                return of.GetValue(mb);
+            }
             bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
             if (ft.IsArray || list)
             {
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 int n = key != null && ArrayLengths.TryGetValue(key, out int len) ? len : 0;
                 Array arr = Array.CreateInstance(et, n);
-                for (int i = 0; i < n; i++) arr.SetValue(WireValue(mb, et, name + i, scope, depth) ?? (et.IsValueType ? Activator.CreateInstance(et) : null), i);
+                for (int i = 0; i < n; i++) arr.SetValue(WireValue(mb, et, name + i, scope, depth, key + i, true) ?? (et.IsValueType ? Activator.CreateInstance(et) : null), i);
                 if (ft.IsArray) return arr;
                 IList l = (IList)Activator.CreateInstance(ft);
                 foreach (object x in arr) l.Add(x);
@@ -478,7 +511,9 @@ namespace UnityEngine
             }
             if (ft == typeof(GameObject) || ft == typeof(Transform) || ft == typeof(RectTransform))
             {
-                GameObject g = Subtree(mb.gameObject).Concat(Candidates(scope)).FirstOrDefault(x => x.name == name && x != mb.gameObject) ?? MakeBlank(name, mb.transform);
+                IEnumerable<GameObject> all = Subtree(mb.gameObject).Concat(Candidates(scope)).Where(x => x != mb.gameObject && !HeldByOther(x, mb));
+                // two fields may name one object in different letter case (inbuluo / inBuLuo): an exact name first, then any case
+                GameObject g = all.FirstOrDefault(x => x.name == name) ?? all.FirstOrDefault(x => string.Equals(x.name, name, StringComparison.OrdinalIgnoreCase)) ?? MakeBlank(name, mb.transform);
                 return ft == typeof(GameObject) ? (object)g : g.transform;
             }
             if (typeof(Component).IsAssignableFrom(ft))
@@ -486,7 +521,10 @@ namespace UnityEngine
                 if (ft.Assembly != stubAssembly)
                 {
                     if (ft.IsAbstract) return null;
-                    foreach (GameObject g in Subtree(mb.gameObject).Concat(Candidates(scope)))
+                    // the object named after the field first, when the scene holds several of the type (bornLeft / bornRight)
+                    // an array's element is its own object (signItemLists0, signItemLists1, ...), not the first of the type
+                    foreach (GameObject g in Subtree(mb.gameObject).Concat(Candidates(scope)).OrderBy(x => x.name == name ? 0 : 1).Where(x => !element || x.name == name)
+                        .Where(x => !(x.lenient && x.transform.parent == mb.transform && x.name != name)))   // another field's own blank child (leftModel / rightModel)
                         foreach (Component c in g.components) if (!c.destroyed && ft.IsInstanceOfType(c) && c != mb) return c;
                     GameObject child = MakeBlank(name, mb.transform);
                     Component n = (Component)Activator.CreateInstance(ft, true);
@@ -496,6 +534,9 @@ namespace UnityEngine
                     pending.Add((MonoBehaviour)n);
                     return n;
                 }
+                // the script's own child of that name, when the scene lists it with this component
+                foreach (GameObject g in Subtree(mb.gameObject))
+                    if (g.name == name && g != mb.gameObject && g.FindComponent(ft) is Component own) return own;
                 Type make = ft;
                 if (ft.IsAbstract || ft == typeof(Behaviour) || ft == typeof(Component) || ft == typeof(MonoBehaviour))
                 {

@@ -149,13 +149,94 @@ namespace UnityEngine
             Engine.MakeAsset(g);
             g.lenient = true;
             List<Type> types = new List<Type>();
+            List<string[]> children = new List<string[]>();   // "child/path: Type[, inactive]": a script on a child of the prefab
+            List<string> assigns = new List<string>();        // "field[i].field/child = Type ... #Tag @Name" or "field.field = values": see Assign
             if (layout != null)
                 foreach (string line in File.ReadAllLines(layout))
-                    if (line.Trim().Length > 0) types.Add(FindType(line.Trim()));
+                    if (line.Contains("=")) assigns.Add(line);
+                    else if (line.Contains(":")) children.Add(line.Split(':', ','));
+                    else if (line.Trim().Length > 0) types.Add(FindType(line.Trim()));
             if (type != null && typeof(Component).IsAssignableFrom(type) && !types.Any(t => type.IsAssignableFrom(t))) types.Insert(0, type);
-            Engine.Batch(() => { foreach (Type t in types) if (t != null) g.AddComponent(t); }, true);
+            Engine.Batch(() =>
+            {
+                List<Component> made = new List<Component>();
+                foreach (Type t in types) if (t != null) made.Add(g.AddComponent(t));
+                foreach (string[] c in children)
+                {
+                    GameObject cg = g.transform.Find(c[0].Trim()).gameObject;
+                    made.Add(cg.AddComponent(FindType(c[1].Trim())));
+                    if (c.Length > 2 && c[2].Trim() == "inactive") cg.SetActive(false);
+                }
+                foreach (string a in assigns) Assign(g, a, made);
+                foreach (Component m in made) if (m is MonoBehaviour mb) Engine.WireNow(mb);   // the prefab's scripts are wired, as a scene's are
+            }, true);
             if (type == null || type == typeof(GameObject)) return g;
             return g.GetComponent(type);
+        }
+
+        /// A layout line "target = words". The target walks from the prefab's root: ".field" or ".field[i]" a serialized field of
+        /// a script on the object (the first segment needs no dot), "/child" a child object. A field that holds an object (a
+        /// prefab that the script instantiates) gets a prefab of its own, apart from this one as in Unity, named after the field;
+        /// the words then add components ("Type"), a tag ("#Tag") or a name ("@Name") to the object reached. A field of plain
+        /// values (numbers, enums, vectors, arrays of numbers) takes the words as its value.
+        static void Assign(GameObject root, string line, List<Component> made)
+        {
+            int eq = line.IndexOf('=');
+            string[] words = line.Substring(eq + 1).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            GameObject g = root;
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(line.Substring(0, eq), @"([./]?)(\w+)(?:\[(\d+)\])?"))
+            {
+                string name = m.Groups[2].Value;
+                if (m.Groups[1].Value == "/") { g = g.transform.Find(name).gameObject; continue; }
+                int index = m.Groups[3].Success ? int.Parse(m.Groups[3].Value) : -1;
+                Component owner = null;
+                System.Reflection.FieldInfo f = null;
+                foreach (Component c in g.components)
+                    for (Type t = c.GetType(); t != null && f == null; t = t.BaseType)
+                        if ((f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)) != null) owner = c;
+                if (f == null) throw new ArgumentException("prefab layout: no field " + name + " on " + g.name);
+                Type ft = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft))
+                {
+                    object[] vals = words.Select(w => ft.IsEnum ? Enum.Parse(ft, w) : ft == typeof(string) ? w : Convert.ChangeType(w, ft == typeof(Vector2) || ft == typeof(Vector3) ? typeof(float) : ft, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                    object v = ft == typeof(Vector2) ? new Vector2((float)vals[0], (float)vals[1]) : ft == typeof(Vector3) ? new Vector3((float)vals[0], (float)vals[1], (float)vals[2]) : vals[0];
+                    if (f.FieldType.IsArray) { Array arr = Array.CreateInstance(ft, vals.Length); for (int i = 0; i < vals.Length; i++) arr.SetValue(vals[i], i); v = arr; }
+                    f.SetValue(owner, v);
+                    return;
+                }
+                Array array = null;
+                object cur = f.GetValue(owner);
+                if (index >= 0)
+                {
+                    array = cur as Array;
+                    if (array == null || array.Length <= index)
+                    {
+                        Array longer = Array.CreateInstance(ft, index + 1);
+                        if (array != null) Array.Copy(array, longer, array.Length);
+                        f.SetValue(owner, array = longer);
+                    }
+                    cur = array.GetValue(index);
+                }
+                GameObject next = cur as GameObject ?? (cur as Component)?.gameObject;
+                if (next == null)
+                {
+                    next = new GameObject(index >= 0 ? name + index : name);
+                    Engine.MakeAsset(next);
+                    next.lenient = true;
+                    object v = next;
+                    if (ft == typeof(Transform) || ft == typeof(RectTransform)) v = next.transform;   // a prefab held by its transform
+                    else if (ft != typeof(GameObject)) made.Add((Component)(v = Engine.CreateComponent(next, ft, false)));
+                    if (array != null) array.SetValue(v, index); else f.SetValue(owner, v);
+                }
+                g = next;
+            }
+            foreach (string w in words)
+            {
+                Type t = w[0] == '#' || w[0] == '@' ? null : FindType(w) ?? FindType("UnityEngine." + w) ?? throw new ArgumentException("prefab layout: no type " + w);
+                if (w[0] == '#') g.tag = w.Substring(1);
+                else if (w[0] == '@') g.name = w.Substring(1);
+                else if (g.FindComponent(t) == null) made.Add(Engine.CreateComponent(g, t, false));
+            }
         }
 
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
@@ -236,6 +317,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
+        public float drag;
         public bool isKinematic;
     }
 
@@ -262,7 +344,10 @@ namespace UnityEngine
                         g.transform.position = g.transform.position + rb.velocity * dt;
                     }
                     else if (c is Rigidbody2D rb2 && !rb2.isKinematic)
+                    {
+                        rb2.velocity = rb2.velocity * (1f / (1f + rb2.drag * dt));   // linear drag, as Unity's 2D physics applies it
                         g.transform.position = g.transform.position + (Vector3)(rb2.velocity * dt);
+                    }
                     Vector3 s = g.transform.lossyScale;
                     if (c is Collider c3 && c3.enabled)
                         bodies.Add(new Body { c = c, is2D = false, trigger = c3.isTrigger, circle = c3.Circle, pos = g.transform.position + c3.center, ext = Scale(c3.Extent, s) });

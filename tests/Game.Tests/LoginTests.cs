@@ -30,6 +30,8 @@ public class LoginTests
         Assert.Equal("注册成功", Game.Message);
         Game.Register("checker1", "secret123");
         Assert.Equal("该账号已被注册", Game.Message);
+        Host.Call("Register.gouMaiCode");
+        Assert.StartsWith("OpenURL https://shop.example/", Game.Log[Game.Log.Count - 1]);
     }
 
     [Fact]
@@ -110,5 +112,9 @@ public class LoginTests
         Host.Call("JHAndroidCallBack.loginCall", "{\"uid\":\"77\",\"token\":\"t\"}");
         Assert.True(Game.Until(() => Game.Shown("Login.firstSelectRole")));
         Assert.Equal("登录完成", Game.Log.Last(l => l == "登录完成"));
+        Host.Call("JHAndroidCallBack.showMeg", "渠道消息");
+        Assert.Equal("渠道消息", Game.Message);
+        Host.Call("JHAndroidCallBack.loginOutCall", "");
+        Assert.True(Game.Until(() => Object.FindObjectOfType<FirstLogin>() == null && Game.Shown("SelectServer.loginGm")));
     }
 }

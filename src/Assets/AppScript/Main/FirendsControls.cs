@@ -236,7 +236,7 @@ public class FirendsControls : MonoBehaviour
         string nickName = ncName;
         if (!UserInfoJH.friends.ContainsKey(key))
         {
-            UserInfoJH.friends.Add(key, new FriendInfo() { isFriend = isFriend, nickName = nickName, userId = key, headId = headId, vipLevel = vipLv });
+            UserInfoJH.friends.Add(key, new FriendInfo() { isFriend = isFriend, nickName = nickName, userId = key, headId = headId, level = level, vipLevel = vipLv });
         }
 
         FirendItem item = Instantiate(firendItem);

@@ -9,6 +9,7 @@ public class TestOpenSmallGame : MonoBehaviour {
         GameObject miniG = GameObject.Instantiate(g.gameObject);
         miniG.transform.SetParent(window, false);
         miniG.transform.localPosition = Vector3.zero;
+        miniG.GetComponent<Eat_Mananger>().otherGameManager = FindObjectOfType<OtherGameManager>();
 
         AppGlobal.UM.loding.showLoding();
 

@@ -132,7 +132,8 @@ public class ShopChuShouMon : MonoBehaviour
         if (mos.pkPostion > 0)
         {
             UM.messageRect.showMessage("上阵的怪物不能出售");
-
+            currentUserMosId = null;
+            return;
         }
         priceValueTxt.text = this.getPrice(mos.pingJia).ToString();
         currentUserMosId = mos.userMoId;
