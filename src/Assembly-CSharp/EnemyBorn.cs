@@ -177,7 +177,7 @@ public class EnemyBorn : MonoBehaviour
             float randNumberY = Random.Range(-315f, 315f);
             RectTransform newRT = Instantiate(RT);
             newRT.SetParent(transform, false);
-            newRT.localPosition = new Vector3(transform.position.x, randNumberY, 0);
+            newRT.localPosition = new Vector3(0, randNumberY, 0);
             EnemyMove eMove = newRT.GetComponent<EnemyMove>();
             Image image = newRT.GetComponentInChildren<Image>();
             switch (propType)

@@ -23,7 +23,7 @@ public class GameServer
     class Account
     {
         public int id;
-        public string uname, pwd, xingId, nickName, headGid = "1", level = "1", maoxianlevel = "1";
+        public string uname, pwd, xingId, nickName, headGid = "1", level = "1", maoxianlevel = "1", vipLevel = "0";
         public JsonArray mos = new JsonArray();
     }
 
@@ -122,7 +122,9 @@ public class GameServer
         string file = Path.Combine(AppContext.BaseDirectory, "answers", action + ".json");
         if (File.Exists(file))
         {
-            return File.ReadAllText(file);
+            // an answer that names the asking player's own id writes it as {USER_ID}
+            Account me = Session(cookie, out _);
+            return File.ReadAllText(file).Replace("{USER_ID}", me == null ? "0" : me.id.ToString());
         }
         return State("0", "未实现: " + action);
     }
@@ -187,10 +189,11 @@ public class GameServer
         return new JsonObject { ["state"] = "1", ["msg"] = "登录成功", ["xingId"] = a.xingId }.ToJsonString(JsonOpts);
     }
 
-    /// A test's own call: the food-chain and adventure level an account logs in with.
-    public void SetLevel(string uname, int level, int maoxianlevel)
+    /// A test's own call: the food-chain, adventure and VIP level an account logs in with.
+    public void SetLevel(string uname, int level, int maoxianlevel, int vipLevel = 0)
     {
         Account a = Find(uname);
+        a.vipLevel = vipLevel.ToString();
         a.level = level.ToString();
         a.maoxianlevel = maoxianlevel.ToString();
     }
@@ -228,12 +231,17 @@ public class GameServer
         var shuliandu = new JsonObject { ["longzu"] = "0", ["putong"] = "0" };
         for (int i = 0; i < Races.Length; i++)
         {
+            shuliandu[Races[i][1]] = "0";
+        }
+        // the game's skill table: the five race skills, then the other skills that monsters and items name by id
+        for (int i = 0; i < 200; i++)
+        {
+            string[] race = Races[i % Races.Length];
             skills.Add(new JsonObject
             {
-                ["id"] = (i + 1).ToString(), ["name"] = Races[i][2] + "之击", ["description"] = "对单个敌人造成120%的伤害",
-                ["mp"] = "10", ["race"] = Races[i][2], ["jilv"] = "30", ["shiji"] = "攻击时", ["isZhuDong"] = "1",
+                ["id"] = (i + 1).ToString(), ["name"] = i < Races.Length ? race[2] + "之击" : race[2] + "技能" + (i + 1), ["description"] = "对单个敌人造成120%的伤害",
+                ["mp"] = "10", ["race"] = race[2], ["jilv"] = "30", ["shiji"] = "攻击时", ["isZhuDong"] = "1",
             });
-            shuliandu[Races[i][1]] = "0";
         }
         var vipdes = new JsonArray();
         int[] needRmb = { 0, 10, 50, 100, 200, 500, 1000, 2000, 5000, 10000, 20000 };
@@ -273,7 +281,7 @@ public class GameServer
             ["isshouchong"] = null,   // null: no first purchase yet, the first-purchase offer stays
             ["level"] = a.level,
             ["maoxianlevel"] = a.maoxianlevel,
-            ["vipLevel"] = "0",
+            ["vipLevel"] = a.vipLevel,
             ["rechargeRMB"] = "0",
             ["mingWang"] = "0",
             ["tiLi"] = "40",
@@ -286,19 +294,24 @@ public class GameServer
         }.ToJsonString(JsonOpts);
     }
 
-    string SetNickName(NameValueCollection form, string cookie)
+    Account Session(string cookie, out string sessionId)
     {
-        Account a = null;
-        string sessionId = null;
+        sessionId = null;
         foreach (string c in (cookie ?? "").Split(';'))
         {
             string[] kv = c.Trim().Split('=', 2);
-            if (kv.Length == 2 && kv[0] == "PHPSESSID" && sessions.TryGetValue(kv[1], out a))
+            if (kv.Length == 2 && kv[0] == "PHPSESSID" && sessions.TryGetValue(kv[1], out Account a))
             {
                 sessionId = kv[1];
-                break;
+                return a;
             }
         }
+        return null;
+    }
+
+    string SetNickName(NameValueCollection form, string cookie)
+    {
+        Account a = Session(cookie, out string sessionId);
         if (a == null)
         {
             return State("-1", "登录超时");

@@ -74,6 +74,15 @@ public static class Scenes
             ("Window/dialog/huSongGm", typeof(Escort), false),
             ("Window/dialog/huoyue", typeof(HuoYue), false),
             // jobs-C
+            // C2
+            ("Window/dialog/zhuZao", typeof(ZhuZao), false), ("Window/dialog/zhuZao/wpItem", typeof(WuPinGmselect), true),
+            ("Window/dialog/Monsters/wpSelect", typeof(WupinSelect), true),
+            ("Window/dialog/Monsters/wpSelect/wupinParent/0", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/1", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/2", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/3", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/4", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/5", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/6", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/7", typeof(UnityEngine.UI.Button), true),
+            ("Window/login/firstAnim", typeof(NewFirstAnim), false),
+            ("Window/dialog/buZhens/pkPostion", typeof(PkPostion), true),
+            ("Window/dialog/buZhens/pkPostion/pan/s0/pkMonsters0", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s0/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s0/des", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s1/pkMonsters1", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s1/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s1/des", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s2/pkMonsters2", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s2/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s2/des", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/buZhens/pkPostion/pan/s3/pkMonsters3", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s3/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s3/des", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s4/pkMonsters4", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s4/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s4/des", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s5/pkMonsters5", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s5/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s5/des", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/buZhens/pkPostion/pan/s6/pkMonsters6", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s6/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s6/des", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s7/pkMonsters7", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s7/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s7/des", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s8/pkMonsters8", typeof(UnityEngine.UI.Button), true), ("Window/dialog/buZhens/pkPostion/pan/s8/name", typeof(UnityEngine.UI.Text), true), ("Window/dialog/buZhens/pkPostion/pan/s8/des", typeof(UnityEngine.UI.Text), true),
             ("Window/notify", typeof(JHnotify), false),
             ("Window/dialog/shops", typeof(ShopManager), false),
             ("Window/dialog/setting", typeof(JhSetting), false),
@@ -126,6 +135,7 @@ public static class Scenes
             ("Window/dialog/selectShuLianGm", typeof(SelectShuLianDu), false),
             ("Window/dialog/Monsters/baozi", typeof(BaoZi), false),
             ("Window/dialog/shiWuLian", typeof(ShiWuLian), false),
+            ("Window/dialog/TalentSystem", typeof(TalentSystem), false),
             ("Window/NamalTools/chatBtn/chats", typeof(UnityEngine.UI.Image), true),
             ("Window/dialog/Monsters/baozi/p1/baoziImgArr0", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p2/baoziImgArr1", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p3/baoziImgArr2", typeof(UnityEngine.UI.Image), true),
             ("Window/dialog/Monsters/baozi/p4/baoziImgArr3", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p5/baoziImgArr4", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p6/baoziImgArr5", typeof(UnityEngine.UI.Image), true),
@@ -147,6 +157,8 @@ public static class Scenes
         // B2
         ["Escort.xiangSprite"] = 4, ["HuoYue.baoXiangs"] = 5, ["HuoYue.opendedImgs"] = 5, ["HuoYue.notOpendedImgs"] = 5,
         // jobs-C
+        // C2
+        ["ZhuZao.addZBButtons"] = 5, ["ZhuZao.addJYButtons"] = 2, ["NewFirstAnim.bg"] = 1, ["NewFirstAnim.seaImages"] = 2, ["NewFirstAnim.bgList"] = 4, ["NewFirstAnim.smallLongSprite"] = 3,
         ["MaoXianControl.lv"] = 7, ["PKControl.bgList"] = 3, ["PKControl.nameTxts"] = 2, ["MapControl.lands"] = 7, ["SignSystem.signItemLists"] = 7,
         // jobs-D
         // D1

@@ -48,13 +48,13 @@ public static class Game
 
     /// A fresh game, a new account logged in with its character made (race 0), at the main window.
     /// level and maoxianLevel: the food-chain and adventure level the server stand-in gives the account.
-    public static string NewPlayer(string nick = null, int level = 1, int maoxianLevel = 1)
+    public static string NewPlayer(string nick = null, int level = 1, int maoxianLevel = 1, int vipLevel = 0)
     {
         nick = nick ?? "勇者" + (accounts + 1);
         Start();
         string user = "p" + (++accounts) + DateTime.Now.ToString("HHmmssfff");
         Register(user, "secret123");
-        Host.Server.SetLevel(user, level, maoxianLevel);
+        Host.Server.SetLevel(user, level, maoxianLevel, vipLevel);
         Login(user, "secret123");
         Host.Call("FirstLogin.selectMon", "0");
         Host.Set("FirstLogin.nickNameTxt", nick);

@@ -355,20 +355,27 @@ public class JobsD1Tests
         Assert.Equal("150", AppGlobal.UM.zuanShi.text);
     }
 
-    /// The survival game as a player plays it: steer (arrow axes) toward the nearest enemy that is edible (eat) or not (be eaten).
+    /// The survival game as a player plays it: steer (arrow axes) toward the nearest enemy that is edible (to eat it, keeping
+    /// clear of the others) or not (to be eaten).
     static bool Chase(Eat_Mananger game, bool edible, System.Func<bool> done, float seconds = 60)
     {
         Transform me = game.Player.transform;
         for (float t = 0; t < seconds; t += 0.1f)
         {
             if (done()) return true;
-            Eat_EnemyControl target = game.GetComponentsInChildren<Eat_EnemyControl>()
-                .Where(e => e.EEA != null && e.transform.parent != me && (e.EEA.Grade - 2 < game.PKGrade) == edible)
+            Eat_EnemyControl[] all = game.GetComponentsInChildren<Eat_EnemyControl>().Where(e => e.EEA != null && e.transform.parent != me).ToArray();
+            Eat_EnemyControl target = all.Where(e => (e.EEA.Grade - 2 < game.PKGrade) == edible)
                 .OrderBy(e => System.Math.Abs(e.transform.position.x - me.position.x) + System.Math.Abs(e.transform.position.y - me.position.y)).FirstOrDefault();
-            if (target == null) { Engine.Run(0.1f); continue; }
-            Vector3 d = target.transform.position - me.position;
-            if (Mathf.Abs(d.x) > Mathf.Abs(d.y)) Host.Key("Horizontal", 0.1f, (d.x < 0 ? -1 : 1));
-            else Host.Key("Vertical", 0.1f, (d.y < 0 ? -1 : 1));
+            Vector3 d = target == null ? Vector3.zero : target.transform.position - me.position;
+            if (edible)
+                foreach (Eat_EnemyControl e in all.Where(e => e.EEA.Grade - 2 >= game.PKGrade))
+                {
+                    Vector3 away = me.position - e.transform.position;
+                    if (System.Math.Abs(away.x) < 160 && System.Math.Abs(away.y) < 160) d = new Vector3(0, away.y < 0 ? -1000 : 1000, 0);
+                }
+            if (d.x == 0 && d.y == 0) { Engine.Run(0.1f); continue; }
+            if (System.Math.Abs(d.x) > System.Math.Abs(d.y)) Host.Key("Horizontal", 0.1f, d.x < 0 ? -1 : 1);
+            else Host.Key("Vertical", 0.1f, d.y < 0 ? -1 : 1);
         }
         return done();
     }

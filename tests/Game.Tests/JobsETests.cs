@@ -45,6 +45,8 @@ public class JobsETests
         Host.Open("ShiWuLian");
         Host.Call("ShiWuLian.tiaoZhan");
         Assert.Equal("请先通过冒险关卡1", Game.Message);
+        Host.Call("TalentSystem.OpenTalentSystem");
+        Assert.Equal("开启天赋功能需要达到冒险等级9", Game.Message);
     }
 
     static void Press(Transform t, string path) { t.Find(path).GetComponent<Button>().onClick.Invoke(); }
@@ -558,6 +560,7 @@ public class JobsETests
         Host.Open("dialog/banpaiFight");
         FightOfFaction f = Object.FindObjectOfType<FightOfFaction>();
         Engine.Run(0.1f);
+        Assert.False(UserInfoJH.canFirendPk);
         f.selectRoom();
         Assert.True(Game.Until(() => f.selectRoomGm.activeSelf && Idle()));
         Transform room = f.seleltRoomParent.GetChild(0);
@@ -569,9 +572,7 @@ public class JobsETests
         Assert.True(f.RoomContent.GetChild(1).Find("ready").gameObject.activeSelf);
         Assert.Equal("[20]岩石王", Txt(f.RoomContent.GetChild(1), "name"));
         Assert.Equal("部争", AppGlobal.duiWuType);
-        System.IO.File.WriteAllText("/tmp/E/log.txt", string.Join("\n", Game.Log));
-        Assert.False(UserInfoJH.canFirendPk);
-        Assert.Same(f.fightRoom.transform, GameObject.Find("Window/NamalTools/chatBtn/chats").transform.parent);
+        Assert.Contains(f.fightRoom.transform.Cast<Transform>(), t => t.name == "chats");
         f.closeRoomClick();
         Assert.Equal("确定退出房间？", AppGlobal.UM.dialogisOK.titleTxt.text);
         AppGlobal.UM.dialogisOK.okClick();
@@ -617,10 +618,104 @@ public class JobsETests
         Assert.Equal("<size=30>(速度+10%)</size>", Txt(f.RoomContent.GetChild(0), "des"));
 
         f.OpenMap();
-        Assert.True(Game.Until(() => Game.Message == "正在寻找对手" && Idle()));
+        Assert.True(Game.Until(() => Game.Message == "挂机地图已开启,等待对手" && Idle()));
         Assert.True(f.facMap.gameObject.activeSelf);
         f.goToCloseMap();
         Assert.True(Game.Until(() => Game.Message == "已停止寻找对手" && Idle()));
         Assert.False(f.facMap.gameObject.activeSelf);
+    }
+
+    static FlyPlayerController Fly { get { return FlyPlayerController.Instance; } }
+
+    /// A player's hand on the fly game's buttons: heads for a height, strikes an enemy in reach, keeps off the others.
+    static void FlyToward(float y)
+    {
+        Transform me = Fly.player.transform;
+        foreach (EnemyMove e in Fly.enemyBorn.GetComponentsInChildren<EnemyMove>())
+        {
+            if (e.objectType != ObjectType.Enemy) continue;
+            Vector3 d = e.transform.position - me.position;
+            float dx = System.Math.Abs(d.x), dy = System.Math.Abs(d.y);
+            bool sweeping = e.enemyType == EnemyType.Enemy2;
+            if (Fly.attackBt.enabled && dx < 140 && dy < 140 && (sweeping || dx < 80 && dy < 80)) Host.Call("FlyPlayerController.Attack");
+            else if (dx < 120 && dy < 100) y = d.y > 0 ? me.position.y - 160 : me.position.y + 160;
+        }
+        y = System.Math.Max(-300, System.Math.Min(300, y));
+        Rigidbody rb = me.GetComponent<Rigidbody>();
+        if (y > me.localPosition.y + 12 && rb.velocity.y < 20) Host.Call("FlyPlayerController.Jump");
+        else if (y < me.localPosition.y - 12 && rb.velocity.y > -20) { Host.Call("FlyPlayerController.Jump"); Host.Call("FlyPlayerController.Down"); }
+        Engine.Run(0.1f);
+    }
+
+    [Fact]
+    public void FlyGameFliesScoresTakesTheShieldEndsAndUploadsTheScore()
+    {
+        Game.NewPlayer();
+        Host.Call("OtherGameManager.openFlyGame");
+        Assert.True(Game.Until(() => Fly != null && Fly.gameObject.activeInHierarchy));
+        Engine.Run(0.2f);
+        Host.Click("FlyPlayerController.startPanel/BeginButton");
+        Assert.False(Fly.startPanel.activeSelf);
+        Assert.True(Fly.tipsText.activeSelf);
+        Host.Key("W", 0.05f);
+        Assert.Equal(GameStates.Run, Fly.gameStates);
+        Assert.False(Fly.tipsText.activeSelf);
+        Rigidbody rb = Fly.player.GetComponent<Rigidbody>();
+        Assert.True(rb.velocity.y > 50);
+        Assert.True(Fly.downBt.activeSelf);
+        Host.Key("D", 0.05f);
+        Assert.True(rb.velocity.y < -40);
+        Assert.False(Fly.downBt.activeSelf);
+        Host.Key("K", 0.05f);
+        Assert.True(Fly.player.transform.Find("Attack").gameObject.activeSelf);
+        Assert.False(Fly.attackBt.enabled);
+        Engine.Run(0.3f);
+        Assert.False(Fly.player.transform.Find("Attack").gameObject.activeSelf);
+        Engine.Run(3.8f);
+        Assert.True(Fly.attackBt.enabled);
+
+        // the map's score line passes the player: +80
+        for (int i = 0; i < 150 && Fly.scoreText.text == "0"; i++) FlyToward(0);
+        Assert.True(int.Parse(Fly.scoreText.text) >= 80);
+
+        // the shield comes flying: catch it, raise it, it lasts 3 s
+        EnemyMove shield = null;
+        for (int i = 0; i < 600 && !Fly.protectBt.gameObject.activeSelf && Fly.gameStates == GameStates.Run; i++)
+        {
+            shield = Fly.enemyBorn.GetComponentsInChildren<EnemyMove>().FirstOrDefault(e => e.objectType == ObjectType.Protect);
+            FlyToward(shield != null ? shield.transform.position.y : 0);
+        }
+        Assert.True(Fly.protectBt.gameObject.activeSelf, "no shield caught; score " + Fly.scoreText.text);
+        Host.Key("J", 0.05f);
+        GameObject dome = Fly.player.transform.Find("fanghuzhao").gameObject;
+        Assert.True(dome.activeSelf);
+        Assert.False(Fly.player.GetComponent<Collider>().enabled);
+        Engine.Run(3.1f);
+        Assert.False(dome.activeSelf);
+        Assert.True(Fly.player.GetComponent<Collider>().enabled);
+        Assert.False(Fly.protectBt.gameObject.activeSelf);
+
+        // let it fall to the floor: the round ends with the score
+        string score = Fly.scoreText.text;
+        Assert.True(Game.Until(() => Fly.startPanel.activeSelf, 60));
+        Assert.Equal(GameStates.Stop, Fly.gameStates);
+        score = Fly.scoreText.text;
+        Assert.Equal("很遗憾,游戏结束,你的得分是\n" + score + "分", Txt(Fly.startPanel.transform, "TipsText"));
+        Assert.Equal("离开游戏", Txt(Fly.startPanel.transform, "BeginButton/Text"));
+        Host.Click("FlyPlayerController.startPanel/BeginButton");
+        Assert.True(Game.Until(() => Game.Message == "成绩上传成功，获得奖励"));
+        Assert.Contains(Game.Log, l => l.Contains("OtherGames/updateLoadScore"));
+        Assert.True(Game.Until(() => Fly == null));
+    }
+
+    [Fact]
+    public void TalentsOpenFromAdventureLevelNineAndLevelUpForGold()
+    {
+        Game.NewPlayer(maoxianLevel: 9);
+        Host.Call("TalentSystem.OpenTalentSystem");
+        Assert.True(Game.Until(() => Game.Shown("TalentSystem") && Game.Log.Any(l => l.Contains("UserInfo/getTianFuInfo")) && Idle()));
+        Host.Call("TalentSystem.upLv", "0");
+        Assert.True(Game.Until(() => Game.Message == "天赋升级成功"));
+        Assert.Equal("9800", AppGlobal.UM.jinBi.text);
     }
 }

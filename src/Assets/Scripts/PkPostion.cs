@@ -356,7 +356,7 @@ public class PkPostion : MonoBehaviour
                     string fuhao = "+" + jiacheng;
                     if (jiacheng < 0)
                     {
-                        fuhao = "+" + Mathf.Abs(jiacheng);
+                        fuhao = "-" + Mathf.Abs(jiacheng);
                     }
                     pzDes.text = "<size=20>(" + UserInfoJH.allSkillCanshu[pinYing] + fuhao + "%)</size>";
 

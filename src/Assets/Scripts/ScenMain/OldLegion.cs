@@ -860,7 +860,7 @@ public class OldLegion : MonoBehaviour
                     string fuDongStr = "+" + fuDong;
                     if (fuDong < 0)
                     {
-                        fuDongStr = "+" + Mathf.Abs(fuDong);
+                        fuDongStr = "-" + Mathf.Abs(fuDong);
                     }
                     RoomContent.GetChild(i).Find("title").GetComponent<Text>().text = "<size=40>"+(i + 1)+"</size>\n<color=#7EFDE2FF><size=25>("  + UserInfoJH.allSkillCanshu[skName] + fuDongStr + "%)</size></color>";
                     RoomContent.GetChild(i).Find("des").GetComponent<Text>().text = "<size=25>("  + UserInfoJH.allSkillCanshu[skName] + fuDongStr + "%)</size>";

@@ -909,7 +909,7 @@ public class TongLing : MonoBehaviour
                     string memoS = "+" + memo;
                     if (memo < 0)
                     {
-                        memoS = "+" + Mathf.Abs(memo);
+                        memoS = "-" + Mathf.Abs(memo);
                     }
                     selectRoomParent.GetChild(j).Find("title").GetComponent<Text>().text
                             = "<size=40>" + (j + 1) + "</size>\n<color=#7EFDE2FF><size=20>(" + UserInfoJH.allSkillCanshu[cz_type] + memoS + "%)</size></color>";
