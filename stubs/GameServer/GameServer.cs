@@ -39,6 +39,7 @@ public class GameServer
     readonly object gate = new object();
     readonly List<Account> accounts = new List<Account>();
     readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();   // PHPSESSID -> account
+    readonly Dictionary<string, string> nextAnswers = new Dictionary<string, string>();   // PHPSESSID + action -> the answer file of its next ask
     HttpListener listener;
     int nextId = 10001;
 
@@ -115,7 +116,7 @@ public class GameServer
             case "UserInfo/setNickName": return SetNickName(form, cookie);
             case "ViVo/login": return SdkLogin(form, response);
         }
-        if (action.StartsWith("AlipayJh/") && action != "AlipayJh/createOrder" && !Paid)   // an order is created; paying it answers unpaid
+        if (action.StartsWith("AlipayJh/") && !Paid)
         {
             return State("0", "未支付");
         }
@@ -123,8 +124,13 @@ public class GameServer
         if (File.Exists(file))
         {
             // an answer that names the asking player's own id writes it as {USER_ID}
-            Account me = Session(cookie, out _);
-            return File.ReadAllText(file).Replace("{USER_ID}", me == null ? "0" : me.id.ToString());
+            Account me = Session(cookie, out string sessionId);
+            // an answer that starts what a later poll reports names that poll's next answer: "nextAnswer":{"Controller/action":"Controller/file"}
+            if (nextAnswers.Remove(sessionId + " " + action, out string next)) file = Path.Combine(AppContext.BaseDirectory, "answers", next + ".json");
+            string text = File.ReadAllText(file).Replace("{USER_ID}", me == null ? "0" : me.id.ToString());
+            if (text.Contains("\"nextAnswer\"") && JsonNode.Parse(text)["nextAnswer"] is JsonObject n)
+                foreach (var kv in n) nextAnswers[sessionId + " " + kv.Key] = kv.Value.ToString();
+            return text;
         }
         return State("0", "未实现: " + action);
     }
@@ -255,6 +261,11 @@ public class GameServer
             swlList.Add(new JsonObject { ["lv"] = lv.ToString(), ["needExp"] = (lv * 100).ToString() });
         }
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        var starInfo = new JsonArray();   // the adventure levels passed, with sample stars (2, 1, 2, 1, ...)
+        for (int lv = 1; lv < int.Parse(a.maoxianlevel); lv++)
+        {
+            starInfo.Add(new JsonObject { ["level"] = lv.ToString(), ["star"] = (1 + lv % 2).ToString() });
+        }
 
         return new JsonObject
         {
@@ -289,7 +300,7 @@ public class GameServer
             ["nickName"] = a.nickName,   // null until setNickName: the client then opens the character creation
             ["jinState"] = "0|",
             ["data"] = new JsonArray(),
-            ["starInfo"] = new JsonArray(),
+            ["starInfo"] = starInfo,
             ["swlList"] = swlList,
         }.ToJsonString(JsonOpts);
     }

@@ -89,6 +89,7 @@ public static class Scenes
             ("Window/dialog/chuShouMon", typeof(ShopChuShouMon), false),
             ("Window/Adventure", typeof(LevelControl), false), ("Window/Adventure", typeof(MaoXianControl), false),
             ("Window/dialog/shouChong", typeof(ShouChongGm), false),
+            ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk1", typeof(PKCanMoInfoDown), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk1/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk2", typeof(PKCanMoInfoDown), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk2/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk3", typeof(PKCanMoInfoDown), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk3/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk4", typeof(PKCanMoInfoDown), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk4/icon", typeof(UnityEngine.UI.Image), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk5", typeof(PKCanMoInfoDown), true), ("Window/dialog/shouChong/yanLongShow/monsterInofo/sks/sk5/icon", typeof(UnityEngine.UI.Image), true),
             ("Window/ScenceWinowMain/fuLi", typeof(ShowFuli), true),
             ("Window/dialog/handbook", typeof(HandBook), false),
             ("Window/dialog/userInfo", typeof(UserScript), false),

@@ -120,8 +120,15 @@ namespace UnityEngine
         public Component GetComponent(Type t)
         {
             Component c = FindComponent(t);
-            if (c == null && lenient && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface) c = Engine.CreateComponent(this, t, true);
+            if (c == null && lenient && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !AboveHolds(t)) c = Engine.CreateComponent(this, t, true);
             return c;
+        }
+        // a placeholder inside a game script's object never holds a second one of that script: the caller looks up the parents (FindInParents)
+        bool AboveHolds(Type t)
+        {
+            if (!typeof(MonoBehaviour).IsAssignableFrom(t) || t.Assembly == typeof(GameObject).Assembly) return false;
+            for (Transform p = transform.parent; p != null; p = p.parent) if (p.gameObject.FindComponent(t) != null) return true;
+            return false;
         }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)

@@ -322,15 +322,25 @@ public class JobsB1Tests
         Host.Call("Adventure.openLevel", "2");
         Assert.True(Game.Until(() => ad.levelList[1].activeSelf && !ad.maps.activeSelf));
         Assert.Equal("0", Txt(ad.levelList[1].transform.Find("AllStart")));
+        Host.Call("Adventure.openLevel", "1");
+        Assert.True(Game.Until(() => ad.levelList[0].activeSelf));
+        Assert.Equal("15", Txt(ad.levelList[0].transform.Find("AllStart")));   // the login's stars of levels 1-10
 
         ad.RewardBt.onClick.Invoke();
         Transform rows = ad.rewardPanel.transform.Find("GetRewardItem/content");
         Assert.True(Game.Until(() => rows.childCount == 3 && Idle()));
         Assert.True(ad.rewardPanel.activeSelf);
+        Assert.Equal("15", Txt(ad.rewardPanel.transform.Find("Bg/StarSum")));
         Assert.Equal("总星级达到10可领取", Txt(rows.GetChild(0).Find("TipsBlack/tips")));
         Assert.Equal("X5", Txt(rows.GetChild(0).Find("RewardImagePanel").GetChild(1).Find("Text")));
         Assert.Equal("已领取", rows.GetChild(2).Find("GetBt").GetComponentInChildren<Text>().text);
-        rows.GetChild(0).Find("GetBt").GetComponent<Button>().onClick.Invoke();
-        Assert.Equal("对不起，你的星级数不足10", Game.Message);
+        rows.GetChild(1).Find("GetBt").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("对不起，你的星级数不足20", Game.Message);
+        Transform row = rows.GetChild(0);
+        row.Find("GetBt").GetComponent<Button>().onClick.Invoke();
+        Assert.True(Game.Until(() => row == null && Idle()));
+        Assert.Equal("已领取", rows.GetChild(0).Find("GetBt").GetComponentInChildren<Text>().text);
+        Assert.True(AppGlobal.UM.wuPinJLDig.gameObject.activeSelf);
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("701"));
     }
 }

@@ -256,6 +256,14 @@ public class JobsC2Tests
         Assert.True(Game.Until(() => Game.Message == "开始寻找魔兽"));
         Assert.True(legion.monMap.gameObject.activeSelf);
         Assert.Equal("[40]上古魔龙", legion.monMap.mapContent.GetChild(0).GetComponentInChildren<Text>().text);
+        Assert.True(Game.Until(() => Game.Message == "队长找到了上古魔龙,开始战斗!", 6));   // the room's poll: the captain attacks
+        PKControl pc = AppGlobal.UM.PC;
+        Assert.True(Game.Until(() => pc.JL.expTxt.text == "积分+50", 5));
+        Assert.Equal("金币+800", pc.JL.jinbiTxt.text);
+        Assert.Equal("10800", AppGlobal.UM.jinBi.text);
+        Assert.True(Game.Until(() => pc.PkResultDialog.activeSelf, 30), "the battle did not end");
+        Host.Call("PKControl.ClosePk", "true");
+        Assert.True(AppGlobal.UM.baoXiang.gameObject.activeSelf);   // the chest of a won fight
         Assert.True(Game.Until(() => !legion.monMap.gameObject.activeSelf, 6));   // the room's poll: the team is out of the map
         Assert.Equal("锋矢阵\n(点击切换阵法)", legion.zfText.text);
         Assert.Equal("<size=25>(速度-5%)</size>", Slot(legion.RoomContent, 3, "des"));
@@ -324,6 +332,18 @@ public class JobsC2Tests
         Host.Call("TongLing.gotlPk");
         Assert.True(Game.Until(() => Game.Message == "等待房主开始战斗"));
         Assert.Equal("等待房主开始战斗", temple.bgClose.GetComponentInChildren<Text>().text);
+        PKControl pc = AppGlobal.UM.PC;
+        Assert.True(Game.Until(() => pc.JL.expTxt.text == "名望+30", 8));   // the room's poll: the owner fights the last stage
+        Assert.Equal("金币+600", pc.JL.jinbiTxt.text);
+        Assert.Equal("10600", AppGlobal.UM.jinBi.text);
+        Assert.Equal("130", AppGlobal.UM.mingWang);
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("591"));
+        Assert.True(Game.Until(() => pc.PkResultDialog.activeSelf, 30), "the battle did not end");
+        Host.Call("PKControl.ClosePk", "true");
+        Assert.Equal("剩余奖励次数:1", temple.leftCountTxt.text);
+        Assert.Equal("您已经通关，领取终极宝箱后会自动退出副本！", temple.roomTitle.text);
+        Assert.True(AppGlobal.UM.baoXiang.gameObject.activeSelf);   // the stage chest
+        Assert.False(temple.baoxiang.transform.Find("border").gameObject.activeSelf);
         Host.Call("TongLing.openBaoXiang");
         Assert.True(Game.Until(() => UserInfoJH.userWupinList.ContainsKey("590")));
         Assert.Equal("你已领取终极宝箱,点击任意地方,离开房间!", temple.bgClose.GetComponentInChildren<Text>().text);

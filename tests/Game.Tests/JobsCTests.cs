@@ -303,6 +303,21 @@ public class JobsCTests
         Assert.Equal("请先充值任意金额后再回来领取大礼包吧！", Game.Message);
         Assert.False(Game.Shown("ShouChongGm"));
         Assert.True(Game.Until(() => Host.Target("ShouChongGm.chongzhiGm").activeSelf));
+
+        Game.NewPlayer(vipLevel: 1);
+        Host.Open("ShouChongGm");
+        Host.Call("ShouChongGm.showYanLong");
+        Assert.True(Game.Shown("ShouChongGm/yanLongShow"));
+        Assert.Equal("炎龙\n力量：67(3-5)\n敏捷：53(0.5-1)\n魔力：41(4-5)", Host.Target("ShouChongGm/yanLongShow/monsterInofo/att/Text").GetComponent<Text>().text);
+        Transform sks = Host.Target("ShouChongGm/yanLongShow/monsterInofo/sks").transform;
+        Assert.Equal(new[] { "34", "18", "182", "49", "65" }, Enumerable.Range(0, 5).Select(i => sks.GetChild(i).GetComponent<PKCanMoInfoDown>().skid));
+        GameObject offer = Host.Target("ShouChongGm.shouchonBtGm");
+        Host.Call("ShouChongGm.drawLibao");
+        Assert.True(Game.Until(() => Game.Message == "领取首充大礼包成功"));
+        Assert.Equal("炎龙", UserInfoJH.userMonsters["40"].name);
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("901"));
+        Assert.False(Game.Shown("ShouChongGm"));
+        Assert.True(Game.Until(() => offer == null));   // the first-recharge button is gone
     }
 
     [Fact]

@@ -62,6 +62,15 @@ public class JobsD2Tests
         Settle();
         Assert.Equal("领取成功,金币+1500", Game.Message);
         Assert.Equal("11500", AppGlobal.UM.jinBi.text);
+
+        Game.NewPlayer(level: 26, vipLevel: 1);   // VIP1: the quick challenge, no battle
+        Host.Call("RiChang.openQianCeng", "QianChengTa");
+        Settle();
+        Host.Call("QianChengTa.pkGo", "true");
+        Settle();
+        Assert.Equal("挑战成功！奖金+300;金币袋×1", Text("DialogisOK.titleTxt"));
+        Assert.False(AppGlobal.UM.PC.isPking);
+        Assert.Contains(UserInfoJH.userWupinList.Values, w => w.name == "金币袋");
     }
 
     [Fact]

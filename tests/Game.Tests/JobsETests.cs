@@ -377,11 +377,8 @@ public class JobsETests
         c.chongzhi("1");
         Assert.StartsWith("首次充值除了附赠的钻石", AppGlobal.UM.dialogisOK.titleTxt.text);
         AppGlobal.UM.dialogisOK.okClick();
-        Assert.True(Game.Until(() => Game.Message == "请在稍后弹出的网页进行支付"));
-        Assert.Contains(Game.Log, l => l.StartsWith("OpenURL " + AppGlobal.SERVER_IP + "jhd/index.php/AlipayJh/webAliPay?WIDout_trade_no=JH20240501000001"));
-        c.chongzhi("1");
-        AppGlobal.UM.dialogisOK.okClick();
-        Assert.Equal("正在处理，稍等3秒", Game.Message);
+        Assert.True(Game.Until(() => Game.Message == "未支付"));
+        Assert.DoesNotContain(Game.Log, l => l.Contains("AlipayJh/webAliPay"));
         Assert.Equal("VIP0", AppGlobal.UM.vipText.text);
 
         Host.Open("VipDescription");

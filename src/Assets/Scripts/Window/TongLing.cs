@@ -593,7 +593,7 @@ public class TongLing : MonoBehaviour
         PC.startPK(jd["result"], names, delegate
          {
 
-             int pkCount = JHJsonUtils.optionInt(jd, "pkCount");
+             int pkCount = JHJsonUtils.optionInt(jd, "jlCount");
              if (pkCount <= 0)
              {
                  pkCount = 0;
