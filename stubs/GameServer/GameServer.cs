@@ -47,6 +47,8 @@ public class GameServer
     public string RegLoginKey { get; private set; }
     /// <summary>Payment actions (AlipayJh/*) answer unpaid unless a test sets this.</summary>
     public bool Paid;
+    /// <summary>The food-chain and adventure level a new account starts at (the Player's setting JH_ACCOUNT_LEVEL).</summary>
+    public string NewLevel = "1", NewMaoxianLevel = "1";
 
     public static GameServer Start(string regLoginKey = null)
     {
@@ -176,7 +178,7 @@ public class GameServer
         {
             return State("0", "该账号已被注册");
         }
-        accounts.Add(new Account { id = nextId++, uname = uname, pwd = pwd });
+        accounts.Add(new Account { id = nextId++, uname = uname, pwd = pwd, level = NewLevel, maoxianlevel = NewMaoxianLevel });
         return State("1", "注册成功");
     }
 
@@ -211,7 +213,7 @@ public class GameServer
         Account a = Find(uname);
         if (a == null)
         {
-            accounts.Add(a = new Account { id = nextId++, uname = uname });
+            accounts.Add(a = new Account { id = nextId++, uname = uname, level = NewLevel, maoxianlevel = NewMaoxianLevel });
         }
         return Login2(a, response);
     }

@@ -137,6 +137,7 @@ public static class Scenes
             ("Window/dialog/Monsters/baozi", typeof(BaoZi), false),
             ("Window/dialog/shiWuLian", typeof(ShiWuLian), false),
             ("Window/dialog/TalentSystem", typeof(TalentSystem), false),
+            ("Window/dialog/TalentSystem/itemParent/AttackTal", typeof(ItemModel), true), ("Window/dialog/TalentSystem/itemParent/DefenseTal", typeof(ItemModel), true), ("Window/dialog/TalentSystem/itemParent/LifeTal", typeof(ItemModel), true),
             ("Window/NamalTools/chatBtn/chats", typeof(UnityEngine.UI.Image), true),
             ("Window/dialog/Monsters/baozi/p1/baoziImgArr0", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p2/baoziImgArr1", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p3/baoziImgArr2", typeof(UnityEngine.UI.Image), true),
             ("Window/dialog/Monsters/baozi/p4/baoziImgArr3", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p5/baoziImgArr4", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p6/baoziImgArr5", typeof(UnityEngine.UI.Image), true),
@@ -192,6 +193,15 @@ public static class Scenes
         ["MapControl.lands4"] = "heiSe", ["MapControl.lands5"] = "hanYu", ["MapControl.lands6"] = "chengHai",
     };
 
+    // plain values that the scene sets on serialized fields of its scripts ("object/path.field" -> value)
+    static readonly Dictionary<string, string> values = new Dictionary<string, string>
+    {
+        // jobs-E
+        ["Window/dialog/TalentSystem/itemParent/AttackTal.itemFd"] = "sAttack", ["Window/dialog/TalentSystem/itemParent/AttackTal.itemName"] = "攻击",
+        ["Window/dialog/TalentSystem/itemParent/DefenseTal.itemFd"] = "sHujia", ["Window/dialog/TalentSystem/itemParent/DefenseTal.itemName"] = "护甲",
+        ["Window/dialog/TalentSystem/itemParent/LifeTal.itemFd"] = "shengming", ["Window/dialog/TalentSystem/itemParent/LifeTal.itemName"] = "生命",
+    };
+
     public static void Build(string name)
     {
         foreach (var a in arrays) Engine.ArrayLengths[a.Key] = a.Value;
@@ -203,7 +213,9 @@ public static class Scenes
             foreach (var e in entries)
             {
                 GameObject go = Make(e.path);
-                go.AddComponent(e.script);
+                Component c = go.AddComponent(e.script);
+                foreach (var v in values)
+                    if (v.Key.StartsWith(e.path + ".") && e.script.GetField(v.Key.Substring(e.path.Length + 1)) is System.Reflection.FieldInfo f) f.SetValue(c, Convert.ChangeType(v.Value, f.FieldType));
                 made.Add((go, e.active));
             }
             foreach (var m in made) m.Item1.SetActive(m.Item2);

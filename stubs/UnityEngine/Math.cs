@@ -219,7 +219,10 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random rng = new System.Random();
+        static System.Random rng = new System.Random();
+
+        /// Starts the sequence again from a seed (the tests use it so that a round plays the same every time).
+        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         /// A float in [min, max] (both ends included).
         public static float Range(float min, float max)

@@ -18,6 +18,7 @@ public static class Game
         Log.Clear();
         Host.Print = Log.Add;
         Host.Start();
+        UnityEngine.Random.InitState(7);
         Assert.True(Engine.RunUntil(() => LoginInit.serversJd != null && GameObject.Find("Window") != null && AppGlobal.UM != null, 20), "main scene not loaded");
         Engine.Run(0.2f);
     }

@@ -295,6 +295,10 @@ public class JobsASnakeTests
         Assert.Same(Object.FindObjectOfType<OtherGameManager>(), eat.otherGameManager);
         Assert.Equal("Window", eat.transform.parent.name);
         Assert.True(AppGlobal.UM.loding.gameObject.activeSelf);
+        Host.Call("TestOpenSmallGame.ShowFlyGame");
+        Host.Call("TestOpenSmallGame.ShowTankeGame");
+        Assert.Same(eat.otherGameManager, Object.FindObjectOfType<FlyPlayerController>().otherGameManager);   // the score uploader of the game's end
+        Assert.Same(eat.otherGameManager, Object.FindObjectOfType<TankGameCtrl>().otherGameManager);
     }
 }
 

@@ -188,9 +188,9 @@ public class JobsB2Tests
     }
 
     /// A player at food chain 10 founds a tribe on the tribe screen and is then its chief: the tribe's own page shows.
-    static InBuLuo FoundATribe(string nick = null)
+    static InBuLuo FoundATribe()
     {
-        Game.NewPlayer(nick, level: 10, maoxianLevel: 2);
+        Game.NewPlayer(level: 10, maoxianLevel: 2);
         Host.Open("dialog/buluo");
         Settle();
         Host.Set("NotBuluo.blNameTxt", "星辰部落");
@@ -333,7 +333,7 @@ public class JobsB2Tests
     [Fact]
     public void TribeOpensItsWarItsBossAndItsWarehouse()
     {
-        InBuLuo bl = FoundATribe("部落队长");   // the name the war room's answers give its captain
+        InBuLuo bl = FoundATribe();
         Host.Call("InBuLuo.click", "7");
         Assert.NotNull(bl.GetComponentInChildren<TribalPeriphery>());
         Host.Call("InBuLuo.showWZCK", "InBuLuo");
@@ -354,21 +354,8 @@ public class JobsB2Tests
         Assert.True(rooms.GetChild(1).Find("Image").gameObject.activeSelf);
         rooms.GetChild(1).GetComponent<Button>().onClick.Invoke();
         Assert.Equal("该队伍正在战斗中,无法挑战!", Game.Message);
-        Host.Call("FightOfFaction.createRoom");   // the player's own room: its captain challenges
-        Assert.True(Game.Until(() => war.roomTxt.text == "队长:部落队长" && !AppGlobal.UM.loding.gameObject.activeSelf));
-        Host.Call("FightOfFaction.OpenMap");
-        Assert.True(Said("挂机地图已开启,等待对手"));
         rooms.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Assert.True(Said("挑战成功,战斗开始"));
-        Assert.False(war.facMap.gameObject.activeSelf);
-        Assert.Equal("挑战成功,战斗开始", war.daoshijiText.text);
-        Host.Call("FightOfFaction.closeRoomClick");
-        Host.Call("DialogisOK.okClick");
-        Assert.True(Said("已退出房间"));
-        Host.Call("FightOfFaction.OpenMap");
-        Assert.True(Said("挂机地图已开启,等待对手"));
-        rooms.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Assert.Equal("你不是队长,无法进行该操作!", Game.Message);   // out of a room
+        Assert.Equal("你不是队长,无法进行该操作!", Game.Message);
     }
 
     [Fact]

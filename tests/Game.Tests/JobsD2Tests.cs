@@ -236,6 +236,18 @@ public class JobsD2Tests
     public void FusionOpensFromTheRingAndChecksTheChosenMonsters()
     {
         Game.NewPlayer();
+        // two monsters that are not in the line-up: one bought on the market, one won at auction
+        Host.Open("ShopManager");
+        Host.Call("ShopManager.monsterItemClick");
+        ShopManager shop = Object.FindObjectOfType<ShopManager>();
+        Assert.True(Game.Until(() => shop.itemContent.childCount == 2 && shop.canPaiMaiLqGm.activeSelf));
+        shop.itemContent.GetChild(0).GetComponent<ShopItemData>().bt.onClick.Invoke();
+        Settle();
+        Host.Call("ShopManager.goumaiMon");
+        Host.Call("DialogisOK.okClick");
+        Assert.True(Game.Until(() => Game.Message == "购买成功"));
+        Host.Call("ShopManager.lingQuPaiMaiMonsters");
+        Assert.True(Game.Until(() => Game.Message == "领取成功,获得1只生物"));
         TakeItemsFromTheWarehouse();
         Host.Call("StoreHouse.exitCK");
         Host.Open("Backpacks");
@@ -249,6 +261,22 @@ public class JobsD2Tests
         Assert.Equal("参战的生物不能进行融合", Game.Message);
         Host.Call("FanZhi.fsubmit");
         Assert.Equal("融合需要2只生物噢", Game.Message);
+        Transform rows = Host.Target("FanZhi.monParent").transform;
+        rows.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        rows.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("这只生物已经选择,请选择其他生物", Game.Message);
+        rows.GetChild(2).GetComponent<Button>().onClick.Invoke();
+        FanZhi fz = (FanZhi)Host.Instance("FanZhi");
+        Assert.Equal("深海娜迦", fz.names[0].text);
+        Assert.Equal("岩石巨人", fz.names[1].text);
+        Host.Call("FanZhi.fsubmit");
+        Assert.StartsWith("融合是娱乐之用", Text("DialogisOK.titleTxt"));
+        Host.Call("DialogisOK.okClick");
+        Assert.True(Game.Until(() => fz.resultTitle.text.Contains("岩甲娜迦"), 8));   // the merge animation has played
+        Assert.Equal("岩甲娜迦", UserInfoJH.userMonsters["900"].name);
+        Assert.False(UserInfoJH.userMonsters.ContainsKey("902"));
+        Assert.False(JHDataTools.checkWuPin("15"));
+        Assert.Equal(2, rows.childCount);
     }
 
     [Fact]

@@ -617,6 +617,23 @@ public class JobsETests
         f.OpenMap();
         Assert.True(Game.Until(() => Game.Message == "挂机地图已开启,等待对手" && Idle()));
         Assert.True(f.facMap.gameObject.activeSelf);
+        // challenge a room on the map: the next poll brings the battle report (state 3), the battle plays, then the reward and the chest
+        f.facMap.mapContent.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Assert.True(Game.Until(() => Game.Message == "挑战成功,战斗开始" && Idle()));
+        Assert.False(f.facMap.gameObject.activeSelf);
+        Assert.True(Game.Until(() => f.daoshiji.activeSelf && f.daoshijiText.text == "即将开始战斗!"));
+        PKControl pc = AppGlobal.UM.PC;
+        Assert.True(Game.Until(() => pc.isPking));
+        Assert.StartsWith("雷霆部落\n", pc.nameTxts[0].text);
+        Assert.StartsWith("暗影部落\n", pc.nameTxts[1].text);
+        Assert.Equal("贡献+30", pc.JL.expTxt.text);
+        Assert.Equal("资源+500", pc.JL.jinbiTxt.text);
+        Assert.True(Game.Until(() => pc.PkResultDialog.activeSelf, 30));
+        Host.Call("PKControl.ClosePk", "true");
+        Assert.Equal("部落资源:3500", f.blzyText.text);
+        Assert.Equal("部落积分:180", f.bljf.text);
+        Assert.True(AppGlobal.UM.baoXiang.gameObject.activeSelf);
+        Assert.True(Game.Until(() => f.facMap.gameObject.activeSelf && f.blzyText.text == "部落资源:3000"));   // polling again
         f.goToCloseMap();
         Assert.True(Game.Until(() => Game.Message == "已停止寻找对手" && Idle()));
         Assert.False(f.facMap.gameObject.activeSelf);
@@ -711,8 +728,12 @@ public class JobsETests
         Game.NewPlayer(maoxianLevel: 9);
         Host.Call("TalentSystem.OpenTalentSystem");
         Assert.True(Game.Until(() => Game.Shown("TalentSystem") && Game.Log.Any(l => l.Contains("UserInfo/getTianFuInfo")) && Idle()));
+        ItemModel[] rows = ((TalentSystem)Host.Instance("TalentSystem")).itemParent.GetComponentsInChildren<ItemModel>();
+        Assert.Equal("Lv3 攻击+15 所需金币:68|Lv1 护甲+3 所需金币:32|Lv0 生命+0 所需金币:20",
+            string.Join("|", rows.Select(r => r.lvTxt.text + " " + r.desTxt.text + " " + r.expText.text)));
         Host.Call("TalentSystem.upLv", "0");
         Assert.True(Game.Until(() => Game.Message == "天赋升级成功"));
         Assert.Equal("9800", AppGlobal.UM.jinBi.text);
+        Assert.Equal("Lv4 攻击+20 所需金币:92", rows[0].lvTxt.text + " " + rows[0].desTxt.text + " " + rows[0].expText.text);
     }
 }

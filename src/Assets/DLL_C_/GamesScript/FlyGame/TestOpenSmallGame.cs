@@ -21,6 +21,7 @@ public class TestOpenSmallGame : MonoBehaviour {
         GameObject miniG = GameObject.Instantiate(g);
         miniG.transform.SetParent(window,false);
         miniG.transform.localPosition = Vector3.zero;
+        miniG.GetComponent<FlyPlayerController>().otherGameManager = FindObjectOfType<OtherGameManager>();
         AppGlobal.UM.loding.showLoding();
     }
 
@@ -31,6 +32,7 @@ public class TestOpenSmallGame : MonoBehaviour {
         GameObject miniG = GameObject.Instantiate(g);
         miniG.transform.SetParent(window, false);
         miniG.transform.localPosition = Vector3.zero;
+        miniG.GetComponent<TankGameCtrl>().otherGameManager = FindObjectOfType<OtherGameManager>();
         AppGlobal.UM.loding.showLoding();
     }
 
