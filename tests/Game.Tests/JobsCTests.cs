@@ -86,8 +86,11 @@ public class JobsCTests
         Assert.Equal("没有发布生物,无法领取生物!", Game.Message);
         Host.Call("JiaoPei.hangUpJpCW", "1");
         Assert.True(Game.Until(() => Game.Message == "发布训练生物成功"));
-        Host.Call("JiaoPei.lQSW");
+        Host.Call("JiaoPei.lQSW");   // the publish answer names the "not ready yet" answer, which names the paid one
+        Assert.True(Game.Until(() => Game.Shown("DialogisOK") && Txt("DialogisOK.titleTxt") == "还差1时30分才能领取新生物,是否花费50钻石立即领取生物!"));
+        Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "恭喜你领取了新生物"));
+        Assert.Equal("50", AppGlobal.UM.zuanShi.text);
         Assert.Equal("小兽族", UserInfoJH.userMonsters["2"].name);
         Transform sure = Object.FindObjectOfType<JiaoPei>().transform.Find("SureRefresh/bg");
         Assert.Contains(">1.5<", sure.Find("strengthInfo/strengthChange").GetComponent<Text>().text);

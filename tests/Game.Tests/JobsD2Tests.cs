@@ -147,6 +147,29 @@ public class JobsD2Tests
         Assert.False(UserInfoJH.userWupinList.ContainsKey("501"));
         Assert.Equal("上古魔环", Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
         Assert.Equal("生物忘情石", Text("StoreHouse.backPackParent/wupinItemGm(Clone)/wpName"));
+
+        // the monster tab's list names the monster answers of the next withdraw and deposit
+        Host.Call("StoreHouse.clickMon");
+        Settle();
+        Host.Click("StoreHouse.cangKuParent/model(Clone)/modelButtn");
+        Engine.Run(0.3f);
+        Assert.Equal("取出", Text("StoreDialog.bt1Txt"));
+        Host.Call("StoreDialog.okClick");
+        Settle();
+        Assert.Equal("取出成功", Game.Message);
+        Assert.Equal("娜迦守卫", UserInfoJH.userMonsters["9001"].name);
+        Assert.Equal("精灵射手", Text("StoreHouse.cangKuParent/model(Clone)/moName"));
+        Assert.Equal("娜迦守卫", Text("StoreHouse.backPackParent/model(Clone)/moName"));
+
+        Host.Click("StoreHouse.backPackParent/model(Clone)/modelButtn");
+        Engine.Run(0.3f);
+        Assert.Equal("存入", Text("StoreDialog.bt1Txt"));
+        Host.Call("StoreDialog.okClick");
+        Settle();
+        Assert.Equal("存入成功", Game.Message);
+        Assert.False(UserInfoJH.userMonsters.ContainsKey("9001"));
+        Assert.Equal("娜迦守卫", Text("StoreHouse.cangKuParent/model(Clone)/moName"));
+        Assert.Equal("", Text("StoreHouse.backPackParent/model(Clone)/moName"));
     }
 
     [Fact]
