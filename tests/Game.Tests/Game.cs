@@ -70,4 +70,19 @@ public static class Game
     public static bool Until(Func<bool> cond, float seconds = 15) { return Engine.RunUntil(cond, seconds); }
 
     public static string Message { get { return AppGlobal.UM.messageRect.txt.text; } }
+
+    /// The text of the object a Player command names.
+    public static string Text(string spec) { return Host.Target(spec).GetComponent<UnityEngine.UI.Text>().text; }
+
+    /// No answer is awaited (the loading overlay is closed).
+    public static bool Idle() { return !AppGlobal.UM.loding.gameObject.activeSelf; }
+
+    /// Waits until the loading overlay is gone, then a little more for the answer's follow-ups.
+    public static void Settle()
+    {
+        Until(Idle);
+        Engine.Run(0.5f);
+    }
+
+    public static bool Said(string msg) { return Until(() => Message == msg); }
 }

@@ -6,7 +6,6 @@ using Xunit;
 /// Part A: chat, friends, battle, the assistant, the snake game and small dialogs, as the Player reaches them.
 public class JobsATests
 {
-    static string Text(string spec) { return Host.Target(spec).GetComponent<Text>().text; }
 
     /// The chat rows under a list, newest first: "nick|content".
     static string[] Rows(Transform parent)
@@ -23,8 +22,8 @@ public class JobsATests
     public void ChatTabsListTheChannelsAndTheTickerShowsTheNewest()
     {
         Game.NewPlayer(level: 20, maoxianLevel: 30);
-        Assert.True(Game.Until(() => Text("ScrollDialog.scrollText").Length > 0));
-        Assert.Equal("<color=#00F4FFFF>远古巨龙</color>:有人一起打部落bos...<color=#00F4FFFF>系统</color>:欢迎来到达尔文进化岛...", Text("ScrollDialog.scrollText").Replace("\n", ""));
+        Assert.True(Game.Until(() => Game.Text("ScrollDialog.scrollText").Length > 0));
+        Assert.Equal("<color=#00F4FFFF>远古巨龙</color>:有人一起打部落bos...<color=#00F4FFFF>系统</color>:欢迎来到达尔文进化岛...", Game.Text("ScrollDialog.scrollText").Replace("\n", ""));
         Host.Call("ChatGetMessage.open");
         Assert.True(Game.Shown("ChatGetMessage"));
         Assert.Equal("远古巨龙<color=white>[世界]</color>|有人一起打部落boss吗？", Rows(ChatList)[0]);
@@ -62,7 +61,6 @@ public class JobsATests
 /// Part A: friends, private chat, system messages.
 public class JobsAFriendTests
 {
-    static string Text(string spec) { return Host.Target(spec).GetComponent<Text>().text; }
 
     static FirendsControls FC { get { return Object.FindObjectOfType<FirendsControls>(); } }
 
@@ -91,9 +89,9 @@ public class JobsAFriendTests
         Game.NewPlayer("交友者", level: 20, maoxianLevel: 30);
         Host.Open("FirendsControls");
         Host.Open("AddFriend");
-        Assert.True(Game.Until(() => Text("AddFriend/tJFriends1/nickName") == "娜迦公主"));
-        Assert.Equal("远古巨龙", Text("AddFriend/tJFriends0/nickName"));
-        Assert.Equal("vip2", Text("AddFriend/tJFriends0/vipIt"));
+        Assert.True(Game.Until(() => Game.Text("AddFriend/tJFriends1/nickName") == "娜迦公主"));
+        Assert.Equal("远古巨龙", Game.Text("AddFriend/tJFriends0/nickName"));
+        Assert.Equal("vip2", Game.Text("AddFriend/tJFriends0/vipIt"));
         Host.Call("AddFriend.addFriend");
         Assert.Equal("请输入好友昵称", Game.Message);
         Host.Call("AddFriend.addTJ", "0");

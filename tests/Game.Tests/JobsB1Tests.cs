@@ -6,15 +6,13 @@ using Xunit;
 /// Part B (B1): creating and managing monsters, the formation, capture, the player's avatar and name, the adventure maps.
 public class JobsB1Tests
 {
-    static string Txt(string spec) { return Host.Target(spec).GetComponent<Text>().text; }
     static string Txt(Transform t) { return t.GetComponent<Text>().text; }
-    static bool Idle() { return !AppGlobal.UM.loding.gameObject.activeSelf; }
 
     /// Presses the confirm button of the open yes/no dialog and waits for the answer.
     static void Ok()
     {
         Host.Call("DialogisOK.okClick");
-        Assert.True(Game.Until(Idle));
+        Assert.True(Game.Until(Game.Idle));
         Engine.Run(0.2f);
     }
 
@@ -26,11 +24,11 @@ public class JobsB1Tests
         Assert.Equal("材料不足,可以去商店购买细胞", Game.Message);
         Assert.True(Game.Until(() => Game.Shown("UIUtilManager.diamondExchangeUICtrl")));
         Host.Call("DiamondExchangeUICtrl.queDing");
-        Assert.True(Game.Until(() => Txt("CreateMoester/txtCount0") == "3"));
+        Assert.True(Game.Until(() => Game.Text("CreateMoester/txtCount0") == "3"));
         for (int i = 0; i < 4; i++) Host.Call("CreateMoester.addYs", "0");
         Assert.Equal("材料已满，请创造", Game.Message);
         Host.Call("CreateMoester.submit");
-        Assert.True(Game.Until(() => Txt("CreateMoester.resultDesTxt").Length > 0));
+        Assert.True(Game.Until(() => Game.Text("CreateMoester.resultDesTxt").Length > 0));
     }
 
     static MonsterSelect OpenMonsters()
@@ -62,8 +60,8 @@ public class JobsB1Tests
         Host.Call("CreateMoester.submit");
         Assert.Equal("请先添加3个细胞", Game.Message);
         CreateMonster();
-        Assert.Equal("恭喜创造出  <color=#>深海娜迦</color>", Txt("CreateMoester.resultTitle"));
-        Assert.Equal("技能大于3(潜力)\n单属性大于4(强力)\n总属性大于10(稀有)", Txt("CreateMoester.resultDesTxt"));
+        Assert.Equal("恭喜创造出  <color=#>深海娜迦</color>", Game.Text("CreateMoester.resultTitle"));
+        Assert.Equal("技能大于3(潜力)\n单属性大于4(强力)\n总属性大于10(稀有)", Game.Text("CreateMoester.resultDesTxt"));
         Assert.Equal(3, Host.Target("CreateMoester.skParent").transform.childCount);
         Assert.True(UserInfoJH.userMonsters.ContainsKey("2"));
         Assert.False(UserInfoJH.userWupinList.ContainsKey("601"));
@@ -193,7 +191,7 @@ public class JobsB1Tests
         Assert.False(ms.sureRefreshObj.activeSelf);
 
         Host.Call("MonsterSelect.yuanFenClick");
-        Assert.True(Game.Until(() => ms.yuanFenGm.activeSelf && Idle()));
+        Assert.True(Game.Until(() => ms.yuanFenGm.activeSelf && Game.Idle()));
         Assert.Equal("与【青铜剑】同时装备", Txt(ms.yuanFenGm.transform.GetChild(1).Find("des")));
         Assert.Equal("敏捷+8", Txt(ms.yuanFenGm.transform.GetChild(2).Find("att")));
         Host.Call("MonsterSelect.reloadYuanFenClick");
@@ -247,7 +245,7 @@ public class JobsB1Tests
         CreateMonster();
         Host.Open("BuZhenSelectMonster");
         Engine.Run(0.2f);
-        Assert.Equal("1/1", Txt("BuZhenSelectMonster.pageTxt"));
+        Assert.Equal("1/1", Game.Text("BuZhenSelectMonster.pageTxt"));
         Host.Call("BuZhenSelectMonster.closeBuZhen", "Window/dialog/buZhens");
         Assert.Equal("请上阵第2只生物噢！", Game.Message);
 
@@ -256,8 +254,8 @@ public class JobsB1Tests
         Assert.Equal(2, UserInfoJH.userMonsters["2"].pkPostion);
         Assert.True(GameObject.Find("Window/dialog/buZhens/parentGw/1").transform.GetChild(2).gameObject.activeSelf);
         Host.Call("BuZhenSelectMonster.showMonsterInfo", "1");
-        Assert.Equal("深海娜迦  <color=red>" + JhDataInfo.getPingJia(2.4f) + "</color>", Txt("BuZhenSelectMonster.nameJh"));
-        Assert.Equal("娜迦之击 亡灵之击 兽族之击 ", Txt("BuZhenSelectMonster.skills"));
+        Assert.Equal("深海娜迦  <color=red>" + JhDataInfo.getPingJia(2.4f) + "</color>", Game.Text("BuZhenSelectMonster.nameJh"));
+        Assert.Equal("娜迦之击 亡灵之击 兽族之击 ", Game.Text("BuZhenSelectMonster.skills"));
 
         Host.Call("BuZhenSelectMonster.closeBuZhen", "Window/dialog/buZhens");
         Assert.True(Game.Until(() => !Game.Shown("BuZhenSelectMonster")));
@@ -328,7 +326,7 @@ public class JobsB1Tests
 
         ad.RewardBt.onClick.Invoke();
         Transform rows = ad.rewardPanel.transform.Find("GetRewardItem/content");
-        Assert.True(Game.Until(() => rows.childCount == 3 && Idle()));
+        Assert.True(Game.Until(() => rows.childCount == 3 && Game.Idle()));
         Assert.True(ad.rewardPanel.activeSelf);
         Assert.Equal("15", Txt(ad.rewardPanel.transform.Find("Bg/StarSum")));
         Assert.Equal("总星级达到10可领取", Txt(rows.GetChild(0).Find("TipsBlack/tips")));
@@ -338,7 +336,7 @@ public class JobsB1Tests
         Assert.Equal("对不起，你的星级数不足20", Game.Message);
         Transform row = rows.GetChild(0);
         row.Find("GetBt").GetComponent<Button>().onClick.Invoke();
-        Assert.True(Game.Until(() => row == null && Idle()));
+        Assert.True(Game.Until(() => row == null && Game.Idle()));
         Assert.Equal("已领取", rows.GetChild(0).Find("GetBt").GetComponentInChildren<Text>().text);
         Assert.True(AppGlobal.UM.wuPinJLDig.gameObject.activeSelf);
         Assert.True(UserInfoJH.userWupinList.ContainsKey("701"));

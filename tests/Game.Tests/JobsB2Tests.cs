@@ -7,16 +7,8 @@ using Xunit;
 /// the red packet and the new-player guide.
 public class JobsB2Tests
 {
-    static string Text(string spec) { return Host.Target(spec).GetComponent<Text>().text; }
 
-    /// Waits until the loading overlay is gone, then a little more for the answer's follow-ups.
-    static void Settle()
-    {
-        Game.Until(() => !AppGlobal.UM.loding.gameObject.activeSelf);
-        Engine.Run(0.5f);
-    }
 
-    static bool Said(string msg) { return Game.Until(() => Game.Message == msg); }
 
     static void ClickChild(Transform parent, int i, string button)
     {
@@ -36,7 +28,7 @@ public class JobsB2Tests
         Game.NewPlayer(level: 10, maoxianLevel: 2);
         // reopened, its question not yet loaded
         Host.Open("DaTi");
-        Settle();
+        Game.Settle();
         Host.Target("DaTi").SetActive(false);
         Host.Open("DaTi");
         Host.Call("DaTi.huida", "1");
@@ -44,20 +36,20 @@ public class JobsB2Tests
         Assert.False(Game.Shown("DaTi"));
 
         Host.Open("DaTi");
-        Settle();
-        Assert.Equal("进化岛上哪个种族最擅长魔法？", Text("DaTi.timu"));
-        Assert.Equal("精灵", Text("DaTi.d2"));
-        Assert.Equal("1/10", Text("DaTi.tiCount"));
+        Game.Settle();
+        Assert.Equal("进化岛上哪个种族最擅长魔法？", Game.Text("DaTi.timu"));
+        Assert.Equal("精灵", Game.Text("DaTi.d2"));
+        Assert.Equal("1/10", Game.Text("DaTi.tiCount"));
         Host.Call("DaTi.huida", "2");
-        Assert.True(Said("回答正确！"));
+        Assert.True(Game.Said("回答正确！"));
         Assert.Equal("10200", AppGlobal.UM.jinBi.text);
         JiangLi jl = Host.Target("DaTi").GetComponentInChildren<JiangLi>();
         Assert.Equal("生物经验+50", jl.expTxt.text);
         Assert.Equal("名望+5", jl.mingWangTxt.text);
         Assert.Equal("刷新石×1", jl.wpTxt.text);
         Assert.Equal(50, UserInfoJH.userMonsters["1"].exp);
-        Assert.Equal("2/10", Text("DaTi.tiCount"));
-        Assert.Equal("单挑之王每天开放哪个种族？", Text("DaTi.timu"));
+        Assert.Equal("2/10", Game.Text("DaTi.tiCount"));
+        Assert.Equal("单挑之王每天开放哪个种族？", Game.Text("DaTi.timu"));
     }
 
     [Fact]
@@ -65,10 +57,10 @@ public class JobsB2Tests
     {
         Game.NewPlayer(level: 31, maoxianLevel: 2);
         Host.Open("DanTiao");
-        Settle();
-        Assert.Equal("今日剩余:5(胜点:0)", Text("DanTiao.shengyuTxt"));
-        Assert.Equal("今日种族:兽族", Text("DanTiao.zhongzuTxt"));
-        Assert.Equal("兽族幼体", Text("DanTiao.modelInfo/moName"));
+        Game.Settle();
+        Assert.Equal("今日剩余:5(胜点:0)", Game.Text("DanTiao.shengyuTxt"));
+        Assert.Equal("今日种族:兽族", Game.Text("DanTiao.zhongzuTxt"));
+        Assert.Equal("兽族幼体", Game.Text("DanTiao.modelInfo/moName"));
 
         Host.Call("DanTiao.showChoose");
         Host.Call("CoMonSelectUI.okClick");
@@ -79,11 +71,11 @@ public class JobsB2Tests
         Assert.Contains(Game.Log, l => l.Contains("/topMonsterForDanTiao: "));
 
         Host.Call("DanTiao.Fight");
-        Assert.True(Game.Until(() => Text("PKControl.JL/jinbiTxt") == "积分+10"));
+        Assert.True(Game.Until(() => Game.Text("PKControl.JL/jinbiTxt") == "积分+10"));
         Assert.Equal("性格宝石×1", AppGlobal.UM.PC.JL.wpTxt.text);
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.wpId == "2001");
         PlayBattleAndClose();
-        Assert.Equal("今日剩余:4(胜点:1)", Text("DanTiao.shengyuTxt"));
+        Assert.Equal("今日剩余:4(胜点:1)", Game.Text("DanTiao.shengyuTxt"));
     }
 
     [Fact]
@@ -91,26 +83,26 @@ public class JobsB2Tests
     {
         Game.NewPlayer(level: 7, maoxianLevel: 2);
         Host.Open("Escort");
-        Settle();
-        Assert.Equal("护送时间:25分钟", Text("Escort.timeTxt"));
+        Game.Settle();
+        Assert.Equal("护送时间:25分钟", Game.Text("Escort.timeTxt"));
         Transform list = Host.Target("Escort.parentContent").transform;
         Assert.Equal(2, list.childCount);
         Assert.Equal("[12]运镖人", list.GetChild(0).Find("name").GetComponent<Text>().text);
 
         Host.Call("Escort.husong", "2");
-        Settle();
+        Game.Settle();
         Assert.True(Game.Shown("DialogisOK"));
-        Assert.Equal("护送开始,60分钟后可领取奖励", Text("DialogisOK.titleTxt"));
-        Assert.Equal("护送时间:0分钟", Text("Escort.timeTxt"));
+        Assert.Equal("护送开始,60分钟后可领取奖励", Game.Text("DialogisOK.titleTxt"));
+        Assert.Equal("护送时间:0分钟", Game.Text("Escort.timeTxt"));
 
         Host.Call("Escort.getJiangLi");
-        Assert.True(Said("护送完成,获得金币5000"));
+        Assert.True(Game.Said("护送完成,获得金币5000"));
         Assert.Equal("15000", AppGlobal.UM.jinBi.text);
-        Assert.Equal("您还未开始护送", Text("Escort.timeTxt"));
+        Assert.Equal("您还未开始护送", Game.Text("Escort.timeTxt"));
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.wpId == "2002");
 
         Host.Click("Escort.parentContent/item(Clone)/model");
-        Assert.True(Game.Until(() => Text("PKControl.JL/jinbiTxt") == "金币+800"));
+        Assert.True(Game.Until(() => Game.Text("PKControl.JL/jinbiTxt") == "金币+800"));
         Assert.Equal("名望+3", AppGlobal.UM.PC.JL.expTxt.text);
         Assert.Equal("35", AppGlobal.UM.TiLi);
         Assert.True(Game.Until(() => AppGlobal.UM.jinBi.text == "10800"));
@@ -123,9 +115,9 @@ public class JobsB2Tests
         Assert.True(Game.Until(() => Host.Target("HttpGetMsg").GetComponent<HttpGetMsg>().getRedPointData != null));
         Host.Open("RiChang");
         Host.Open("HuoYue");
-        Settle();
-        Assert.Equal("今日活跃:60", Text("HuoYue.titleTxt"));
-        Assert.Equal("3", Text("HuoYue.rewardNum"));
+        Game.Settle();
+        Assert.Equal("今日活跃:60", Game.Text("HuoYue.titleTxt"));
+        Assert.Equal("3", Game.Text("HuoYue.rewardNum"));
         Transform rows = Host.Target("HuoYue.itemParent").transform;
         Assert.Equal(5, rows.childCount);
         Assert.Equal("[主线]<color=#35FD50FF>创造第一只生物</color>", rows.GetChild(0).Find("title").GetComponent<Text>().text);
@@ -134,7 +126,7 @@ public class JobsB2Tests
 
         // J33: the main task
         ClickChild(rows, 0, "bt");
-        Assert.True(Said("主线任务完成!"));
+        Assert.True(Game.Said("主线任务完成!"));
         Assert.True(Game.Shown("WPJiangLi"));
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.wpId == "2003");
         Assert.Equal("[主线]<color=#35FD50FF>布阵2只生物</color>", rows.GetChild(0).Find("title").GetComponent<Text>().text);
@@ -142,17 +134,17 @@ public class JobsB2Tests
 
         // J32: a finished task's reward
         ClickChild(rows, 1, "bt");
-        Assert.True(Said("领取成功,金币+800"));
+        Assert.True(Game.Said("领取成功,金币+800"));
         Assert.Equal("10800", AppGlobal.UM.jinBi.text);
         Assert.Equal("已领取", rows.GetChild(rows.childCount - 1).Find("bt").GetChild(0).GetComponent<Text>().text);
 
         // J34: the chests, every 30 points; the first is already open
         Host.Call("HuoYue.openBox", "1");
-        Assert.Equal("60活跃度宝箱奖励", Text("HuoYue/BoxRewardShow/bg/Tip"));
+        Assert.Equal("60活跃度宝箱奖励", Game.Text("HuoYue/BoxRewardShow/bg/Tip"));
         Assert.Equal(2, Host.Target("HuoYue/BoxRewardShow/bg/content").transform.childCount);
         Host.Click("HuoYue/BoxRewardShow/bg/close");
         Assert.True(Game.Until(() => Game.Log.Any(l => l.Contains("/getHuoYueBaoXiang: "))));
-        Settle();
+        Game.Settle();
         HuoYue hy = (HuoYue)Host.Instance("HuoYue");
         Assert.Same(hy.opendedImgs[1], hy.baoXiangs[1].image.overrideSprite);
         Host.Call("HuoYue.openBox", "0");
@@ -179,12 +171,12 @@ public class JobsB2Tests
         Game.NewPlayer(level: 10, maoxianLevel: 2);
         Host.Open("RiChang");
         Host.Open("HuoYue");
-        Settle();
+        Game.Settle();
         Transform rows = Host.Target("HuoYue.itemParent").transform;
         Assert.Equal("完成1次麦迪文考验", rows.GetChild(2).Find("title").GetComponent<Text>().text);
         ClickChild(rows, 2, "bt");
         Assert.False(Game.Shown("HuoYue"));
-        Assert.True(Game.Until(() => Text("DaTi.timu") == "进化岛上哪个种族最擅长魔法？"));
+        Assert.True(Game.Until(() => Game.Text("DaTi.timu") == "进化岛上哪个种族最擅长魔法？"));
     }
 
     /// A player at food chain 10 founds a tribe on the tribe screen and is then its chief: the tribe's own page shows.
@@ -192,13 +184,13 @@ public class JobsB2Tests
     {
         Game.NewPlayer(level: 10, maoxianLevel: 2);
         Host.Open("dialog/buluo");
-        Settle();
+        Game.Settle();
         Host.Set("NotBuluo.blNameTxt", "星辰部落");
         Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/jingling");
         Host.Call("NotBuluo.createBl");
-        Assert.True(Said("创建部落成功"));
+        Assert.True(Game.Said("创建部落成功"));
         Assert.True(Game.Until(() => Game.Shown("InBuLuo")));
-        Settle();
+        Game.Settle();
         return (InBuLuo)Host.Instance("InBuLuo");
     }
 
@@ -208,10 +200,10 @@ public class JobsB2Tests
     public void TribeHomePageShowsTheTribeAndTheChiefEditsTheNotice()
     {
         InBuLuo bl = FoundATribe();
-        string info = Text("InBuLuo.buLuoInfoTxt");
+        string info = Game.Text("InBuLuo.buLuoInfoTxt");
         Assert.StartsWith("部落：星辰部落\n酋长:勇者\n种族:精灵\n等级:2(350/1000)\n成员数量:12/50\n当前加成：经验+0.06", info);
         Assert.EndsWith("\n资源:8600", info);
-        Assert.Equal("星辰部落", Text("InBuLuo.blNameTxt"));
+        Assert.Equal("星辰部落", Game.Text("InBuLuo.blNameTxt"));
         Assert.True(bl.transform.Find("dg/buLuoInfo/Button").gameObject.activeSelf);
         Transform notice = Notice(bl);
         Assert.True(notice.Find("btns").gameObject.activeSelf);
@@ -228,7 +220,7 @@ public class JobsB2Tests
         Assert.Equal("不能超过128个字符", Game.Message);
         input.text = "今晚8点集合打BOSS";
         Host.Call("InBuLuo.tiJiaoNotice");
-        Assert.True(Said("公告发布成功"));
+        Assert.True(Game.Said("公告发布成功"));
         Assert.Equal("今晚8点集合打BOSS", noticeText.text);
         Assert.False(input.gameObject.activeSelf);
     }
@@ -240,27 +232,27 @@ public class JobsB2Tests
         Host.Call("InBuLuo.tiChuBuLuo");
         Assert.Equal("你还未选择", Game.Message);
         Host.Call("InBuLuo.click", "1");
-        Settle();
+        Game.Settle();
         Transform rows = Host.Target("InBuLuo.itemParent").transform;
         Assert.Equal(2, rows.childCount);
         Assert.Equal("小跟班", rows.GetChild(1).Find("val1").GetComponent<Text>().text);
         Assert.Equal("村民", rows.GetChild(1).Find("val2").GetComponent<Text>().text);
         Assert.Equal("150", rows.GetChild(1).Find("val3").GetComponent<Text>().text);
         rows.GetChild(1).GetComponent<Button>().onClick.Invoke();
-        Assert.Equal("小跟班", Text("InBuLuo.zhuChuText"));
+        Assert.Equal("小跟班", Game.Text("InBuLuo.zhuChuText"));
         Assert.True(Game.Until(() => Game.Shown("InBuLuo.zhuChuGM")));
 
         Host.Call("InBuLuo.renMing", "2");
-        Assert.True(Said("任命成功"));
+        Assert.True(Game.Said("任命成功"));
         Host.Call("InBuLuo.renMing", "1");
         Assert.Equal("你确定要转让酋长之位？，在1秒内再次点击以确定", Game.Message);
         Game.Log.Clear();
         Host.Call("InBuLuo.renMing", "1");
-        Assert.True(Said("任命成功"));
+        Assert.True(Game.Said("任命成功"));
         Assert.Contains(Game.Log, l => l.Contains("/renMingBuLuo: "));
 
         Host.Call("InBuLuo.tiChuBuLuo");
-        Assert.True(Said("已将该成员踢出部落"));
+        Assert.True(Game.Said("已将该成员踢出部落"));
     }
 
     [Fact]
@@ -272,39 +264,39 @@ public class JobsB2Tests
         Host.Call("InBuLuo.jianShe", "1");
         Assert.True(Game.Shown("InBuLuo.shuLianDuGm"));
         Host.Call("InBuLuo.goJianShe", "shouzu");
-        Assert.True(Said("建设成功,部落资源+100,贡献+10"));
+        Assert.True(Game.Said("建设成功,部落资源+100,贡献+10"));
         Assert.Equal("9000", AppGlobal.UM.jinBi.text);
         Assert.Equal("10", UserInfoJH.ShuLianDus["shouzu"].ToString());
 
         // J40: the contribution shop
         Host.Call("InBuLuo.click", "3");
-        Assert.True(Game.Until(() => Text("InBuLuo.currentGongXianTxt") == "当前可用贡献度：1200"));
+        Assert.True(Game.Until(() => Game.Text("InBuLuo.currentGongXianTxt") == "当前可用贡献度：1200"));
         Host.Call("InBuLuo.buyGoods", "1");
-        Assert.Equal("是否确定兑换该物品?", Text("DialogisOK.titleTxt"));
+        Assert.Equal("是否确定兑换该物品?", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Assert.True(Said("兑换成功"));
-        Assert.Equal("当前可用贡献度：1000", Text("InBuLuo.currentGongXianTxt"));
+        Assert.True(Game.Said("兑换成功"));
+        Assert.Equal("当前可用贡献度：1000", Game.Text("InBuLuo.currentGongXianTxt"));
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.wpId == "2003");
 
         // J41: join requests
         Host.Call("InBuLuo.click", "4");
-        Settle();
+        Game.Settle();
         Host.Call("InBuLuo.optShenQing", "1");
         Assert.Equal("你还未选择", Game.Message);
         Transform asks = Host.Target("InBuLuo.addItemParent").transform;
         Assert.Equal("新来的", asks.GetChild(0).Find("val1").GetComponent<Text>().text);
         asks.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Assert.Equal("新来的", Text("InBuLuo.shenQingItemTitle"));
+        Assert.Equal("新来的", Game.Text("InBuLuo.shenQingItemTitle"));
         Host.Call("InBuLuo.optShenQing", "1");
-        Assert.True(Said("已同意该玩家加入部落"));
+        Assert.True(Game.Said("已同意该玩家加入部落"));
         Host.Call("InBuLuo.clearAllSq");
-        Assert.True(Said("已拒绝所有申请"));
+        Assert.True(Game.Said("已拒绝所有申请"));
 
         // J42: raid another tribe
         Host.Call("InBuLuo.click", "5");
-        Assert.True(Game.Until(() => Text("InBuLuo.blQiangTitleTxt") == "当前部落资源:8600"));
+        Assert.True(Game.Until(() => Game.Text("InBuLuo.blQiangTitleTxt") == "当前部落资源:8600"));
         Host.Click("InBuLuo.qiangduoItemParent/qiangduoItem(Clone)/val3");
-        Assert.True(Game.Until(() => Text("PKControl.JL/expTxt") == "贡献+20"));
+        Assert.True(Game.Until(() => Game.Text("PKControl.JL/expTxt") == "贡献+20"));
         Assert.Equal("资源+150", AppGlobal.UM.PC.JL.jinbiTxt.text);
         Assert.StartsWith(AppGlobal.UM.nickName.text + "\n", AppGlobal.UM.PC.nameTxts[0].text);
         Assert.StartsWith("掠夺者\n", AppGlobal.UM.PC.nameTxts[1].text);
@@ -316,15 +308,15 @@ public class JobsB2Tests
         FoundATribe();
         Assert.True(Game.Until(() => Host.Target("HttpGetMsg").GetComponent<HttpGetMsg>().getRedPointData != null));
         Host.Call("InBuLuo.lqxs");
-        Assert.StartsWith("确定领取今日工资？", Text("DialogisOK.titleTxt"));
+        Assert.StartsWith("确定领取今日工资？", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Assert.True(Said("领取成功,金币+2000"));
+        Assert.True(Game.Said("领取成功,金币+2000"));
         Assert.Equal("12000", AppGlobal.UM.jinBi.text);
         Assert.False(Host.Target("InBuLuo/dg/buLuoInfo/Button").activeSelf);
         Assert.Equal("0", Host.Target("HttpGetMsg").GetComponent<HttpGetMsg>().getRedPointData["blgzResult"].ToString());
 
         Host.Call("InBuLuo.exitBuLuo");
-        Assert.True(Said("你已退出部落"));
+        Assert.True(Game.Said("你已退出部落"));
         Assert.Equal("0", AppGlobal.UM.blId);
         Assert.True(Game.Until(() => Host.Instance("BuLuo") == null));
         Assert.NotNull(GameObject.Find("Window/dialog"));
@@ -347,7 +339,7 @@ public class JobsB2Tests
 
         // J47: the war map's rooms; only a room's captain may challenge, and a fighting room can't be challenged
         Host.Call("FightOfFaction.OpenMap");
-        Assert.True(Said("挂机地图已开启,等待对手"));
+        Assert.True(Game.Said("挂机地图已开启,等待对手"));
         Transform rooms = Host.Target("factionMap.mapContent").transform;
         Assert.Equal(2, rooms.childCount);
         Assert.Equal("暗影部落(酋长)\n<color=yellow>(3人队伍)</color>", rooms.GetChild(0).GetComponentInChildren<Text>().text);
@@ -365,7 +357,7 @@ public class JobsB2Tests
         Assert.True(Game.Until(() => Game.Shown("JHnotify.hongBaoBt")));
         Host.Click("JHnotify.hongBaoBt");
         Assert.True(Game.Until(() => Host.Instance("HongBaoJh") != null));
-        Assert.Equal("恭喜你抢到了系统发的红包", Text("HongBaoJh.textHb"));
+        Assert.Equal("恭喜你抢到了系统发的红包", Game.Text("HongBaoJh.textHb"));
         Host.Call("HongBaoJh.closeHb");
         Assert.True(Game.Until(() => Host.Instance("HongBaoJh") == null));
     }
@@ -375,10 +367,10 @@ public class JobsB2Tests
     {
         Game.NewPlayer(maoxianLevel: 1);
         Assert.True(Game.Shown("Talk"));
-        Assert.StartsWith("欢迎来到《达尔文进化岛》", Text("Talk.rightModel/content"));
-        Assert.Equal("指引者", Text("Talk.rightModel/nickName"));
+        Assert.StartsWith("欢迎来到《达尔文进化岛》", Game.Text("Talk.rightModel/content"));
+        Assert.Equal("指引者", Game.Text("Talk.rightModel/nickName"));
         Host.Call("Talk.nextTk");
-        Assert.Equal("那么先获取你第一颗基因吧！", Text("Talk.rightModel/content"));
+        Assert.Equal("那么先获取你第一颗基因吧！", Game.Text("Talk.rightModel/content"));
         Engine.Run(0.6f);
         Host.Call("Talk.nextTk");
         Assert.False(Game.Shown("Talk"));

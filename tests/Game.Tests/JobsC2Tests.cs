@@ -6,7 +6,6 @@ using Xunit;
 /// Part C (C2): forging and fusing, equipment and Pangu stones, the line-up and formations, the intro, the legion, the temple.
 public class JobsC2Tests
 {
-    static string Txt(string spec) { return Host.Target(spec).GetComponent<Text>().text; }
 
     static string Item(string id, string wupinId, string name, string zname, int lv = 1, string gouMaiGod = "0", string skils = "0|-1")
     {
@@ -54,8 +53,8 @@ public class JobsC2Tests
         Host.Call("ZhuZao.goHeCheng");
         Assert.True(Game.Until(() => Game.Message == "铸造成功"));
         Assert.Equal("9700", AppGlobal.UM.jinBi.text);
-        Assert.True(Game.Until(() => Txt("ZhuZao/Synthesis/ShuXing").Contains("玄铁战刃")));
-        Assert.Contains("攻击力+30", Txt("ZhuZao/Synthesis/ShuXing"));
+        Assert.True(Game.Until(() => Game.Text("ZhuZao/Synthesis/ShuXing").Contains("玄铁战刃")));
+        Assert.Contains("攻击力+30", Game.Text("ZhuZao/Synthesis/ShuXing"));
         Assert.True(UserInfoJH.userWupinList.ContainsKey("560"));
         Assert.Equal(new[] { "556", "557" }, UserInfoJH.userWupinList.Keys.Where(k => k.StartsWith("55")).OrderBy(k => k));
     }
@@ -69,7 +68,7 @@ public class JobsC2Tests
         Engine.Run(0.1f);
         ZhuZao z = Object.FindObjectOfType<ZhuZao>();
         Host.Click("ZhuZao/Synthesis/fuseBt");
-        Assert.Equal("融合", Txt("ZhuZao/Synthesis/submit/Text"));
+        Assert.Equal("融合", Game.Text("ZhuZao/Synthesis/submit/Text"));
         Host.Call("ZhuZao.goHeCheng");
         Assert.Equal("请添加2相同基因", Game.Message);
         Host.Call("ZhuZao.addWuPin", "0");
@@ -84,7 +83,7 @@ public class JobsC2Tests
         Host.Call("ZhuZao.goHeCheng");
         Assert.True(Game.Until(() => Game.Message == "融合成功"));
         Assert.Equal("0", AppGlobal.UM.jinBi.text);
-        Assert.True(Game.Until(() => Txt("ZhuZao/Synthesis/ShuXing").Contains("力量+12")));
+        Assert.True(Game.Until(() => Game.Text("ZhuZao/Synthesis/ShuXing").Contains("力量+12")));
         Assert.False(UserInfoJH.userWupinList.ContainsKey("571") || UserInfoJH.userWupinList.ContainsKey("573"));
         Assert.True(UserInfoJH.userWupinList.ContainsKey("572"));
     }
@@ -121,7 +120,7 @@ public class JobsC2Tests
         Assert.Equal("学习", ws.dialogSuTxt.text);
         Assert.Contains("(巨岩)", ws.zbShuxing.text);
         Host.Call("WupinSelect.zhuangbeiZb");
-        Assert.Equal("学习技能有可能替换其他技能,最高可以学习到4个,是否确定学习该技能", Txt("DialogisOK.titleTxt"));
+        Assert.Equal("学习技能有可能替换其他技能,最高可以学习到4个,是否确定学习该技能", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "恭喜你,你的兽族幼体聪慧的学会了巨岩之击"));
         Assert.False(UserInfoJH.userWupinList.ContainsKey("582"));
@@ -137,7 +136,7 @@ public class JobsC2Tests
         PkPostion pk = Object.FindObjectOfType<PkPostion>();
         Assert.True(Game.Until(() => pk.zFContent.childCount == 3));
         const string slot = "Window/dialog/buZhens/pkPostion/pan/s";
-        Assert.Equal("兽族幼体", Txt(slot + "0/name"));
+        Assert.Equal("兽族幼体", Game.Text(slot + "0/name"));
         Assert.Equal("1/3", pk.shangzhenTxt.text);
         Assert.Equal("<size=20>(无加成)</size>", Des(pk, 0));
         Assert.Equal("锋矢阵", pk.zFContent.GetChild(1).GetComponentInChildren<Text>().text);
@@ -178,7 +177,7 @@ public class JobsC2Tests
         Assert.False(intro.skipBtn.gameObject.activeSelf);
         Assert.True(pc.isFirstAnimator);
         Assert.True(Game.Until(() => Game.Shown("Talk")));
-        Assert.Equal("无面龙人", Txt("Talk.rightModel/nickName"));
+        Assert.Equal("无面龙人", Game.Text("Talk.rightModel/nickName"));
         Host.Call("Talk.nextTk");
         Host.Call("Talk.nextTk");
         Assert.True(Game.Until(() => pc.PkResultDialog.activeSelf, 30), "the battle did not end");
@@ -219,7 +218,7 @@ public class JobsC2Tests
         Assert.True(legion.roomGm.activeSelf);
         Assert.Same(legion.roomGm.transform, chats.parent);   // the chat box moves into the room
         Host.Call("OldLegion.closeRoomClick");
-        Assert.Equal("确定退出房间？", Txt("DialogisOK.titleTxt"));
+        Assert.Equal("确定退出房间？", Game.Text("DialogisOK.titleTxt"));
         Ok();
         Assert.True(Game.Until(() => Game.Message == "已退出房间" && legion.seleltRoomParent.childCount == 2));
         Assert.False(legion.roomGm.activeSelf);
@@ -268,7 +267,7 @@ public class JobsC2Tests
         Assert.Equal("锋矢阵\n(点击切换阵法)", legion.zfText.text);
         Assert.Equal("<size=25>(速度-5%)</size>", Slot(legion.RoomContent, 3, "des"));
         Host.Call("OldLegion.goToCloseMap");
-        Assert.Equal("队伍正在寻找魔兽,你要退出队伍吗？", Txt("DialogisOK.titleTxt"));
+        Assert.Equal("队伍正在寻找魔兽,你要退出队伍吗？", Game.Text("DialogisOK.titleTxt"));
         Ok();
         Assert.True(Game.Until(() => Game.Message == "已退出队伍"));
         Assert.False(legion.roomGm.activeSelf);

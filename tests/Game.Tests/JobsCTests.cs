@@ -7,14 +7,13 @@ using Xunit;
 /// Part C: notices and red packets, shops, training, settings, adventure, sign-in, profile, forging, line-up, legion, temple.
 public class JobsCTests
 {
-    static string Txt(string spec) { return Host.Target(spec).GetComponent<Text>().text; }
 
     [Fact]
     public void SystemNoticeTicksAndItsRedPacketCanBeGrabbed()
     {
         Game.NewPlayer();
         Assert.True(Game.Until(() => Game.Shown("JHnotify.hongBaoBt")));
-        Assert.Equal("欢迎来到达尔文进化岛！", Txt("JHnotify.notIfyTxt"));
+        Assert.Equal("欢迎来到达尔文进化岛！", Game.Text("JHnotify.notIfyTxt"));
         Host.Click("JHnotify.hongBaoBt");
         Assert.True(Game.Until(() => Object.FindObjectOfType<HongBaoJh>() != null));
         Assert.Equal("×20", Object.FindObjectOfType<HongBaoJh>().zuanShiTxt.text);
@@ -36,14 +35,14 @@ public class JobsCTests
     {
         Game.NewPlayer();
         Host.Call("ShopManager.openJFShop");
-        Assert.True(Game.Until(() => Txt("JiFenShop.keYonJiFenTxt") == "可用积分:520"));
+        Assert.True(Game.Until(() => Game.Text("JiFenShop.keYonJiFenTxt") == "可用积分:520"));
         JiFenShop shop = Object.FindObjectOfType<JiFenShop>();
         Assert.Equal("烈焰之剑", shop.shopItemParent.GetChild(1).Find("name").GetComponent<Text>().text);
         ClickChild(shop.shopItemParent, 0);
         Assert.Equal("消耗50积分", shop.exchangeIntegral.text);
         Assert.Equal("1", shop.wpCtTxt.text);
         Host.Click("JiFenShop.exchangeBt");
-        Assert.True(Game.Until(() => Txt("JiFenShop.keYonJiFenTxt") == "可用积分:470"));
+        Assert.True(Game.Until(() => Game.Text("JiFenShop.keYonJiFenTxt") == "可用积分:470"));
         Assert.Equal(new[] { "进化石" }, Rewards());
         Assert.True(UserInfoJH.userWupinList.ContainsKey("501"));
     }
@@ -53,7 +52,7 @@ public class JobsCTests
     {
         Game.NewPlayer();
         Host.Open("dialog/jiaoPei");
-        Assert.True(Game.Until(() => Game.Shown("DialogisOK") && Txt("DialogisOK.titleTxt").StartsWith("你暂未选择生物训练")));
+        Assert.True(Game.Until(() => Game.Shown("DialogisOK") && Game.Text("DialogisOK.titleTxt").StartsWith("你暂未选择生物训练")));
         JiaoPei jp = Object.FindObjectOfType<JiaoPei>();
         Assert.Equal("远古巨龙", jp.jpParent.GetChild(0).Find("name").GetComponent<Text>().text);
         Host.Call("JiaoPei.getBackSW");
@@ -87,7 +86,7 @@ public class JobsCTests
         Host.Call("JiaoPei.hangUpJpCW", "1");
         Assert.True(Game.Until(() => Game.Message == "发布训练生物成功"));
         Host.Call("JiaoPei.lQSW");   // the publish answer names the "not ready yet" answer, which names the paid one
-        Assert.True(Game.Until(() => Game.Shown("DialogisOK") && Txt("DialogisOK.titleTxt") == "还差1时30分才能领取新生物,是否花费50钻石立即领取生物!"));
+        Assert.True(Game.Until(() => Game.Shown("DialogisOK") && Game.Text("DialogisOK.titleTxt") == "还差1时30分才能领取新生物,是否花费50钻石立即领取生物!"));
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "恭喜你领取了新生物"));
         Assert.Equal("50", AppGlobal.UM.zuanShi.text);
@@ -104,9 +103,9 @@ public class JobsCTests
     {
         Game.NewPlayer();
         Host.Open("JhSetting");
-        Assert.Equal("声音：开", Txt("JhSetting.audioText"));
+        Assert.Equal("声音：开", Game.Text("JhSetting.audioText"));
         Host.Call("JhSetting.toggleAudio");
-        Assert.Equal("声音：关", Txt("JhSetting.audioText"));
+        Assert.Equal("声音：关", Game.Text("JhSetting.audioText"));
         Assert.Equal(0, PlayerPrefs.GetInt("canAudio"));
         Assert.False(AppGlobal.UM.audioSource.enabled);
         Host.Call("JhSetting.toggleAudio");
@@ -394,7 +393,7 @@ public class JobsCTests
         Host.Call("UserScript.clickJiaoHuanZz", "0");
         Assert.Equal("交换的2个种族不能相同，请重新选择", Game.Message);
         Host.Call("UserScript.clickJiaoHuanZz", "1");
-        Assert.Equal("是否消耗3000钻石完成本次交换？亡灵<-->兽族", Txt("DialogisOK.titleTxt"));
+        Assert.Equal("是否消耗3000钻石完成本次交换？亡灵<-->兽族", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "交换成功"));
         Assert.Equal("350/188", me.shulianduLits["wangling"].text);

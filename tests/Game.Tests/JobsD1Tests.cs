@@ -7,23 +7,15 @@ using Xunit;
 /// server-opening activities, guides, leaderboards, ranked, the mini-game challenge and the survival mini-game.
 public class JobsD1Tests
 {
-    static string Text(string spec) { return Host.Target(spec).GetComponent<Text>().text; }
 
-    /// Waits until the loading overlay is gone, then a little more for the answer's follow-ups.
-    static void Settle()
-    {
-        Game.Until(() => !AppGlobal.UM.loding.gameObject.activeSelf);
-        Engine.Run(0.5f);
-    }
 
-    static bool Said(string msg) { return Game.Until(() => Game.Message == msg); }
 
     [Fact]
     public void TribeNeedsFoodChainEight()
     {
         Game.NewPlayer(level: 7, maoxianLevel: 2);
         Host.Open("dialog/buluo");
-        Assert.True(Said("食物链到达8段后开启部落！"));
+        Assert.True(Game.Said("食物链到达8段后开启部落！"));
         Engine.Run(0.5f);
         Assert.Null(Host.Instance("BuLuo"));
     }
@@ -33,7 +25,7 @@ public class JobsD1Tests
     {
         Game.NewPlayer(level: 10, maoxianLevel: 2);
         Host.Open("dialog/buluo");
-        Settle();
+        Game.Settle();
         Assert.True(Game.Shown("BuLuo.notBuluo"));
         Assert.False(Game.Shown("BuLuo.inbuluo"));
         Transform rows = Host.Target("NotBuluo.itemParent").transform;
@@ -43,7 +35,7 @@ public class JobsD1Tests
         Assert.Equal("5", rows.GetChild(0).Find("val2").GetComponent<Text>().text);
 
         Host.Click("NotBuluo.itemParent/item(Clone)/val3");
-        Assert.True(Said("申请已提交,请等待酋长审核"));
+        Assert.True(Game.Said("申请已提交,请等待酋长审核"));
         Assert.False(rows.GetChild(0).Find("val3").gameObject.activeSelf);
 
         Host.Set("NotBuluo.blNameTxt", "  ");
@@ -54,7 +46,7 @@ public class JobsD1Tests
         Assert.Equal("请选择你部落的种族", Game.Message);
         Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/jingling");
         Host.Call("NotBuluo.createBl");
-        Assert.True(Said("创建部落成功"));
+        Assert.True(Game.Said("创建部落成功"));
         Assert.Equal("9", AppGlobal.UM.blId);
         Assert.Equal("50", AppGlobal.UM.zuanShi.text);
         Assert.False(Game.Shown("BuLuo.notBuluo"));
@@ -66,12 +58,12 @@ public class JobsD1Tests
     {
         Game.NewPlayer(level: 10, maoxianLevel: 2);
         Host.Open("dialog/buluo");
-        Settle();
+        Game.Settle();
         Host.Set("NotBuluo.blNameTxt", "星辰部落");
         Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/jingling");
         Host.Call("NotBuluo.createBl");
-        Assert.True(Said("创建部落成功"));
-        Settle();
+        Assert.True(Game.Said("创建部落成功"));
+        Game.Settle();
     }
 
     [Fact]
@@ -79,17 +71,17 @@ public class JobsD1Tests
     {
         FoundTribe();
         Host.Call("InBuLuo.click", "7");
-        Settle();
-        Assert.Equal("当前生命值:85000", Text("TribalPeriphery.shengMing"));
-        Assert.Equal("可挑战次数：1", Text("TribalPeriphery.coldText"));
-        Assert.Contains("烈焰部落", Text("TribalPeriphery.itemParent/p1"));
-        Assert.EndsWith("-", Text("TribalPeriphery.itemParent/p3"));
-        Assert.Equal("个人贡献:120", Text("TribalPeriphery.gongxianText"));
-        Assert.Equal("部落资源:3400", Text("TribalPeriphery.ziYuanText"));
+        Game.Settle();
+        Assert.Equal("当前生命值:85000", Game.Text("TribalPeriphery.shengMing"));
+        Assert.Equal("可挑战次数：1", Game.Text("TribalPeriphery.coldText"));
+        Assert.Contains("烈焰部落", Game.Text("TribalPeriphery.itemParent/p1"));
+        Assert.EndsWith("-", Game.Text("TribalPeriphery.itemParent/p3"));
+        Assert.Equal("个人贡献:120", Game.Text("TribalPeriphery.gongxianText"));
+        Assert.Equal("部落资源:3400", Game.Text("TribalPeriphery.ziYuanText"));
         Assert.False(Game.Shown("TribalPeriphery.promp"));
 
         Host.Call("TribalPeriphery.tzBoss");
-        Settle();
+        Game.Settle();
         Assert.Equal("资源+50", AppGlobal.UM.PC.JL.expTxt.text);
         Assert.Equal("贡献+20", AppGlobal.UM.PC.JL.jinbiTxt.text);
         Assert.Equal("对BOSS造成了1500点伤害", AppGlobal.UM.PC.JL.msgTxt.text);
@@ -106,38 +98,38 @@ public class JobsD1Tests
     {
         FoundTribe();
         Host.Call("InBuLuo.showWZCK", "InBuLuo");
-        Settle();
+        Game.Settle();
         BlStore store = (BlStore)Host.Instance("BlStore");
         Assert.Same(JhUtils.getWuPiIcon("301"), store.items[0].icon.overrideSprite);
         Host.Call("BlStore.destroy");
         Assert.Equal("请先选择要销毁的物品!", Game.Message);
 
         Host.Click("BlStore.ckParent/ck1/btn");
-        Settle();
+        Game.Settle();
         Assert.True(Game.Shown("BlStore.bInfo"));
-        Assert.Equal("青铜剑", Text("BlwpInfo._name"));
-        Assert.StartsWith("购价:", Text("BlwpInfo.gouJia"));
-        Assert.Equal("类型:装备", Text("BlwpInfo.type"));
-        Assert.StartsWith("远古战士留下的青铜长剑", Text("BlwpInfo.des"));
+        Assert.Equal("青铜剑", Game.Text("BlwpInfo._name"));
+        Assert.StartsWith("购价:", Game.Text("BlwpInfo.gouJia"));
+        Assert.Equal("类型:装备", Game.Text("BlwpInfo.type"));
+        Assert.StartsWith("远古战士留下的青铜长剑", Game.Text("BlwpInfo.des"));
 
         Host.Call("BlStore.showJlUI");
-        Settle();
+        Game.Settle();
         Transform row = Host.Target("BlStore.itemParent").transform.GetChild(0);
         Assert.Equal("部落勇士", row.Find("val1").GetComponent<Text>().text);
         Assert.Equal("勇者", row.Find("val2").GetComponent<Text>().text);
         row.GetComponent<Button>().onClick.Invoke();
-        Assert.Equal("确定将<color=red>【青铜剑】</color>赠予<color=Yellow>部落勇士</color>?", Text("DialogisOK.titleTxt"));
+        Assert.Equal("确定将<color=red>【青铜剑】</color>赠予<color=Yellow>部落勇士</color>?", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Assert.True(Said("赠送成功"));
+        Assert.True(Game.Said("赠送成功"));
         Assert.Same(JhUtils.getWuPiIcon("12"), store.items[0].icon.overrideSprite);
         Assert.Same(AppGlobal.UM.defaultSkIcon, store.items[1].icon.overrideSprite);
 
         Host.Click("BlStore.ckParent/ck1/btn");
-        Settle();
+        Game.Settle();
         Host.Call("BlStore.destroy");
-        Assert.Equal("确定要摧毁该物品吗?", Text("DialogisOK.titleTxt"));
+        Assert.Equal("确定要摧毁该物品吗?", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Assert.True(Said("摧毁成功"));
+        Assert.True(Game.Said("摧毁成功"));
         Assert.True(Game.Until(() => !Game.Shown("BlStore.bInfo"), 3));
     }
 
@@ -149,10 +141,10 @@ public class JobsD1Tests
         Assert.False(Game.Shown("RiChang.pk3v3Mask"));
         Host.Call("UIUtilManager.setParent", "Window/dialog");
         Host.Call("RiChang.opPk3V3", "dialog/kof3v3");
-        Settle();
+        Game.Settle();
         Assert.False(Game.Shown("RiChang"));
-        Assert.Equal("剩余 4 次", Text("KofFifger/firstLayer/fightBtn/RemainingNumber"));
-        Assert.Equal("空缺", Text("KofFifger.RoomContent/room2/name"));
+        Assert.Equal("剩余 4 次", Game.Text("KofFifger/firstLayer/fightBtn/RemainingNumber"));
+        Assert.Equal("空缺", Game.Text("KofFifger.RoomContent/room2/name"));
         Host.Call("KofFifger.ClickMatch");
         Assert.Equal("至少需要上阵1个生物才能开始匹配!", Game.Message);
 
@@ -162,21 +154,21 @@ public class JobsD1Tests
         Assert.Equal("您还未选择出战生物！", Game.Message);
         Host.Click("CoMonSelectUI.seleParent/seleItem(Clone)/modelButtn");
         Host.Call("CoMonSelectUI.okClick");
-        Assert.Equal("上阵后今日内该位置不能更换生物，确定上阵该生物？", Text("DialogisOK.titleTxt"));
+        Assert.Equal("上阵后今日内该位置不能更换生物，确定上阵该生物？", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Assert.True(Said("上阵成功"));
-        Settle();
-        Assert.Equal("[1]兽族幼体", Text("KofFifger.RoomContent/room1/name"));
+        Assert.True(Game.Said("上阵成功"));
+        Game.Settle();
+        Assert.Equal("[1]兽族幼体", Game.Text("KofFifger.RoomContent/room1/name"));
         Assert.Null(Host.Instance("CoMonSelectUI"));
 
         Host.Call("KofFifger.ClickMatch");
-        Assert.True(Said("匹配成功"));
+        Assert.True(Game.Said("匹配成功"));
         KofFifger kof = (KofFifger)Host.Instance("KofFifger");
         Assert.Same(JhUtils.getMonseterIcon("1"), kof.leftImgs[0].overrideSprite);
         Assert.Same(JhUtils.getMonseterIcon("30"), kof.rightImgs[0].overrideSprite);
         Assert.True(Game.Until(() => AppGlobal.UM.PC.JL.expTxt.text == "积分+30", 8));
         Assert.StartsWith("擂台霸主", AppGlobal.UM.PC.nameTxts[1].text);
-        Assert.Equal("剩余 3 次", Text("KofFifger/firstLayer/fightBtn/RemainingNumber"));
+        Assert.Equal("剩余 3 次", Game.Text("KofFifger/firstLayer/fightBtn/RemainingNumber"));
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.name == "战斗积分卡");
 
         Host.Call("KofFifger.openShop");
@@ -197,24 +189,24 @@ public class JobsD1Tests
         Assert.Null(Host.Instance("RiskGame"));
 
         Host.Call("RiChang.openLingDi", "LingDi");
-        Settle();
+        Game.Settle();
         Assert.False(Game.Shown("RiChang"));
         Assert.Equal("【点击占领】", SlotText("ld1"));
         Assert.Equal("领主甲", SlotText("ld2"));
         Assert.Equal("18", Host.Target("LingDi.parentTf/ld2/shiwulian").GetComponentInChildren<Text>().text);
-        Assert.Equal("区域:3区\n今日剩余占领次数：2\n你还未占领领地", Text("LingDi.infoTxt"));
+        Assert.Equal("区域:3区\n今日剩余占领次数：2\n你还未占领领地", Game.Text("LingDi.infoTxt"));
 
         Host.Call("LingDi.occupyLingDi", "2");
-        Settle();
+        Game.Settle();
         Assert.Equal("经验+0", AppGlobal.UM.PC.JL.expTxt.text);
         Assert.Equal("金币+500", AppGlobal.UM.PC.JL.jinbiTxt.text);
         Assert.StartsWith("领主甲", AppGlobal.UM.PC.nameTxts[1].text);
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.name == "强化石");
 
         Host.Call("LingDi.getRewardClick");
-        Assert.Equal("确定领取奖励，结束本次占领？", Text("DialogisOK.titleTxt"));
+        Assert.Equal("确定领取奖励，结束本次占领？", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Assert.True(Said("领取成功,金币+800"));
+        Assert.True(Game.Said("领取成功,金币+800"));
         Assert.Equal("10800", AppGlobal.UM.jinBi.text);
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.name == "金币袋");
     }
@@ -223,13 +215,13 @@ public class JobsD1Tests
     public void ServerOpeningActivitiesOpenAtLoginAndLeadToTheSignIn()
     {
         Game.NewPlayer(level: 3, maoxianLevel: 18);
-        Assert.True(Game.Until(() => Host.Instance("openServiceActivities") != null && Text("openServiceActivities.Info") != ""));
-        Assert.Equal("开服七天内食物链达到30段,即可领取钻石奖励!", Text("openServiceActivities.Info"));
+        Assert.True(Game.Until(() => Host.Instance("openServiceActivities") != null && Game.Text("openServiceActivities.Info") != ""));
+        Assert.Equal("开服七天内食物链达到30段,即可领取钻石奖励!", Game.Text("openServiceActivities.Info"));
         Transform bts = Host.Target("openServiceActivities.btParent").transform;
         Assert.Equal(new[] { "开服冲级", "精彩海报", "开服礼包", "福利活动" },
             Enumerable.Range(0, bts.childCount).Select(i => bts.GetChild(i).GetChild(0).GetComponent<Text>().text));
         bts.GetChild(1).GetComponent<Button>().onClick.Invoke();
-        Assert.True(Said("图片下载失败！"));
+        Assert.True(Game.Said("图片下载失败！"));
         Assert.True(Game.Shown("openServiceActivities.Info"));
 
         Host.Call("openServiceActivities.DestoryGm");
@@ -253,21 +245,21 @@ public class JobsD1Tests
         Game.NewPlayer(level: 5, maoxianLevel: 5);
         AppGlobal.UM.PC.currentMaoXianLv = 3;   // the adventure level whose fight is on screen, as LevelControl sets it
         Host.Call("PKControl.openGongLv");
-        Settle();
+        Game.Settle();
         Transform rows = Host.Target("MaoXianGongLv.parentContent").transform;
         Assert.Equal(2, rows.childCount);
         Assert.Equal("攻略达人", rows.GetChild(0).Find("Text").GetComponent<Text>().text);
         Assert.Equal("×12", rows.GetChild(0).Find("good/zan").GetComponent<Text>().text);
-        Assert.Equal("先上两只亡灵吸引火力,再用巨岩收尾即可通关。", Text("MaoXianGongLv.currentTxt"));
+        Assert.Equal("先上两只亡灵吸引火力,再用巨岩收尾即可通关。", Game.Text("MaoXianGongLv.currentTxt"));
         Assert.True(Game.Shown("MaoXianGongLv.goodBt"));
         Host.Call("MaoXianGongLv.doGood");
-        Assert.True(Said("点赞成功"));
+        Assert.True(Game.Said("点赞成功"));
         Assert.False(Game.Shown("MaoXianGongLv.goodBt"));
         rows.GetChild(1).GetComponent<Button>().onClick.Invoke();
-        Settle();
+        Game.Settle();
         Assert.True(Game.Shown("MaoXianGongLv.goodBt"));
         rows.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Settle();
+        Game.Settle();
         Assert.False(Game.Shown("MaoXianGongLv.goodBt"));
 
         Host.Call("MaoXianGongLv.editGongLv");
@@ -280,13 +272,13 @@ public class JobsD1Tests
         Assert.Equal("攻略最高支持388个字符,当前：400", Game.Message);
         Host.Set("MaoXianGongLv.contentTxt", "先用亡灵拖住对面,再用巨岩的范围技能收尾。");
         Host.Call("MaoXianGongLv.upGongLv");
-        Assert.True(Said("攻略提交成功"));
+        Assert.True(Game.Said("攻略提交成功"));
         Assert.False(Game.Shown("MaoXianGongLv.editorGm"));
 
         Host.Call("MaoXianGongLv.close");
         AppGlobal.UM.PC.currentMaoXianLv = 5;
         Host.Call("PKControl.openGongLv");
-        Settle();
+        Game.Settle();
         Host.Call("MaoXianGongLv.editGongLv");
         Assert.Equal("通过本关卡，即可编写该关卡攻略！", Game.Message);
     }
@@ -296,9 +288,9 @@ public class JobsD1Tests
     {
         Game.NewPlayer(level: 5, maoxianLevel: 2);
         Host.Open("PaiHangBang");
-        Settle();
-        Assert.Equal("食物链", Text("PaiHangBang.titleTxt"));
-        Assert.Equal("数据", Text("PaiHangBang.t1"));
+        Game.Settle();
+        Assert.Equal("食物链", Game.Text("PaiHangBang.titleTxt"));
+        Assert.Equal("数据", Game.Text("PaiHangBang.t1"));
         Transform rows = Host.Target("PaiHangBang.itemParent").transform;
         Assert.Equal("排行第一", rows.GetChild(0).Find("val2").GetComponent<Text>().text);
         Assert.Equal("12", rows.GetChild(0).Find("val1").GetComponent<Text>().text);
@@ -307,13 +299,13 @@ public class JobsD1Tests
         Assert.False(rows.GetChild(2).gameObject.activeSelf);
 
         ((PaiHangBang)Host.Instance("PaiHangBang")).firstLeftBts[1].onClick.Invoke();
-        Settle();
-        Assert.Equal("部落", Text("PaiHangBang.titleTxt"));
-        Assert.Equal("建设度", Text("PaiHangBang.t1"));
-        Assert.Equal("部落名", Text("PaiHangBang.t2"));
+        Game.Settle();
+        Assert.Equal("部落", Game.Text("PaiHangBang.titleTxt"));
+        Assert.Equal("建设度", Game.Text("PaiHangBang.t1"));
+        Assert.Equal("部落名", Game.Text("PaiHangBang.t2"));
         Host.Call("PaiHangBang.init", "paiwei");
-        Settle();
-        Assert.Equal("段位", Text("PaiHangBang.t1"));
+        Game.Settle();
+        Assert.Equal("段位", Game.Text("PaiHangBang.t1"));
         Assert.Equal("黄金3", rows.GetChild(0).Find("val1").GetComponent<Text>().text);
     }
 
@@ -323,12 +315,12 @@ public class JobsD1Tests
         Game.NewPlayer(level: 24, maoxianLevel: 2);
         Host.Open("RiChang");
         Host.Call("RiChang.openPaiWei", "PaiWei");
-        Settle();
-        Assert.Equal("当前段位:白银3", Text("PaiWei.duanWeiTxt"));
-        Assert.Equal("历史最高:黄金3", Text("PaiWei.lishiZuiGaoTxt"));
-        Assert.Equal("总场次:\n10", Text("PaiWei.sumTxt"));
-        Assert.Equal("胜率:60%", Text("PaiWei.shengLvTxt"));
-        Assert.Equal("兽族幼体", Text("PaiWei.pa1/moName"));
+        Game.Settle();
+        Assert.Equal("当前段位:白银3", Game.Text("PaiWei.duanWeiTxt"));
+        Assert.Equal("历史最高:黄金3", Game.Text("PaiWei.lishiZuiGaoTxt"));
+        Assert.Equal("总场次:\n10", Game.Text("PaiWei.sumTxt"));
+        Assert.Equal("胜率:60%", Game.Text("PaiWei.shengLvTxt"));
+        Assert.Equal("兽族幼体", Game.Text("PaiWei.pa1/moName"));
         PaiWei pw = (PaiWei)Host.Instance("PaiWei");
         Assert.Same(pw.wenhaoIcon, pw.pa2.model.overrideSprite);
 
@@ -338,12 +330,12 @@ public class JobsD1Tests
         Assert.Equal("您还未选择出战生物！", Game.Message);
         Host.Click("CoMonSelectUI.seleParent/seleItem(Clone)/modelButtn");
         Host.Call("CoMonSelectUI.okClick");
-        Settle();
-        Assert.Equal("兽族幼体", Text("PaiWei.pa2/moName"));
+        Game.Settle();
+        Assert.Equal("兽族幼体", Game.Text("PaiWei.pa2/moName"));
         Assert.Null(Host.Instance("CoMonSelectUI"));
 
         Host.Call("PaiWei.piPei");
-        Settle();
+        Game.Settle();
         Assert.Equal("10300", AppGlobal.UM.jinBi.text);
         Assert.Equal("金币+300", AppGlobal.UM.PC.JL.jinbiTxt.text);
         Assert.Equal("首次突破", AppGlobal.UM.PC.JL.msgTxt.text);
@@ -351,7 +343,7 @@ public class JobsD1Tests
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.name == "晋级礼包");
 
         Host.Call("PaiWei.lingQuJLClick");
-        Assert.True(Said("领取成功,钻石+50"));
+        Assert.True(Game.Said("领取成功,钻石+50"));
         Assert.Equal("150", AppGlobal.UM.zuanShi.text);
     }
 
@@ -385,7 +377,7 @@ public class JobsD1Tests
     {
         Game.NewPlayer(level: 5, maoxianLevel: 2);
         Host.Call("OtherGameManager.openShiZheShengCun");
-        Assert.True(Said("消耗游戏币x1，游戏开始"));
+        Assert.True(Game.Said("消耗游戏币x1，游戏开始"));
         Assert.True(Game.Until(() => Host.Instance("Eat_Mananger") != null));
         Engine.Run(0.2f);
         Eat_Mananger game = (Eat_Mananger)Host.Instance("Eat_Mananger");
@@ -403,17 +395,17 @@ public class JobsD1Tests
         Assert.True(Chase(game, true, () => game.Score != "0|"), "nothing eaten");
         int score = game.getInt(game.Score);
         Assert.Contains(score, new[] { 100, 200 });
-        Assert.Equal(score.ToString(), Text("Eat_Mananger.numValuePanel/ScoreTemp"));
-        Assert.Equal((score / 2).ToString(), Text("Eat_Mananger.numValuePanel/SumScoreTemp"));
+        Assert.Equal(score.ToString(), Game.Text("Eat_Mananger.numValuePanel/ScoreTemp"));
+        Assert.Equal((score / 2).ToString(), Game.Text("Eat_Mananger.numValuePanel/SumScoreTemp"));
 
         Assert.True(Chase(game, false, () => game.StartPanel.activeSelf), "never eaten");
         Assert.Equal(GameStates.Stop, game.gameStates);
-        Assert.Matches(@"^你坚持到了第1层食物链!\n总分为[1-9]\d*$", Text("Eat_Mananger.StartPanel/TipsText"));
+        Assert.Matches(@"^你坚持到了第1层食物链!\n总分为[1-9]\d*$", Game.Text("Eat_Mananger.StartPanel/TipsText"));
         Assert.Equal("退出", Host.Target("Eat_Mananger.StartPanel/BeginBt").GetComponentInChildren<Text>().text);
         Assert.Equal(0.65f, player.sizeRatio);
 
         Host.Click("Eat_Mananger.StartPanel/BeginBt");
-        Assert.True(Said("成绩上传成功，获得奖励"));
+        Assert.True(Game.Said("成绩上传成功，获得奖励"));
         Engine.Run(0.2f);
         Assert.Null(Host.Instance("Eat_Mananger"));
         Assert.Equal("10200", AppGlobal.UM.jinBi.text);
@@ -426,25 +418,25 @@ public class JobsD1Tests
         Host.Open("RiChang");
         Host.Call("UIUtilManager.setParent", "Window/dialog");
         Host.Call("RiChang.opeMinGame", "dialog/everyDayGame");
-        Settle();
+        Game.Settle();
         RiskGame challenge = (RiskGame)Host.Instance("RiskGame");
-        Assert.Equal("适者生存", Text("RiskGame.title"));
+        Assert.Equal("适者生存", Game.Text("RiskGame.title"));
         Assert.Same(challenge.gameIcons[2], challenge.showIconImage.overrideSprite);
-        Assert.Equal("次数:3次", Text("RiskGame.leftTxt"));
-        Assert.Contains("1.小游戏王", Text("RiskGame.itemParent/p1"));
-        Assert.Contains("5200", Text("RiskGame.itemParent/p1"));
-        Assert.EndsWith("3.</color></size>  -", Text("RiskGame.itemParent/p3"));
+        Assert.Equal("次数:3次", Game.Text("RiskGame.leftTxt"));
+        Assert.Contains("1.小游戏王", Game.Text("RiskGame.itemParent/p1"));
+        Assert.Contains("5200", Game.Text("RiskGame.itemParent/p1"));
+        Assert.EndsWith("3.</color></size>  -", Game.Text("RiskGame.itemParent/p3"));
 
         Host.Call("RiskGame.risk");
-        Assert.True(Said("挑战开始"));
-        Assert.Equal("次数:2次", Text("RiskGame.leftTxt"));
+        Assert.True(Game.Said("挑战开始"));
+        Assert.Equal("次数:2次", Game.Text("RiskGame.leftTxt"));
         Assert.True(Game.Until(() => Host.Instance("Eat_Mananger") != null));
         Engine.Run(0.2f);
         Eat_Mananger game = (Eat_Mananger)Host.Instance("Eat_Mananger");
         Host.Click("Eat_Mananger.StartPanel/BeginBt");
         Assert.True(Chase(game, false, () => game.StartPanel.activeSelf), "never eaten");
         Host.Click("Eat_Mananger.StartPanel/BeginBt");
-        Assert.True(Said("成绩提交成功"));
+        Assert.True(Game.Said("成绩提交成功"));
         Engine.Run(0.2f);
         Assert.Null(Host.Instance("Eat_Mananger"));
         Assert.NotNull(Host.Instance("RiskGame"));

@@ -6,24 +6,17 @@ using Xunit;
 /// rename, fusion, the monster picker and titles.
 public class JobsD2Tests
 {
-    static string Text(string spec) { return Host.Target(spec).GetComponent<Text>().text; }
 
-    /// Waits until the loading overlay is gone, then a little more for the answer's follow-ups.
-    static void Settle()
-    {
-        Game.Until(() => !AppGlobal.UM.loding.gameObject.activeSelf);
-        Engine.Run(0.5f);
-    }
 
     /// The warehouse screen with its first slot taken out: the server hands the player's stored items back to the bag.
     static void TakeItemsFromTheWarehouse()
     {
         Host.Open("StoreHouse");
-        Settle();
+        Game.Settle();
         Host.Click("StoreHouse.cangKuParent/wupinItemGm(Clone)");
         Engine.Run(0.3f);
         Host.Call("StoreDialog.okClick");
-        Settle();
+        Game.Settle();
     }
 
     [Fact]
@@ -31,44 +24,44 @@ public class JobsD2Tests
     {
         Game.NewPlayer(level: 26);
         Host.Call("RiChang.openQianCeng", "QianChengTa");
-        Settle();
-        Assert.Equal("当前关卡:5\n当前奖金:1200\n最高记录:12", Text("QianChengTa.infoTxt"));
-        Assert.Equal("今日剩余次数:3", Text("QianChengTa.shengyuTxt"));
-        Assert.Equal("兽族幼体", Text("QianChengTa.modelInfo/moName"));
+        Game.Settle();
+        Assert.Equal("当前关卡:5\n当前奖金:1200\n最高记录:12", Game.Text("QianChengTa.infoTxt"));
+        Assert.Equal("今日剩余次数:3", Game.Text("QianChengTa.shengyuTxt"));
+        Assert.Equal("兽族幼体", Game.Text("QianChengTa.modelInfo/moName"));
 
         Host.Call("QianChengTa.modelClick");
         Engine.Run(0.5f);
-        Assert.Equal("兽族幼体\n(评分:1.2)", Text("CoMonSelectUI.seleParent/seleItem(Clone)/moName"));
+        Assert.Equal("兽族幼体\n(评分:1.2)", Game.Text("CoMonSelectUI.seleParent/seleItem(Clone)/moName"));
         Host.Call("CoMonSelectUI.okClick");
         Assert.Equal("您还未选择出战生物！", Game.Message);
         Host.Click("CoMonSelectUI.seleParent/seleItem(Clone)/modelButtn");
         Host.Call("CoMonSelectUI.okClick");
-        Settle();
+        Game.Settle();
         Assert.Null(Host.Instance("CoMonSelectUI"));
 
         Host.Call("QianChengTa.pkGo", "true");
         Assert.Equal("Vip1及以上才可以使用快速挑战功能噢！", Game.Message);
         Host.Call("QianChengTa.pkGo", "false");
-        Settle();
+        Game.Settle();
         Assert.Equal("奖金+300", AppGlobal.UM.PC.JL.jinbiTxt.text);
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.name == "金币袋");
         Assert.True(Game.Until(() => Game.Shown("PKControl.PkResultDialog")));
         Assert.StartsWith("千层塔Lv5", AppGlobal.UM.PC.nameTxts[1].text);
         Host.Call("PKControl.ClosePk", "true");
-        Settle();
+        Game.Settle();
 
         Host.Call("QianChengTa.jiangliClick");
         Host.Call("DialogisOK.okClick");
-        Settle();
+        Game.Settle();
         Assert.Equal("领取成功,金币+1500", Game.Message);
         Assert.Equal("11500", AppGlobal.UM.jinBi.text);
 
         Game.NewPlayer(level: 26, vipLevel: 1);   // VIP1: the quick challenge, no battle
         Host.Call("RiChang.openQianCeng", "QianChengTa");
-        Settle();
+        Game.Settle();
         Host.Call("QianChengTa.pkGo", "true");
-        Settle();
-        Assert.Equal("挑战成功！奖金+300;金币袋×1", Text("DialogisOK.titleTxt"));
+        Game.Settle();
+        Assert.Equal("挑战成功！奖金+300;金币袋×1", Game.Text("DialogisOK.titleTxt"));
         Assert.False(AppGlobal.UM.PC.isPking);
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.name == "金币袋");
     }
@@ -78,14 +71,14 @@ public class JobsD2Tests
     {
         Game.NewPlayer(level: 27);
         Host.Call("RiChang.opeRanShao", "RanShaoJunTuan");
-        Settle();
-        Assert.Equal("挑战次数:3", Text("RanShaoJunTuan.gjCount"));
-        Assert.Equal("炎魔剩余生命值:8800000", Text("RanShaoJunTuan.shengMing"));
-        Assert.Contains("远古巨龙  <color=red>152000</color>", Text("RanShaoJunTuan.itemParent/p1"));
-        Assert.EndsWith("10.</color></size></b>  -", Text("RanShaoJunTuan.itemParent/p10"));
+        Game.Settle();
+        Assert.Equal("挑战次数:3", Game.Text("RanShaoJunTuan.gjCount"));
+        Assert.Equal("炎魔剩余生命值:8800000", Game.Text("RanShaoJunTuan.shengMing"));
+        Assert.Contains("远古巨龙  <color=red>152000</color>", Game.Text("RanShaoJunTuan.itemParent/p1"));
+        Assert.EndsWith("10.</color></size></b>  -", Game.Text("RanShaoJunTuan.itemParent/p10"));
 
         Host.Call("RanShaoJunTuan.tzYanMo");
-        Settle();
+        Game.Settle();
         Assert.Equal("10500", AppGlobal.UM.jinBi.text);
         Assert.Equal("经验+60", AppGlobal.UM.PC.JL.expTxt.text);
         Assert.Equal("你对炎魔造成了12000点伤害", AppGlobal.UM.PC.JL.msgTxt.text);
@@ -100,22 +93,22 @@ public class JobsD2Tests
     {
         Game.NewPlayer();
         Host.Open("StoreHouse");
-        Settle();
-        Assert.Equal("物品仓库", Text("StoreHouse.ckTitle"));
-        Assert.Equal("上古魔环", Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
+        Game.Settle();
+        Assert.Equal("物品仓库", Game.Text("StoreHouse.ckTitle"));
+        Assert.Equal("上古魔环", Game.Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
         Assert.Equal(16, Host.Target("StoreHouse.cangKuParent").transform.childCount);
-        Assert.Equal("1/1", Text("StoreHouse.pageText"));
+        Assert.Equal("1/1", Game.Text("StoreHouse.pageText"));
         Host.Call("StoreHouse.nextBackPack");
         Assert.Equal("已经是背包最后一页了!", Game.Message);
         Host.Call("StoreHouse.lastBackPack");
         Assert.Equal("已经是背包第一页了!", Game.Message);
 
         Host.Call("StoreHouse.clickMon");
-        Settle();
-        Assert.Equal("生物仓库", Text("StoreHouse.ckTitle"));
-        Assert.Equal("娜迦守卫", Text("StoreHouse.cangKuParent/model(Clone)/moName"));
-        Assert.Equal("Lv12", Text("StoreHouse.cangKuParent/model(Clone)/lv"));
-        Assert.Equal("", Text("StoreHouse.backPackParent/model(Clone)/moName"));   // the deployed monster stays out
+        Game.Settle();
+        Assert.Equal("生物仓库", Game.Text("StoreHouse.ckTitle"));
+        Assert.Equal("娜迦守卫", Game.Text("StoreHouse.cangKuParent/model(Clone)/moName"));
+        Assert.Equal("Lv12", Game.Text("StoreHouse.cangKuParent/model(Clone)/lv"));
+        Assert.Equal("", Game.Text("StoreHouse.backPackParent/model(Clone)/moName"));   // the deployed monster stays out
     }
 
     [Fact]
@@ -123,53 +116,53 @@ public class JobsD2Tests
     {
         Game.NewPlayer();
         Host.Open("StoreHouse");
-        Settle();
+        Game.Settle();
         Host.Call("StoreHouse.readyToStore");
         Assert.Equal("对不起,请先选择要存储的物品!", Game.Message);
 
         Host.Click("StoreHouse.cangKuParent/wupinItemGm(Clone)");
         Engine.Run(0.3f);
-        Assert.Equal("取出", Text("StoreDialog.bt1Txt"));
-        Assert.Equal("购价:500", Text("StoreDialog.wpGold"));
+        Assert.Equal("取出", Game.Text("StoreDialog.bt1Txt"));
+        Assert.Equal("购价:500", Game.Text("StoreDialog.wpGold"));
         Host.Call("StoreDialog.okClick");
-        Settle();
+        Game.Settle();
         Assert.Equal("取出成功", Game.Message);
         Assert.Equal(5, UserInfoJH.userWupinList.Count);
-        Assert.Equal("", Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
-        Assert.Equal("上古魔环", Text("StoreHouse.backPackParent/wupinItemGm(Clone)/wpName"));
+        Assert.Equal("", Game.Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
+        Assert.Equal("上古魔环", Game.Text("StoreHouse.backPackParent/wupinItemGm(Clone)/wpName"));
 
         Host.Click("StoreHouse.backPackParent/wupinItemGm(Clone)");
         Engine.Run(0.3f);
-        Assert.Equal("存入", Text("StoreDialog.bt1Txt"));
+        Assert.Equal("存入", Game.Text("StoreDialog.bt1Txt"));
         Host.Call("StoreDialog.okClick");
-        Settle();
+        Game.Settle();
         Assert.Equal("存入成功", Game.Message);
         Assert.False(UserInfoJH.userWupinList.ContainsKey("501"));
-        Assert.Equal("上古魔环", Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
-        Assert.Equal("生物忘情石", Text("StoreHouse.backPackParent/wupinItemGm(Clone)/wpName"));
+        Assert.Equal("上古魔环", Game.Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
+        Assert.Equal("生物忘情石", Game.Text("StoreHouse.backPackParent/wupinItemGm(Clone)/wpName"));
 
         // the monster tab's list names the monster answers of the next withdraw and deposit
         Host.Call("StoreHouse.clickMon");
-        Settle();
+        Game.Settle();
         Host.Click("StoreHouse.cangKuParent/model(Clone)/modelButtn");
         Engine.Run(0.3f);
-        Assert.Equal("取出", Text("StoreDialog.bt1Txt"));
+        Assert.Equal("取出", Game.Text("StoreDialog.bt1Txt"));
         Host.Call("StoreDialog.okClick");
-        Settle();
+        Game.Settle();
         Assert.Equal("取出成功", Game.Message);
         Assert.Equal("娜迦守卫", UserInfoJH.userMonsters["9001"].name);
-        Assert.Equal("精灵射手", Text("StoreHouse.cangKuParent/model(Clone)/moName"));
-        Assert.Equal("娜迦守卫", Text("StoreHouse.backPackParent/model(Clone)/moName"));
+        Assert.Equal("精灵射手", Game.Text("StoreHouse.cangKuParent/model(Clone)/moName"));
+        Assert.Equal("娜迦守卫", Game.Text("StoreHouse.backPackParent/model(Clone)/moName"));
 
         Host.Click("StoreHouse.backPackParent/model(Clone)/modelButtn");
         Engine.Run(0.3f);
-        Assert.Equal("存入", Text("StoreDialog.bt1Txt"));
+        Assert.Equal("存入", Game.Text("StoreDialog.bt1Txt"));
         Host.Call("StoreDialog.okClick");
-        Settle();
+        Game.Settle();
         Assert.Equal("存入成功", Game.Message);
         Assert.False(UserInfoJH.userMonsters.ContainsKey("9001"));
-        Assert.Equal("娜迦守卫", Text("StoreHouse.cangKuParent/model(Clone)/moName"));
-        Assert.Equal("", Text("StoreHouse.backPackParent/model(Clone)/moName"));
+        Assert.Equal("娜迦守卫", Game.Text("StoreHouse.cangKuParent/model(Clone)/moName"));
+        Assert.Equal("", Game.Text("StoreHouse.backPackParent/model(Clone)/moName"));
     }
 
     [Fact]
@@ -177,11 +170,11 @@ public class JobsD2Tests
     {
         Game.NewPlayer();
         Host.Open("StoreHouse");
-        Settle();
+        Game.Settle();
         Host.Call("StoreHouse.nextCK", "2");
-        Assert.Equal("是否花费100钻石解锁下一个<color=yellow>物品</color>仓库", Text("DialogisOK.titleTxt"));
+        Assert.Equal("是否花费100钻石解锁下一个<color=yellow>物品</color>仓库", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Settle();
+        Game.Settle();
         Assert.Equal("解锁成功", Game.Message);
         Assert.Equal("0", AppGlobal.UM.zuanShi.text);
         Host.Call("StoreHouse.nextCK", "3");
@@ -196,19 +189,19 @@ public class JobsD2Tests
         Host.Call("StoreHouse.exitCK");
         Host.Open("Backpacks");
         Engine.Run(0.5f);
-        Assert.Equal("使用", Text("Backpacks.desTxtbt"));
-        Assert.Equal("上古魔环", Text("Backpacks.backPackParent/wupinItemGm(Clone)/wpName"));
+        Assert.Equal("使用", Game.Text("Backpacks.desTxtbt"));
+        Assert.Equal("上古魔环", Game.Text("Backpacks.backPackParent/wupinItemGm(Clone)/wpName"));
         Host.Call("Backpacks.wuPinClick", "3");
-        Assert.Equal("金币袋", Text("Backpacks.desName"));
-        Assert.Equal("购价:100", Text("Backpacks.desGod"));
-        Assert.Equal("类型:道具", Text("Backpacks.desTypt"));
+        Assert.Equal("金币袋", Game.Text("Backpacks.desName"));
+        Assert.Equal("购价:100", Game.Text("Backpacks.desGod"));
+        Assert.Equal("类型:道具", Game.Text("Backpacks.desTypt"));
 
         Host.Call("Backpacks.openZhuangbei");
-        Assert.Equal("装备", Text("Backpacks.desTxtbt"));
-        Assert.Equal("青铜剑", Text("Backpacks.backPackParent/wupinItemGm(Clone)/wpName"));
+        Assert.Equal("装备", Game.Text("Backpacks.desTxtbt"));
+        Assert.Equal("青铜剑", Game.Text("Backpacks.backPackParent/wupinItemGm(Clone)/wpName"));
         Host.Call("Backpacks.wuPinClick", "0");
-        Assert.Contains("攻击力+25", Text("Backpacks.desDescript"));
-        Assert.Equal(JhDataInfo.getZhuangBeiPinJi(4), Text("Backpacks.zbPinZhiTxt"));
+        Assert.Contains("攻击力+25", Game.Text("Backpacks.desDescript"));
+        Assert.Equal(JhDataInfo.getZhuangBeiPinJi(4), Game.Text("Backpacks.zbPinZhiTxt"));
     }
 
     [Fact]
@@ -221,7 +214,7 @@ public class JobsD2Tests
         Engine.Run(0.5f);
         Host.Call("Backpacks.wuPinClick", "3");
         Host.Call("Backpacks.dialogOkClick");
-        Assert.Equal("请设置要使用<color=yellow>金币袋</color>的数量", Text("Backpacks.useCtTitle"));
+        Assert.Equal("请设置要使用<color=yellow>金币袋</color>的数量", Game.Text("Backpacks.useCtTitle"));
         Host.Set("Backpacks.useCtNumTxt", "5");
         Host.Call("Backpacks.dialogOkClickOk");
         Assert.Equal("你没有这么多道具噢！", Game.Message);
@@ -229,7 +222,7 @@ public class JobsD2Tests
 
         Host.Call("Backpacks.wuPinClick", "2");
         Host.Call("Backpacks.dialogOkClick");
-        Settle();
+        Game.Settle();
         Assert.Equal("使用成功,孵化出了一只新生物！", Game.Message);
         Assert.Equal("亡灵幼体", UserInfoJH.userMonsters["2"].name);
         Assert.False(UserInfoJH.userWupinList.ContainsKey("503"));
@@ -246,13 +239,13 @@ public class JobsD2Tests
         Host.Call("Backpacks.openZhuangbei");
         Host.Call("Backpacks.wuPinClick", "0");
         Host.Call("Backpacks.chushou");
-        Assert.Equal("该物品极其珍贵，确定卖出？", Text("DialogisOK.titleTxt"));
+        Assert.Equal("该物品极其珍贵，确定卖出？", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Settle();
+        Game.Settle();
         Assert.Equal("出售成功,获得金币800", Game.Message);
         Assert.Equal("10800", AppGlobal.UM.jinBi.text);
         Assert.False(UserInfoJH.userWupinList.ContainsKey("504"));
-        Assert.Equal("", Text("Backpacks.backPackParent/wupinItemGm(Clone)/wpName"));
+        Assert.Equal("", Game.Text("Backpacks.backPackParent/wupinItemGm(Clone)/wpName"));
     }
 
     [Fact]
@@ -265,7 +258,7 @@ public class JobsD2Tests
         ShopManager shop = Object.FindObjectOfType<ShopManager>();
         Assert.True(Game.Until(() => shop.itemContent.childCount == 2 && shop.canPaiMaiLqGm.activeSelf));
         shop.itemContent.GetChild(0).GetComponent<ShopItemData>().bt.onClick.Invoke();
-        Settle();
+        Game.Settle();
         Host.Call("ShopManager.goumaiMon");
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "购买成功"));
@@ -279,7 +272,7 @@ public class JobsD2Tests
         Host.Call("Backpacks.dialogOkClick");
         Engine.Run(0.5f);
         Assert.True(Game.Shown("FanZhi"));
-        Assert.Equal("兽族幼体", Text("FanZhi.monParent/monItem(Clone)/nameTxt"));
+        Assert.Equal("兽族幼体", Game.Text("FanZhi.monParent/monItem(Clone)/nameTxt"));
         Host.Click("FanZhi.monParent/monItem(Clone)");
         Assert.Equal("参战的生物不能进行融合", Game.Message);
         Host.Call("FanZhi.fsubmit");
@@ -293,7 +286,7 @@ public class JobsD2Tests
         Assert.Equal("深海娜迦", fz.names[0].text);
         Assert.Equal("岩石巨人", fz.names[1].text);
         Host.Call("FanZhi.fsubmit");
-        Assert.StartsWith("融合是娱乐之用", Text("DialogisOK.titleTxt"));
+        Assert.StartsWith("融合是娱乐之用", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => fz.resultTitle.text.Contains("岩甲娜迦"), 8));   // the merge animation has played
         Assert.Equal("岩甲娜迦", UserInfoJH.userMonsters["900"].name);
@@ -307,15 +300,15 @@ public class JobsD2Tests
     {
         Game.NewPlayer();
         Host.Call("ShopMonsterInfo.getMonsterInfo", "900");
-        Settle();
-        Assert.Equal("深海娜迦", Text("ShopMonsterInfo.nameJh"));
-        Assert.Equal("等级:20(<size=20>40/100</size>)", Text("ShopMonsterInfo.level"));
-        Assert.Equal("性格:勇敢", Text("ShopMonsterInfo.xinggeTxt"));
-        Assert.Equal("出价", Text("ShopMonsterInfo.monsterGouMaiBt"));
-        Assert.Equal("剩余时间:1小时\n出价次数:4", Text("ShopMonsterInfo.lostTimeTxt"));
+        Game.Settle();
+        Assert.Equal("深海娜迦", Game.Text("ShopMonsterInfo.nameJh"));
+        Assert.Equal("等级:20(<size=20>40/100</size>)", Game.Text("ShopMonsterInfo.level"));
+        Assert.Equal("性格:勇敢", Game.Text("ShopMonsterInfo.xinggeTxt"));
+        Assert.Equal("出价", Game.Text("ShopMonsterInfo.monsterGouMaiBt"));
+        Assert.Equal("剩余时间:1小时\n出价次数:4", Game.Text("ShopMonsterInfo.lostTimeTxt"));
         Assert.Equal("350", Host.Target("ShopMonsterInfo.currentPriceTxt").GetComponent<InputField>().text);
-        Game.Until(() => Text("ShopMonsterInfo.moInfoZuanshiTxt") == "380", 8);
-        Assert.Equal("剩余时间:1小时\n出价次数:5", Text("ShopMonsterInfo.lostTimeTxt"));
+        Game.Until(() => Game.Text("ShopMonsterInfo.moInfoZuanshiTxt") == "380", 8);
+        Assert.Equal("剩余时间:1小时\n出价次数:5", Game.Text("ShopMonsterInfo.lostTimeTxt"));
     }
 
     [Fact]
@@ -323,21 +316,21 @@ public class JobsD2Tests
     {
         Game.NewPlayer();
         Host.Open("dialog/EquipsHandBook");
-        Settle();
-        Assert.Equal("C 装备图鉴", Text("EquipsHandBook/Bg/PanelName"));
+        Game.Settle();
+        Assert.Equal("C 装备图鉴", Game.Text("EquipsHandBook/Bg/PanelName"));
         Assert.Equal(3, Host.Target("EquipsHandBook/Bg/scollView/content").transform.childCount);
         Host.Call("EquipsHandBook.GetEquipsInfo", "4");
-        Settle();
-        Assert.Equal("S 装备图鉴", Text("EquipsHandBook/Bg/PanelName"));
-        Assert.Equal("青铜剑", Text("EquipsHandBook/Bg/scollView/content/equipItem(Clone)/nameAndLevel"));
+        Game.Settle();
+        Assert.Equal("S 装备图鉴", Game.Text("EquipsHandBook/Bg/PanelName"));
+        Assert.Equal("青铜剑", Game.Text("EquipsHandBook/Bg/scollView/content/equipItem(Clone)/nameAndLevel"));
 
         Host.Click("EquipsHandBook/Bg/scollView/content/equipItem(Clone)");
-        Settle();
+        Game.Settle();
         Assert.True(Game.Shown("ZhuangBeiDes"));
-        Assert.Equal("青铜剑", Text("ZhuangBeiDes.wpName"));
-        Assert.Equal("装备", Text("ZhuangBeiDes.wpType"));
-        Assert.Equal(JhDataInfo.getZhuangBeiPinJi(4), Text("ZhuangBeiDes.wpPingJia"));
-        Assert.Contains("攻击力+25", Text("ZhuangBeiDes.wpDes"));
+        Assert.Equal("青铜剑", Game.Text("ZhuangBeiDes.wpName"));
+        Assert.Equal("装备", Game.Text("ZhuangBeiDes.wpType"));
+        Assert.Equal(JhDataInfo.getZhuangBeiPinJi(4), Game.Text("ZhuangBeiDes.wpPingJia"));
+        Assert.Contains("攻击力+25", Game.Text("ZhuangBeiDes.wpDes"));
     }
 
     [Fact]
@@ -345,29 +338,29 @@ public class JobsD2Tests
     {
         Game.NewPlayer();
         Host.Open("UserChenHao");
-        Settle();
+        Game.Settle();
         Transform list = Host.Target("UserChenHao.leftChItemParent").transform;
         Assert.Equal(3, list.childCount);
         Assert.Equal("初出茅庐<color=yellow>(使用中)</color>", list.GetChild(0).Find("select").GetComponent<Text>().text);
         Assert.Equal("<color=#949494FF>进化岛主(未获得)</color>", list.GetChild(2).Find("select").GetComponent<Text>().text);
         Assert.Equal("初出茅庐", AppGlobal.UM._selfChenHao);
-        Assert.StartsWith("踏上进化岛的第一步", Text("UserChenHao.explaintext"));
+        Assert.StartsWith("踏上进化岛的第一步", Game.Text("UserChenHao.explaintext"));
         Host.Call("UserChenHao.useCh");
         Assert.Equal("你正在使用该称号!", Game.Message);
 
         list.GetChild(1).GetComponent<Toggle>().isOn = true;
-        Assert.Equal("全属性+1%\n\n<size=25>(有效日期至2030-01-01)</size>", Text("UserChenHao.explaintext"));
+        Assert.Equal("全属性+1%\n\n<size=25>(有效日期至2030-01-01)</size>", Game.Text("UserChenHao.explaintext"));
         Host.Call("UserChenHao.useCh");
-        Settle();
+        Game.Settle();
         Assert.Equal("称号使用成功", Game.Message);
         Assert.Equal("屠龙勇士", AppGlobal.UM._selfChenHao);
-        Assert.Equal("屠龙勇士", Text("UserChenHao.currentChtext"));
+        Assert.Equal("屠龙勇士", Game.Text("UserChenHao.currentChtext"));
 
         Host.Call("UserChenHao.cancelCh");
-        Settle();
+        Game.Settle();
         Assert.Equal("已取消使用称号", Game.Message);
         Assert.Equal("", AppGlobal.UM._selfChenHao);
-        Assert.Equal("未使用称号", Text("UserChenHao.currentChtext"));
+        Assert.Equal("未使用称号", Game.Text("UserChenHao.currentChtext"));
     }
 
     [Fact]
@@ -377,19 +370,19 @@ public class JobsD2Tests
         TakeItemsFromTheWarehouse();
         Host.Call("StoreHouse.exitCK");
         Host.Open("MonsterSelect");
-        Settle();
+        Game.Settle();
         Host.Call("MonsterSelect.gaiMingClick");
         Engine.Run(0.3f);
-        Assert.Equal("兽族幼体", Text("MonGaiMing.title"));
+        Assert.Equal("兽族幼体", Game.Text("MonGaiMing.title"));
         Host.Set("MonGaiMing.newNickName", "王");
         Host.Call("MonGaiMing.submit");
         Assert.Equal("名字应该大于2个字符小于6位", Game.Message);
         Host.Set("MonGaiMing.newNickName", " 小黑龙 ");
         Host.Call("MonGaiMing.submit");
-        Settle();
+        Game.Settle();
         Assert.Equal("改名成功", Game.Message);
         Assert.Equal("小黑龙", UserInfoJH.userMonsters["1"].name);
-        Assert.Equal("小黑龙", Text("MonsterSelect.currentNameTxt"));
+        Assert.Equal("小黑龙", Game.Text("MonsterSelect.currentNameTxt"));
         Assert.Equal(1, UserInfoJH.userWupinList["502"].count);
     }
 }

@@ -548,7 +548,6 @@ public class JobsETests
         Assert.Equal("0", GameObject.Find("Window/dialog/getMsg").GetComponent<HttpGetMsg>().getRedPointData["jYResult"].ToString());
     }
 
-    static bool Idle() { return !AppGlobal.UM.loding.gameObject.activeSelf; }
 
     [Fact]
     public void TribeWarRoomIsFoundJoinedLeftCreatedManagedAndSearchesForAnOpponent()
@@ -559,12 +558,12 @@ public class JobsETests
         Engine.Run(0.1f);
         Assert.False(UserInfoJH.canFirendPk);
         f.selectRoom();
-        Assert.True(Game.Until(() => f.selectRoomGm.activeSelf && Idle()));
+        Assert.True(Game.Until(() => f.selectRoomGm.activeSelf && Game.Idle()));
         Transform room = f.seleltRoomParent.GetChild(0);
         Assert.Equal("远古巨龙", Txt(room, "name"));
         Assert.Equal("3/5", Txt(room, "coutn"));
         room.GetComponent<Button>().onClick.Invoke();
-        Assert.True(Game.Until(() => f.roomTxt.text == "队长:远古巨龙" && Idle()));
+        Assert.True(Game.Until(() => f.roomTxt.text == "队长:远古巨龙" && Game.Idle()));
         Assert.Equal("剩余失败次数:1", f.leftPkCountText.text);
         Assert.True(f.RoomContent.GetChild(1).Find("ready").gameObject.activeSelf);
         Assert.Equal("[20]岩石王", Txt(f.RoomContent.GetChild(1), "name"));
@@ -595,31 +594,31 @@ public class JobsETests
         CoMonSelectUI choose = Object.FindObjectOfType<CoMonSelectUI>();
         choose.seleParent.GetChild(0).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
         choose.okClick();
-        Assert.True(Game.Until(() => Game.Message == "上阵成功" && Idle()));
+        Assert.True(Game.Until(() => Game.Message == "上阵成功" && Game.Idle()));
         Assert.Equal("[20]岩石王", Txt(f.RoomContent.GetChild(1), "name"));
         Engine.Run(1.1f);
         Assert.StartsWith("战斗冷却：0", f.leftTimeText.text);
         f.battle(2);
         Assert.True(f.tRBtn.activeSelf);
         f.TRen();
-        Assert.True(Game.Until(() => Game.Message == "已将成员踢出" && Idle()));
+        Assert.True(Game.Until(() => Game.Message == "已将成员踢出" && Game.Idle()));
         Assert.True(f.RoomContent.GetChild(1).Find("title").gameObject.activeSelf);
         f.ready();
-        Assert.True(Game.Until(() => Game.Message == "准备就绪" && Idle()));
+        Assert.True(Game.Until(() => Game.Message == "准备就绪" && Game.Idle()));
         Assert.True(f.RoomContent.GetChild(0).Find("ready").gameObject.activeSelf);
         f.openComZfUI();
         ComZfChoose zf = null;
-        Assert.True(Game.Until(() => (zf = Object.FindObjectOfType<ComZfChoose>()) != null && zf.zFContent.childCount == 3 && Idle()));
+        Assert.True(Game.Until(() => (zf = Object.FindObjectOfType<ComZfChoose>()) != null && zf.zFContent.childCount == 3 && Game.Idle()));
         zf.zFContent.GetChild(1).GetComponent<Button>().onClick.Invoke();
         Assert.True(Game.Until(() => f.zfText.text == "锋矢阵\n(点击切换阵法)"));
         Assert.Equal("<size=30>(速度+10%)</size>", Txt(f.RoomContent.GetChild(0), "des"));
 
         f.OpenMap();
-        Assert.True(Game.Until(() => Game.Message == "挂机地图已开启,等待对手" && Idle()));
+        Assert.True(Game.Until(() => Game.Message == "挂机地图已开启,等待对手" && Game.Idle()));
         Assert.True(f.facMap.gameObject.activeSelf);
         // challenge a room on the map: the next poll brings the battle report (state 3), the battle plays, then the reward and the chest
         f.facMap.mapContent.GetChild(0).GetComponent<Button>().onClick.Invoke();
-        Assert.True(Game.Until(() => Game.Message == "挑战成功,战斗开始" && Idle()));
+        Assert.True(Game.Until(() => Game.Message == "挑战成功,战斗开始" && Game.Idle()));
         Assert.False(f.facMap.gameObject.activeSelf);
         Assert.True(Game.Until(() => f.daoshiji.activeSelf && f.daoshijiText.text == "即将开始战斗!"));
         PKControl pc = AppGlobal.UM.PC;
@@ -635,7 +634,7 @@ public class JobsETests
         Assert.True(AppGlobal.UM.baoXiang.gameObject.activeSelf);
         Assert.True(Game.Until(() => f.facMap.gameObject.activeSelf && f.blzyText.text == "部落资源:3000"));   // polling again
         f.goToCloseMap();
-        Assert.True(Game.Until(() => Game.Message == "已停止寻找对手" && Idle()));
+        Assert.True(Game.Until(() => Game.Message == "已停止寻找对手" && Game.Idle()));
         Assert.False(f.facMap.gameObject.activeSelf);
     }
 
@@ -727,7 +726,7 @@ public class JobsETests
     {
         Game.NewPlayer(maoxianLevel: 9);
         Host.Call("TalentSystem.OpenTalentSystem");
-        Assert.True(Game.Until(() => Game.Shown("TalentSystem") && Game.Log.Any(l => l.Contains("UserInfo/getTianFuInfo")) && Idle()));
+        Assert.True(Game.Until(() => Game.Shown("TalentSystem") && Game.Log.Any(l => l.Contains("UserInfo/getTianFuInfo")) && Game.Idle()));
         ItemModel[] rows = ((TalentSystem)Host.Instance("TalentSystem")).itemParent.GetComponentsInChildren<ItemModel>();
         Assert.Equal("Lv3 攻击+15 所需金币:68|Lv1 护甲+3 所需金币:32|Lv0 生命+0 所需金币:20",
             string.Join("|", rows.Select(r => r.lvTxt.text + " " + r.desTxt.text + " " + r.expText.text)));
