@@ -84,5 +84,20 @@ public static class Game
         Engine.Run(0.5f);
     }
 
+    /// A player at food chain 10 founds a tribe on the tribe screen and is then its chief: the tribe's own page shows.
+    public static InBuLuo FoundATribe()
+    {
+        NewPlayer(level: 10, maoxianLevel: 2);
+        Host.Open("dialog/buluo");
+        Settle();
+        Host.Set("NotBuluo.blNameTxt", "星辰部落");
+        Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/jingling");
+        Host.Call("NotBuluo.createBl");
+        Assert.True(Said("创建部落成功"));
+        Assert.True(Until(() => Shown("InBuLuo")));
+        Settle();
+        return (InBuLuo)Host.Instance("InBuLuo");
+    }
+
     public static bool Said(string msg) { return Until(() => Message == msg); }
 }

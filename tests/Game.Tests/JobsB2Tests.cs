@@ -179,27 +179,12 @@ public class JobsB2Tests
         Assert.True(Game.Until(() => Game.Text("DaTi.timu") == "进化岛上哪个种族最擅长魔法？"));
     }
 
-    /// A player at food chain 10 founds a tribe on the tribe screen and is then its chief: the tribe's own page shows.
-    static InBuLuo FoundATribe()
-    {
-        Game.NewPlayer(level: 10, maoxianLevel: 2);
-        Host.Open("dialog/buluo");
-        Game.Settle();
-        Host.Set("NotBuluo.blNameTxt", "星辰部落");
-        Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/jingling");
-        Host.Call("NotBuluo.createBl");
-        Assert.True(Game.Said("创建部落成功"));
-        Assert.True(Game.Until(() => Game.Shown("InBuLuo")));
-        Game.Settle();
-        return (InBuLuo)Host.Instance("InBuLuo");
-    }
-
     static Transform Notice(InBuLuo bl) { return bl.transform.parent.Find("nociteUI"); }
 
     [Fact]
     public void TribeHomePageShowsTheTribeAndTheChiefEditsTheNotice()
     {
-        InBuLuo bl = FoundATribe();
+        InBuLuo bl = Game.FoundATribe();
         string info = Game.Text("InBuLuo.buLuoInfoTxt");
         Assert.StartsWith("部落：星辰部落\n酋长:勇者\n种族:精灵\n等级:2(350/1000)\n成员数量:12/50\n当前加成：经验+0.06", info);
         Assert.EndsWith("\n资源:8600", info);
@@ -228,7 +213,7 @@ public class JobsB2Tests
     [Fact]
     public void TribeMembersAreListedAppointedAndKicked()
     {
-        FoundATribe();
+        Game.FoundATribe();
         Host.Call("InBuLuo.tiChuBuLuo");
         Assert.Equal("你还未选择", Game.Message);
         Host.Call("InBuLuo.click", "1");
@@ -258,7 +243,7 @@ public class JobsB2Tests
     [Fact]
     public void TribeIsBuiltUpItsShopSellsRequestsAreAnsweredAndATribeIsRaided()
     {
-        FoundATribe();
+        Game.FoundATribe();
         // J39: build up with 1 of the races
         Host.Call("InBuLuo.click", "2");
         Host.Call("InBuLuo.jianShe", "1");
@@ -305,7 +290,7 @@ public class JobsB2Tests
     [Fact]
     public void TheChiefTakesTheDailyWageAndLeavesTheTribe()
     {
-        FoundATribe();
+        Game.FoundATribe();
         Assert.True(Game.Until(() => Host.Target("HttpGetMsg").GetComponent<HttpGetMsg>().getRedPointData != null));
         Host.Call("InBuLuo.lqxs");
         Assert.StartsWith("确定领取今日工资？", Game.Text("DialogisOK.titleTxt"));
@@ -325,7 +310,7 @@ public class JobsB2Tests
     [Fact]
     public void TribeOpensItsWarItsBossAndItsWarehouse()
     {
-        InBuLuo bl = FoundATribe();
+        InBuLuo bl = Game.FoundATribe();
         Host.Call("InBuLuo.click", "7");
         Assert.NotNull(bl.GetComponentInChildren<TribalPeriphery>());
         Host.Call("InBuLuo.showWZCK", "InBuLuo");

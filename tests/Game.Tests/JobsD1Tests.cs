@@ -53,23 +53,10 @@ public class JobsD1Tests
         Assert.True(Game.Shown("BuLuo.inbuluo"));
     }
 
-    /// A player at food-chain 10 who founds a tribe (job 3's way in), at the tribe's home page.
-    static void FoundTribe()
-    {
-        Game.NewPlayer(level: 10, maoxianLevel: 2);
-        Host.Open("dialog/buluo");
-        Game.Settle();
-        Host.Set("NotBuluo.blNameTxt", "星辰部落");
-        Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/jingling");
-        Host.Call("NotBuluo.createBl");
-        Assert.True(Game.Said("创建部落成功"));
-        Game.Settle();
-    }
-
     [Fact]
     public void TribeBossShowsItsStateAndIsChallenged()
     {
-        FoundTribe();
+        Game.FoundATribe();
         Host.Call("InBuLuo.click", "7");
         Game.Settle();
         Assert.Equal("当前生命值:85000", Game.Text("TribalPeriphery.shengMing"));
@@ -96,7 +83,7 @@ public class JobsD1Tests
     [Fact]
     public void TribeWarehouseShowsAnItemGivesItAwayAndDestroysOne()
     {
-        FoundTribe();
+        Game.FoundATribe();
         Host.Call("InBuLuo.showWZCK", "InBuLuo");
         Game.Settle();
         BlStore store = (BlStore)Host.Instance("BlStore");
