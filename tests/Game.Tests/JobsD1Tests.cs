@@ -360,6 +360,27 @@ public class JobsD1Tests
     }
 
     [Fact]
+    public void ASizePropThatReachesThePlayerMakesItBiggerAndStronger()
+    {
+        Game.NewPlayer(level: 5, maoxianLevel: 2);
+        Host.Call("OtherGameManager.openShiZheShengCun");
+        Assert.True(Game.Until(() => Host.Instance("Eat_Mananger") != null));
+        Engine.Run(0.2f);
+        Eat_Mananger game = (Eat_Mananger)Host.Instance("Eat_Mananger");
+        EatPlayer player = game.Player.GetComponent<EatPlayer>();
+        Host.Click("Eat_Mananger.StartPanel/BeginBt");
+        int grade = game.PKGrade;
+        // what the right spawner's 23-second timer calls
+        Eat_Born right = game.GetComponentsInChildren<Eat_Born>().Single(b => b.bornSide == BornSide.Right);
+        typeof(Eat_Born).GetMethod("BornSizeProps2", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(right, null);
+        Eat_Props prop = game.GetComponentsInChildren<Eat_Props>().Single();
+        Assert.Equal(PropsType.AddSize, prop.propsType);
+        prop.transform.position = player.transform.position;
+        Assert.True(Game.Until(() => player.sizeRatio >= 1.8f, 3));
+        Assert.Equal(grade + 3, game.PKGrade);
+    }
+
+    [Fact]
     public void SurvivalGameIsSteeredEatsIsEatenAndUploadsTheScore()
     {
         Game.NewPlayer(level: 5, maoxianLevel: 2);
