@@ -233,7 +233,16 @@ namespace UnityEngine
         }
         public void Rotate(Vector3 euler) { localEulerAngles = localEulerAngles + euler; }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 v) { localPosition = localPosition + v; }
+        /// Moves along the object's own axes (Unity's Space.Self): the Euler rotation applied z, then x, then y.
+        public void Translate(Vector3 v)
+        {
+            Vector3 e = eulerAngles * (float)(Math.PI / 180);
+            float cz = (float)Math.Cos(e.z), sz = (float)Math.Sin(e.z), cx = (float)Math.Cos(e.x), sx = (float)Math.Sin(e.x), cy = (float)Math.Cos(e.y), sy = (float)Math.Sin(e.y);
+            v = new Vector3(v.x * cz - v.y * sz, v.x * sz + v.y * cz, v.z);
+            v = new Vector3(v.x, v.y * cx - v.z * sx, v.y * sx + v.z * cx);
+            v = new Vector3(v.x * cy + v.z * sy, v.y, -v.x * sy + v.z * cy);
+            localPosition = localPosition + v;
+        }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
