@@ -9,6 +9,7 @@ public static class Program
     {
         Host.Start();
         Engine.RunUntil(() => GameObject.Find("Window") != null, 15);
+        Engine.RunUntil(() => false, 1);
         Console.WriteLine("ready: type show, set, click, call, open, drag, press, key, wait or quit");
         string line;
         while ((line = Console.ReadLine()) != null)

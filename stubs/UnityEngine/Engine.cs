@@ -117,7 +117,7 @@ namespace UnityEngine
             try
             {
                 build();
-                if (wire) for (int i = start; i < pending.Count; i++) Wire(pending[i], 0);
+                if (wire) for (int i = start; i < pending.Count; i++) Wire(pending[i]);
             }
             finally { suspend--; }
             if (suspend == 0)
@@ -441,7 +441,7 @@ namespace UnityEngine
         }
 
         // ---------------- wiring ----------------
-        static void Wire(MonoBehaviour mb, int depth)
+        static void Wire(MonoBehaviour mb)
         {
             if (!Live(mb) || mb.GetType().Assembly == stubAssembly) return;
             GameObject scope = mb.gameObject.InScene ? null : mb.transform.root.gameObject;
@@ -455,10 +455,10 @@ namespace UnityEngine
                     if (cur != null && !(cur is ICollection empty && ArrayLengths.ContainsKey(t.Name + "." + f.Name) && empty.Count == 0)) {
                         // an initializer's array of empty references (new Image[3]) gets the scene's objects, element by element
                         if (cur is Object[] refs && refs.Length > 0 && refs.All(r => ReferenceEquals(r, null)))
-                            for (int i = 0; i < refs.Length; i++) refs.SetValue(WireValue(mb, f.FieldType.GetElementType(), f.Name + i, scope, depth, t.Name + "." + f.Name + i), i);
+                            for (int i = 0; i < refs.Length; i++) refs.SetValue(WireValue(mb, f.FieldType.GetElementType(), f.Name + i, scope, t.Name + "." + f.Name + i), i);
                         continue;
                     }
-                    object v = WireValue(mb, f.FieldType, f.Name, scope, depth, t.Name + "." + f.Name);
+                    object v = WireValue(mb, f.FieldType, f.Name, scope, t.Name + "." + f.Name);
                     if (v != null) f.SetValue(mb, v);
                 }
             }
@@ -487,14 +487,14 @@ namespace UnityEngine
         /// or at the object of that name when the script has no such field.
         public static readonly Dictionary<string, string> SameAs = new Dictionary<string, string>();
 
-        static object WireValue(MonoBehaviour mb, Type ft, string name, GameObject scope, int depth, string key = null, bool element = false)
+        static object WireValue(MonoBehaviour mb, Type ft, string name, GameObject scope, string key = null, bool element = false)
         {
             if (ft == typeof(string)) return "";
             if (key != null && SameAs.TryGetValue(key, out string other))
             {
                 FieldInfo of = mb.GetType().GetField(other, All);
-                if (of == null) return WireValue(mb, ft, other, scope, depth);   // not a field: the scene object of that name (lands0 -> luoSenDe)
-                if (of.GetValue(mb) == null) of.SetValue(mb, WireValue(mb, of.FieldType, other, scope, depth));
+                if (of == null) return WireValue(mb, ft, other, scope);   // not a field: the scene object of that name (lands0 -> luoSenDe)
+                if (of.GetValue(mb) == null) of.SetValue(mb, WireValue(mb, of.FieldType, other, scope));
                 return of.GetValue(mb);
             }
             bool list = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
@@ -503,7 +503,7 @@ namespace UnityEngine
                 Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                 int n = key != null && ArrayLengths.TryGetValue(key, out int len) ? len : 0;
                 Array arr = Array.CreateInstance(et, n);
-                for (int i = 0; i < n; i++) arr.SetValue(WireValue(mb, et, name + i, scope, depth, key + i, true) ?? (et.IsValueType ? Activator.CreateInstance(et) : null), i);
+                for (int i = 0; i < n; i++) arr.SetValue(WireValue(mb, et, name + i, scope, key + i, true) ?? (et.IsValueType ? Activator.CreateInstance(et) : null), i);
                 if (ft.IsArray) return arr;
                 IList l = (IList)Activator.CreateInstance(ft);
                 foreach (object x in arr) l.Add(x);
