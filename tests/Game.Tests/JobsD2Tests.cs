@@ -19,6 +19,17 @@ public class JobsD2Tests
         Game.Settle();
     }
 
+    /// A warehouse or bag slot clicked, its dialog's button checked and pressed, and the answer's message checked.
+    static void MoveThrough(string slot, string button, string said)
+    {
+        Host.Click(slot);
+        Engine.Run(0.3f);
+        Assert.Equal(button, Game.Text("StoreDialog.bt1Txt"));
+        Host.Call("StoreDialog.okClick");
+        Game.Settle();
+        Assert.Equal(said, Game.Message);
+    }
+
     [Fact]
     public void TowerShowsTheFloorSetsTheMonsterFightsAndPaysThePrize()
     {
@@ -131,12 +142,7 @@ public class JobsD2Tests
         Assert.Equal("", Game.Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
         Assert.Equal("上古魔环", Game.Text("StoreHouse.backPackParent/wupinItemGm(Clone)/wpName"));
 
-        Host.Click("StoreHouse.backPackParent/wupinItemGm(Clone)");
-        Engine.Run(0.3f);
-        Assert.Equal("存入", Game.Text("StoreDialog.bt1Txt"));
-        Host.Call("StoreDialog.okClick");
-        Game.Settle();
-        Assert.Equal("存入成功", Game.Message);
+        MoveThrough("StoreHouse.backPackParent/wupinItemGm(Clone)", "存入", "存入成功");
         Assert.False(UserInfoJH.userWupinList.ContainsKey("501"));
         Assert.Equal("上古魔环", Game.Text("StoreHouse.cangKuParent/wupinItemGm(Clone)/wpName"));
         Assert.Equal("生物忘情石", Game.Text("StoreHouse.backPackParent/wupinItemGm(Clone)/wpName"));
@@ -144,22 +150,12 @@ public class JobsD2Tests
         // the monster tab's list names the monster answers of the next withdraw and deposit
         Host.Call("StoreHouse.clickMon");
         Game.Settle();
-        Host.Click("StoreHouse.cangKuParent/model(Clone)/modelButtn");
-        Engine.Run(0.3f);
-        Assert.Equal("取出", Game.Text("StoreDialog.bt1Txt"));
-        Host.Call("StoreDialog.okClick");
-        Game.Settle();
-        Assert.Equal("取出成功", Game.Message);
+        MoveThrough("StoreHouse.cangKuParent/model(Clone)/modelButtn", "取出", "取出成功");
         Assert.Equal("娜迦守卫", UserInfoJH.userMonsters["9001"].name);
         Assert.Equal("精灵射手", Game.Text("StoreHouse.cangKuParent/model(Clone)/moName"));
         Assert.Equal("娜迦守卫", Game.Text("StoreHouse.backPackParent/model(Clone)/moName"));
 
-        Host.Click("StoreHouse.backPackParent/model(Clone)/modelButtn");
-        Engine.Run(0.3f);
-        Assert.Equal("存入", Game.Text("StoreDialog.bt1Txt"));
-        Host.Call("StoreDialog.okClick");
-        Game.Settle();
-        Assert.Equal("存入成功", Game.Message);
+        MoveThrough("StoreHouse.backPackParent/model(Clone)/modelButtn", "存入", "存入成功");
         Assert.False(UserInfoJH.userMonsters.ContainsKey("9001"));
         Assert.Equal("娜迦守卫", Game.Text("StoreHouse.cangKuParent/model(Clone)/moName"));
         Assert.Equal("", Game.Text("StoreHouse.backPackParent/model(Clone)/moName"));
