@@ -307,7 +307,7 @@ public class JjDefend : MonoBehaviour
                     string csStr = "+" + cs;
                     if (cs < 0)
                     {
-                        csStr = "+" + Mathf.Abs(cs);
+                        csStr = "-" + Mathf.Abs(cs);
                     }
                     if (t != null)
                     {

@@ -41,7 +41,7 @@ public class Register : MonoBehaviour {
 			return;
 		}
 
-		if (!Regex.IsMatch(uname.text, "^[A-Za-z0-9]{1,15}$")) {
+		if (!Regex.IsMatch(uname.text, "^[A-Za-z0-9]{2,15}$")) {
 			UM.messageRect.showMessage( "账号只能是字母和数字(2-15位)");
 			return;
 		}

@@ -16,11 +16,18 @@ public static class Game
     {
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "jh-tests-" + Guid.NewGuid().ToString("N") + ".json");
         Log.Clear();
-        Host.Print = Log.Add;
+        Host.Print = Fail;
         Host.Start();
         UnityEngine.Random.InitState(7);
         Assert.True(Engine.RunUntil(() => LoginInit.serversJd != null && GameObject.Find("Window") != null && AppGlobal.UM != null, 20), "main scene not loaded");
         Engine.Run(0.2f);
+    }
+
+    /// What the Player prints; a test fails where the game logs an exception, as the Player prints it.
+    static void Fail(string line)
+    {
+        Log.Add(line);
+        if (line.Contains("Exception")) throw new Xunit.Sdk.XunitException("the game threw: " + line);
     }
 
     static int accounts;

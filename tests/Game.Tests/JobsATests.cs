@@ -43,6 +43,9 @@ public class JobsATests
         Host.Call("ChatGetMessage.open");
         Host.Call("ChatGetMessage.sendMessageJH");
         Assert.Equal("请输入聊天内容", Game.Message);
+        Host.Set("ChatGetMessage.contxt", "卖外挂了");
+        Host.Call("ChatGetMessage.sendMessageJH");
+        Assert.Equal("操作失败,含有违禁字:外挂", Game.Message);
         Host.Set("ChatGetMessage.contxt", "大家好");
         Host.Call("ChatGetMessage.sendMessageJH");
         Assert.Equal("<color=white>[世界]</color>说话人|大家好", Rows(ChatList)[0]);

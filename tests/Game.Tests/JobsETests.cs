@@ -275,6 +275,7 @@ public class JobsETests
         Assert.Equal("锋矢阵\n(点击切换阵法)", d.zfText.text);
         Assert.Equal("<size=20>(速度+10%)</size>", Txt(slot1, "des"));
         Assert.Equal("<size=20>(攻击+15%)</size>", Txt(d.selectRoomParent.GetChild(3), "name"));
+        Assert.Equal("<size=20>(暴击-5%)</size>", Txt(d.selectRoomParent.GetChild(8), "name"));
 
         d.battle(1);
         d.downBattleEnter();

@@ -26,6 +26,8 @@ public class LoginTests
         Assert.Equal("2次密码输入不一致", Game.Message);
         Game.Register("bad name!", "secret123");
         Assert.Equal("账号只能是字母和数字(2-15位)", Game.Message);
+        Game.Register("q", "secret123");
+        Assert.Equal("账号只能是字母和数字(2-15位)", Game.Message);
         Game.Register("checker1", "secret123");
         Assert.Equal("注册成功", Game.Message);
         Game.Register("checker1", "secret123");
