@@ -141,6 +141,9 @@ public static class Scenes
             ("Window/NamalTools/chatBtn/chats", typeof(UnityEngine.UI.Image), true),
             ("Window/dialog/Monsters/baozi/p1/baoziImgArr0", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p2/baoziImgArr1", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p3/baoziImgArr2", typeof(UnityEngine.UI.Image), true),
             ("Window/dialog/Monsters/baozi/p4/baoziImgArr3", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p5/baoziImgArr4", typeof(UnityEngine.UI.Image), true), ("Window/dialog/Monsters/baozi/p6/baoziImgArr5", typeof(UnityEngine.UI.Image), true),
+            ("Window/dialog/Monsters/baozi/selectBaoZiGm", typeof(UnityEngine.UI.Image), false),
+            ("Window/dialog/Monsters/baozi/selectBaoZiGm/selectBaoZiParent/3000/num", typeof(UnityEngine.UI.Text), true), ("Window/dialog/Monsters/baozi/selectBaoZiGm/selectBaoZiParent/3001/num", typeof(UnityEngine.UI.Text), true), ("Window/dialog/Monsters/baozi/selectBaoZiGm/selectBaoZiParent/3002/num", typeof(UnityEngine.UI.Text), true), ("Window/dialog/Monsters/baozi/selectBaoZiGm/selectBaoZiParent/3003/num", typeof(UnityEngine.UI.Text), true),
+            ("Window/dialog/Monsters/baozi/selectBaoZiGm/selectBaoZiParent/3004/num", typeof(UnityEngine.UI.Text), true), ("Window/dialog/Monsters/baozi/selectBaoZiGm/selectBaoZiParent/3005/num", typeof(UnityEngine.UI.Text), true), ("Window/dialog/Monsters/baozi/selectBaoZiGm/selectBaoZiParent/3006/num", typeof(UnityEngine.UI.Text), true), ("Window/dialog/Monsters/baozi/selectBaoZiGm/selectBaoZiParent/3007/num", typeof(UnityEngine.UI.Text), true),
             // mini-games
             ("Window/scenceWindow/otherGameManager", typeof(OtherGameManager), true),
         },

@@ -56,7 +56,8 @@ public class JobsB2Tests
     public void DuelKingPicksTheDuelMonsterAndFights()
     {
         Game.NewPlayer(level: 31, maoxianLevel: 2);
-        Host.Open("DanTiao");
+        Host.Open("RiChang");
+        Host.Call("RiChang.opeDanTiao", "dialog/DanTiao");
         Game.Settle();
         Assert.Equal("今日剩余:5(胜点:0)", Game.Text("DanTiao.shengyuTxt"));
         Assert.Equal("今日种族:兽族", Game.Text("DanTiao.zhongzuTxt"));
@@ -229,12 +230,16 @@ public class JobsB2Tests
 
         Host.Call("InBuLuo.renMing", "2");
         Assert.True(Game.Said("任命成功"));
+        Assert.True(Game.Shown("InBuLuo.itemParent"));
         Host.Call("InBuLuo.renMing", "1");
         Assert.Equal("你确定要转让酋长之位？，在1秒内再次点击以确定", Game.Message);
         Game.Log.Clear();
         Host.Call("InBuLuo.renMing", "1");
         Assert.True(Game.Said("任命成功"));
         Assert.Contains(Game.Log, l => l.Contains("/renMingBuLuo: "));
+        Engine.Run(1.5f);
+        Host.Call("InBuLuo.renMing", "1");
+        Assert.Equal("你确定要转让酋长之位？，在1秒内再次点击以确定", Game.Message);
 
         Host.Call("InBuLuo.tiChuBuLuo");
         Assert.True(Game.Said("已将该成员踢出部落"));

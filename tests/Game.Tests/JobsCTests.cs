@@ -83,7 +83,9 @@ public class JobsCTests
         Assert.True(Game.Until(() => Answered("selectJiaoPeiInfo")));
         Host.Call("JiaoPei.lQSW");
         Assert.Equal("没有发布生物,无法领取生物!", Game.Message);
-        Host.Call("JiaoPei.hangUpJpCW", "1");
+        Host.Call("JiaoPei.JPAndXZ");
+        Host.Click("CoMonSelectUI.seleParent/seleItem(Clone)/modelButtn");
+        Host.Call("CoMonSelectUI.okClick");
         Assert.True(Game.Until(() => Game.Message == "发布训练生物成功"));
         Host.Call("JiaoPei.lQSW");   // the publish answer names the "not ready yet" answer, which names the paid one
         Assert.True(Game.Until(() => Game.Shown("DialogisOK") && Game.Text("DialogisOK.titleTxt") == "还差1时30分才能领取新生物,是否花费50钻石立即领取生物!"));

@@ -447,7 +447,8 @@ public class JobsETests
         Assert.False(b.baoziImgArr[1].transform.parent.Find("att").gameObject.activeSelf);
 
         b.baoziClick(1);
-        Assert.True(b.selectBaoZiGm.activeSelf);
+        Assert.True(Game.Until(() => b.selectBaoZiGm.activeSelf));
+        Assert.Equal("速度×0", b.selectBaoZiParent.GetChild(7).GetChild(0).GetComponent<Text>().text);
         b.selectBaoZiEnter();
         Assert.Equal("请选择需要移植的孢子！", Game.Message);
         b.selectBaoZi(3001);
@@ -607,6 +608,7 @@ public class JobsETests
         f.ready();
         Assert.True(Game.Until(() => Game.Message == "准备就绪" && Game.Idle()));
         Assert.True(f.RoomContent.GetChild(0).Find("ready").gameObject.activeSelf);
+        Assert.Equal("已准备", f.readyText.text);
         f.openComZfUI();
         ComZfChoose zf = null;
         Assert.True(Game.Until(() => (zf = Object.FindObjectOfType<ComZfChoose>()) != null && zf.zFContent.childCount == 3 && Game.Idle()));
