@@ -24,6 +24,7 @@ public class GameServer
     {
         public int id;
         public string uname, pwd, xingId, nickName, headGid = "1", level = "1", maoxianlevel = "1", vipLevel = "0";
+        public bool yiYuBeaten;
         public JsonArray mos = new JsonArray();
     }
 
@@ -129,12 +130,42 @@ public class GameServer
             Account me = Session(cookie, out string sessionId);
             // an answer that starts what a later poll reports names that poll's next answer: "nextAnswer":{"Controller/action":"Controller/file"}
             if (nextAnswers.Remove(sessionId + " " + action, out string next)) file = Path.Combine(AppContext.BaseDirectory, "answers", next + ".json");
+            // an adventure fight follows its level and the account (Maoxian); a fight with the exotic envoy beats him
+            if (action == "PkInfo/maoxian" && me != null) file = Maoxian(me, Field(form, "level", sessionId), file);
+            if (action == "PkInfo/pkWithYiYu" && me != null) me.yiYuBeaten = true;
             string text = File.ReadAllText(file).Replace("{USER_ID}", me == null ? "0" : me.id.ToString());
+            // an answer that names the account's adventure level writes it as {MAOXIAN_LEVEL}
+            if (me != null) text = text.Replace("{MAOXIAN_LEVEL}", me.maoxianlevel);
+            // the star rewards of the chapter asked: getMapStarJlInfo names it from 0 (Adventure.RewardForMap), its answer and sureStarLq from 1
+            if (action == "MapStarJl/getMapStarJlInfo") text = text.Replace("{MAP_ID}", (int.Parse(Field(form, "mapId", sessionId)) + 1).ToString());
+            if (action == "MapStarJl/sureStarLq") text = text.Replace("{MAP_ID}", Field(form, "map", sessionId));
             if (text.Contains("\"nextAnswer\"") && JsonNode.Parse(text)["nextAnswer"] is JsonObject n)
                 foreach (var kv in n) nextAnswers[sessionId + " " + kv.Key] = kv.Value.ToString();
             return text;
         }
         return State("0", "未实现: " + action);
+    }
+
+    // a field that the client encrypts with its MMKey, the last 16 characters of the session id
+    static string Field(NameValueCollection form, string name, string sessionId)
+    {
+        return Decrypt(form[name], sessionId.Substring(sessionId.Length - 16));
+    }
+
+    // an adventure fight names its level: the exotic envoy stands on his level of the map (Option2/getYiYuPos) until he is
+    // beaten, and a fight at the account's own level (every fight of the stand-in is won) moves the account on by one
+    static string Maoxian(Account a, string level, string file)
+    {
+        string answers = Path.Combine(AppContext.BaseDirectory, "answers");
+        if (!a.yiYuBeaten && level == JsonNode.Parse(File.ReadAllText(Path.Combine(answers, "Option2", "getYiYuPos.json")))["level"].ToString())
+        {
+            return Path.Combine(answers, "PkInfo", "maoxianYiYu.json");
+        }
+        if (level == a.maoxianlevel)
+        {
+            a.maoxianlevel = (int.Parse(level) + 1).ToString();
+        }
+        return file;
     }
 
     static string State(string state, string msg)

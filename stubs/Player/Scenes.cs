@@ -3,6 +3,7 @@
 // (UnityEngine.Engine) and the lenient blank placeholders.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Scenes
@@ -146,6 +147,10 @@ public static class Scenes
         },
     };
 
+    // the adventure map's level buttons (MaoXianControl.lv0-lv6, ten each, in order), each with the three star images under its Grade;
+    // made after the scene's scripts are wired, as no field names them (wiring looks through every object of the scene)
+    static readonly IEnumerable<string> levelStars = Enumerable.Range(0, 7 * 10 * 3).Select(i => "Window/Adventure/lv" + i / 30 + "/child" + i / 3 % 10 + "/Grade/star" + i % 3);
+
     // lengths of the serialized arrays that the scenes and prefabs hold, as the code indexes them
     static readonly Dictionary<string, int> arrays = new Dictionary<string, int>
     {
@@ -220,6 +225,7 @@ public static class Scenes
             }
             foreach (var m in made) m.Item1.SetActive(m.Item2);
         });
+        if (name == "main") foreach (string path in levelStars) Make(path).AddComponent<UnityEngine.UI.Image>();
     }
 
     static GameObject Make(string path)

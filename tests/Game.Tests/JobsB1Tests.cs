@@ -312,14 +312,17 @@ public class JobsB1Tests
     [Fact]
     public void AdventureOpensUnlockedChaptersAndListsTheirStarRewards()
     {
-        Game.NewPlayer(maoxianLevel: 11);
+        Game.NewPlayer(maoxianLevel: 13);
         Adventure ad = (Adventure)Host.Instance("Adventure");
         Host.Open("MapControl");
         Host.Call("Adventure.openLevel", "3");
         Assert.Equal("通关白杨谷后开启", Game.Message);
         Host.Call("Adventure.openLevel", "2");
         Assert.True(Game.Until(() => ad.levelList[1].activeSelf && !ad.maps.activeSelf));
-        Assert.Equal("0", Txt(ad.levelList[1].transform.Find("AllStart")));
+        Assert.Equal("3", Txt(ad.levelList[1].transform.Find("AllStart")));   // the login's stars of levels 11-12
+        ad.RewardBt.onClick.Invoke();
+        Assert.True(Game.Until(() => ad.rewardPanel.activeSelf && Game.Idle()));
+        Assert.Equal("3", Txt(ad.rewardPanel.transform.Find("Bg/StarSum")));   // chapter 2's rewards count chapter 2's stars
         Host.Call("Adventure.openLevel", "1");
         Assert.True(Game.Until(() => ad.levelList[0].activeSelf));
         Assert.Equal("15", Txt(ad.levelList[0].transform.Find("AllStart")));   // the login's stars of levels 1-10

@@ -240,30 +240,34 @@ public class JobsCTests
     [Fact]
     public void AdventureLevelIsFoughtAndRewarded()
     {
-        Game.NewPlayer(level: 3, maoxianLevel: 5);
+        Game.NewPlayer(level: 3, maoxianLevel: 6);
         OpenAdventureMap();
-        Host.Call("LevelControl.goLevel", "6");
+        Host.Call("LevelControl.goLevel", "7");
         Assert.Equal("年轻人，您前面关卡还未通过考验噢。", Game.Message);
-        Object.FindObjectOfType<MaoXianControl>().lv[0].GetChild(3).GetComponent<Button>().onClick.Invoke();
+        MaoXianControl map = Object.FindObjectOfType<MaoXianControl>();
+        map.lv[0].GetChild(5).GetComponent<Button>().onClick.Invoke();
         PKControl pc = AppGlobal.UM.PC;
         Assert.True(Game.Until(() => pc.JL.expTxt.text == "经验+30"));
         Assert.Equal("金币+200", pc.JL.jinbiTxt.text);
         Assert.Equal("10200", AppGlobal.UM.jinBi.text);
         Assert.Equal("35", AppGlobal.UM.TiLi);
-        Assert.Equal(3, UserInfoJH.userStarInfo["4"]);
+        Assert.Equal(3, UserInfoJH.userStarInfo["6"]);
         Assert.Equal(2, UserInfoJH.userMonsters["1"].level);
         Assert.True(UserInfoJH.userWupinList.ContainsKey("801"));
         EndBattle();
         Assert.False(pc.JL.gameObject.activeSelf);
-        Assert.Equal(5, AppGlobal.UM.maoxianLevel);
+        Assert.Equal("11", Host.Target("Adventure/levelList0/AllStart").GetComponent<Text>().text);   // 8 stars of levels 1-5, 3 of level 6
+        Assert.Equal(7, AppGlobal.UM.maoxianLevel);
+        Assert.Equal(map.lv[0].GetChild(6), Object.FindObjectOfType<LevelControl>().selectEffGm.parent);
     }
 
     [Fact]
     public void ExoticEnvoyIsChallengedAndTheChestGivesOneOfThree()
     {
-        Game.NewPlayer(level: 3, maoxianLevel: 5);
+        Game.NewPlayer(level: 3, maoxianLevel: 14);
         OpenAdventureMap();
-        Host.Call("LevelControl.ShowYiYueList");
+        Host.Call("Adventure.openLevel", "2");
+        Object.FindObjectOfType<MaoXianControl>().lv[1].GetChild(2).GetComponent<Button>().onClick.Invoke();   // level 13, where the map shows the envoy
         Assert.True(Game.Until(() => Game.Message.StartsWith("你正准备挑战冒险，异域使者突然出现挡住去路")));
         Transform list = Host.Target("LevelControl/ChoiceYiYu/Bg/scrollRect/content").transform;
         Assert.Equal("火焰巨龙", list.GetChild(0).Find("Image/Text").GetComponent<Text>().text);
