@@ -45,7 +45,7 @@ public class GameServer
 
     public string Url { get; private set; }
     public string RegLoginKey { get; private set; }
-    /// <summary>Payment actions (AlipayJh/*) answer unpaid unless a test sets this.</summary>
+    /// <summary>Payment actions (AlipayJh/*, but for creating an order) answer unpaid unless a test sets this.</summary>
     public bool Paid;
     /// <summary>The food-chain and adventure level a new account starts at (the Player's setting JH_ACCOUNT_LEVEL).</summary>
     public string NewLevel = "1", NewMaoxianLevel = "1";
@@ -118,7 +118,7 @@ public class GameServer
             case "UserInfo/setNickName": return SetNickName(form, cookie);
             case "ViVo/login": return SdkLogin(form, response);
         }
-        if (action.StartsWith("AlipayJh/") && !Paid)
+        if (action.StartsWith("AlipayJh/") && action != "AlipayJh/createOrder" && !Paid)   // creating an order is not paying
         {
             return State("0", "未支付");
         }

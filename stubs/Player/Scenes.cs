@@ -130,7 +130,7 @@ public static class Scenes
             ("Window/ScenceWinowMain/fuLi", typeof(ShowFuli), true),
             ("Window/dialog/jingjichang", typeof(JinJiChang), false),
             ("Window/dialog/daomuGM", typeof(KaoGu), false),
-            ("Window/ScenceWinowMain/chengJiu", typeof(ChengJiu), false),
+            ("Window/dialog/chengJiu", typeof(ChengJiu), false),
             ("Window/dialog/chongzhi", typeof(ChongZhi), false),
             ("Window/dialog/vipDescription", typeof(VipDescription), false),
             ("Window/dialog/selectShuLianGm", typeof(SelectShuLianDu), false),
@@ -188,7 +188,10 @@ public static class Scenes
         ["MonsterSelect.huiGenTxts0"] = "hgLiLiang", ["MonsterSelect.huiGenTxts1"] = "hgMinJie", ["MonsterSelect.huiGenTxts2"] = "ghMoLi",
         // B2
         ["HuoYue.huSong"] = "huSongGm",
+        // jobs-C
+        ["OpenTools.paihangGm"] = "paiHangBang",
         // jobs-E
+        ["ShowFuli.CZJM"] = "chongzhi",
         ["MapControl.lands0"] = "luoSenDe", ["MapControl.lands1"] = "baiYangGu", ["MapControl.lands2"] = "daLaRan", ["MapControl.lands3"] = "bianYuan",
         ["MapControl.lands4"] = "heiSe", ["MapControl.lands5"] = "hanYu", ["MapControl.lands6"] = "chengHai",
     };

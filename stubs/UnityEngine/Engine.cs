@@ -512,8 +512,10 @@ namespace UnityEngine
             if (ft == typeof(GameObject) || ft == typeof(Transform) || ft == typeof(RectTransform))
             {
                 IEnumerable<GameObject> all = Subtree(mb.gameObject).Concat(Candidates(scope)).Where(x => x != mb.gameObject && !HeldByOther(x, mb));
-                // two fields may name one object in different letter case (inbuluo / inBuLuo): an exact name first, then any case
-                GameObject g = all.FirstOrDefault(x => x.name == name) ?? all.FirstOrDefault(x => string.Equals(x.name, name, StringComparison.OrdinalIgnoreCase)) ?? MakeBlank(name, mb.transform);
+                // two fields may name one object in different letter case (inbuluo / inBuLuo): an exact name first, then any case, but only
+                // in the script's own prefab or above or below it (window: Window), not a namesake elsewhere in the scene (diaLog: not Window/dialog)
+                GameObject g = all.FirstOrDefault(x => x.name == name) ?? all.FirstOrDefault(x => string.Equals(x.name, name, StringComparison.OrdinalIgnoreCase)
+                    && (scope != null || mb.transform.IsChildOf(x.transform) || x.transform.IsChildOf(mb.transform))) ?? MakeBlank(name, mb.transform);
                 return ft == typeof(GameObject) ? (object)g : g.transform;
             }
             if (typeof(Component).IsAssignableFrom(ft))

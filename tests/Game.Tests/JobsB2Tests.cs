@@ -159,7 +159,14 @@ public class JobsB2Tests
         Transform tips = Host.Target("HuoYue.TipsList").transform;
         Assert.Equal(new[] { "可领取成就奖励", "可领取护送财宝奖励", "可领取部落工资" },
             Enumerable.Range(0, tips.childCount).Select(i => tips.GetChild(i).Find("Place").GetComponent<Text>().text).ToArray());
-        ClickChild(tips, 1, "ReceiveBt");
+        ClickChild(tips, 0, "ReceiveBt");
+        Assert.True(Game.Until(() => Game.Text("ChengJiu.cvalTxt") == "总成就点：120"));
+        Assert.True(Game.Until(() => !Game.Shown("HuoYue")));
+        Host.Open("HuoYue");
+        Host.Call("HuoYue.ShowRewardTipsPanel");
+        Engine.Step();
+        Assert.Equal("可领取护送财宝奖励", tips.GetChild(0).Find("Place").GetComponent<Text>().text);
+        ClickChild(tips, 0, "ReceiveBt");
         Assert.True(Game.Until(() => !Game.Shown("HuoYue")));
         Assert.True(Game.Until(() => Game.Shown("Escort")));
         Assert.Equal("0", Host.Target("HttpGetMsg").GetComponent<HttpGetMsg>().getRedPointData["hSResult"].ToString());

@@ -165,8 +165,7 @@ public class JobsC2Tests
         Game.NewPlayer();
         Host.Open("NewFirstAnim");
         NewFirstAnim intro = Object.FindObjectOfType<NewFirstAnim>();
-        Text talk = intro.diaLog.transform.Find("Walk").GetComponent<Text>();
-        Assert.True(Game.Until(() => talk.text == "在古老的澄海遗迹,有一片神秘群岛...."));
+        Assert.True(Game.Until(() => Host.Show(intro.gameObject).Contains("Walk: 在古老的澄海遗迹,有一片神秘群岛....")));
         PKControl pc = AppGlobal.UM.PC;
         for (int i = 0; i < 200 && !pc.isPking; i++)
         {

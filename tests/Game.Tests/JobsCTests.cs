@@ -426,8 +426,9 @@ public class JobsCTests
         Host.Call("OpenTools.toggle");
         Assert.Equal(new[] { "close", "open" }, Object.FindObjectOfType<OpenTools>().anim.triggers);
         Game.NewPlayer(maoxianLevel: 15);
-        Host.Target("OpenTools.paihangGm").SetActive(false);
         Host.Call("OpenTools.openPaiHang");
-        Assert.True(Game.Until(() => Game.Shown("OpenTools.paihangGm")));
+        Assert.True(Game.Until(() => Game.Shown("PaiHangBang") && Game.Idle()));
+        Assert.Equal("食物链", Game.Text("PaiHangBang.titleTxt"));
+        Assert.Equal("排行第一", Game.Text("PaiHangBang.itemParent/item(Clone)/val2"));
     }
 }

@@ -67,6 +67,7 @@ public class JobsETests
         Assert.Equal(2, UserInfoJH.userWupinList["501"].count);
 
         Tab(h, "4");
+        Assert.False(h.rightChargeUI.gameObject.activeSelf);
         Transform shop = h.rightExchangeUI;
         Assert.Equal("限时精灵蛋", Txt(shop, "Item1/title"));
         Assert.Equal("5000", Txt(shop, "Item2/diamondNum"));
@@ -78,9 +79,7 @@ public class JobsETests
 
         Tab(h, "3");
         Press(h.rightChargeUI.Find("scrollRect/content").GetChild(1), "Button");
-        Engine.Run(0.2f);
-        Assert.True(h.showFuli.CZJM.activeSelf);
-        Assert.True(h == null);
+        Assert.True(Game.Until(() => Game.Shown("ChongZhi") && h == null));
     }
 
     [Fact]
@@ -133,7 +132,7 @@ public class JobsETests
         unpaid = h.danBiUI.Find("GameObject/content").Cast<Transform>().First(r => Txt(r, "czbg/Text") == "30元");
         Press(unpaid, "Button");
         Assert.Equal("充值该笔订单才能领取奖励!", Game.Message);
-        Assert.True(h.showFuli.CZJM.activeSelf);
+        Assert.True(Game.Until(() => Game.Text("ChongZhi.titleTxt") == "再充值10元就可以到达"));
     }
 
     [Fact]
@@ -167,6 +166,12 @@ public class JobsETests
         Press(h.XSBZUI, "MXBtn");
         Engine.Run(0.1f);
         Assert.True(h == null);
+
+        // a level reward without any recharge, choosing to recharge: the recharge screen
+        h = OpenHall(8);
+        Press(h.SWLUI.Find("GameObject/content").GetChild(0), "Button");
+        AppGlobal.UM.dialogisOK.noClick();
+        Assert.True(Game.Until(() => Game.Text("ChongZhi.titleTxt") == "再充值10元就可以到达"));
     }
 
     [Fact]
@@ -378,9 +383,10 @@ public class JobsETests
         c.chongzhi("1");
         Assert.StartsWith("首次充值除了附赠的钻石", AppGlobal.UM.dialogisOK.titleTxt.text);
         AppGlobal.UM.dialogisOK.okClick();
-        Assert.True(Game.Until(() => Game.Message == "未支付"));
-        Assert.DoesNotContain(Game.Log, l => l.Contains("AlipayJh/webAliPay"));
+        Assert.True(Game.Until(() => Game.Message == "请在稍后弹出的网页进行支付"));
+        Assert.Contains(Game.Log, l => l.StartsWith("OpenURL ") && l.Contains("AlipayJh/webAliPay?WIDout_trade_no=JH20240501000001"));
         Assert.Equal("VIP0", AppGlobal.UM.vipText.text);
+        Assert.Equal("200", AppGlobal.UM.zuanShi.text);
 
         Host.Open("VipDescription");
         VipDescription v = (VipDescription)Host.Instance("VipDescription");
