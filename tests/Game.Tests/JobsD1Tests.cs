@@ -294,6 +294,9 @@ public class JobsD1Tests
         Game.Settle();
         Assert.Equal("段位", Game.Text("PaiHangBang.t1"));
         Assert.Equal("黄金3", rows.GetChild(0).Find("val1").GetComponent<Text>().text);
+        Host.Call("PaiHangBang.init", "Bomb");
+        Game.Settle();
+        Assert.Equal("分数", Game.Text("PaiHangBang.t1"));
     }
 
     [Fact]

@@ -236,7 +236,7 @@ public class PaiHangBang : MonoBehaviour
 				t2.text = "玩家昵称";
 				t3.text = "-";
 			}
-			if (currentType == "shouHuG" || currentType == "shiZhe" || currentType == "congLin" || currentType == "bingQi" || currentType == "TanChiShe" || currentType == "SanXiao") {
+			if (currentType == "shouHuG" || currentType == "Bomb" || currentType == "shiZhe" || currentType == "congLin" || currentType == "bingQi" || currentType == "TanChiShe" || currentType == "SanXiao") {
 				t1.text = "分数";
 				t2.text = "玩家昵称";
 				t3.text = "-";
