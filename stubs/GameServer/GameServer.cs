@@ -1,6 +1,7 @@
 // Stand-in for the game's PHP server (jhd/index.php/<Controller>/<action>): an HttpListener on 127.0.0.1.
 // getServers, xingRegister, xingLogin, xingLogin2 and setNickName are answered here with accounts kept in memory;
-// every other action answers the file answers/<Controller>/<action>.json beside this assembly.
+// every other action answers the file answers/<Controller>/<action>.json beside this assembly (or <action>.<value>.json, where
+// the answer follows a field of the request: see Follows).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -25,6 +26,8 @@ public class GameServer
         public int id;
         public string uname, pwd, xingId, nickName, headGid = "1", level = "1", maoxianlevel = "1", vipLevel = "0";
         public JsonArray mos = new JsonArray();
+        public int nextMoId = 2;   // the id of the account's next new monster
+        public Dictionary<string, string> items = new Dictionary<string, string>();   // item id -> wupinId, as the answers gave them
     }
 
     // the five starting races of FirstLogin.selectMon(0..4): model id, race key, race name
@@ -129,12 +132,54 @@ public class GameServer
             Account me = Session(cookie, out string sessionId);
             // an answer that starts what a later poll reports names that poll's next answer: "nextAnswer":{"Controller/action":"Controller/file"}
             if (nextAnswers.Remove(sessionId + " " + action, out string next)) file = Path.Combine(AppContext.BaseDirectory, "answers", next + ".json");
+            else if (me != null) file = Follow(action, form, me, sessionId, file);
             string text = File.ReadAllText(file).Replace("{USER_ID}", me == null ? "0" : me.id.ToString());
+            if (me != null) text = Fill(text, form, me, sessionId);
             if (text.Contains("\"nextAnswer\"") && JsonNode.Parse(text)["nextAnswer"] is JsonObject n)
                 foreach (var kv in n) nextAnswers[sessionId + " " + kv.Key] = kv.Value.ToString();
             return text;
         }
         return State("0", "未实现: " + action);
+    }
+
+    // answers that follow what is asked: <action>.<value>.json answers this field's value where there is one
+    // (uwpId, an item of the bag: the wupinId of the item that the account was given under that id)
+    static readonly Dictionary<string, string> Follows = new Dictionary<string, string>
+    {
+        ["Shop/useWuPin"] = "uwpId", ["Shop/gouMaiForJinBi"] = "id", ["Option2/chouQuJiYin"] = "type", ["OtherGames/updateLoadScore"] = "type",
+    };
+
+    string Follow(string action, NameValueCollection form, Account me, string sessionId, string file)
+    {
+        if (!Follows.TryGetValue(action, out string field) || form[field] == null) return file;
+        string value = Decrypt(form[field], sessionId.Substring(sessionId.Length - 16));
+        if (field == "uwpId") value = me.items.GetValueOrDefault(value);
+        string own = Path.Combine(AppContext.BaseDirectory, "answers", action + "." + value + ".json");
+        return File.Exists(own) ? own : file;
+    }
+
+    // a new monster of an answer takes the account's next id ({NEW_MO_ID}); a field of the request that an answer repeats is
+    // written {field}; the items that an answer gives are remembered by their id
+    string Fill(string text, NameValueCollection form, Account me, string sessionId)
+    {
+        if (text.Contains("{NEW_MO_ID}")) text = text.Replace("{NEW_MO_ID}", (me.nextMoId++).ToString());
+        foreach (string k in form.AllKeys)
+            if (k != null && text.Contains("{" + k + "}")) text = text.Replace("{" + k + "}", Decrypt(form[k], sessionId.Substring(sessionId.Length - 16)));
+        if (text.Contains("\"wupinId\"")) Remember(JsonNode.Parse(text), me.items);
+        return text;
+    }
+
+    static void Remember(JsonNode n, Dictionary<string, string> items)
+    {
+        if (n is JsonObject o)
+        {
+            if (o["id"] != null && o["wupinId"] != null) items[o["id"].ToString()] = o["wupinId"].ToString();
+            foreach (var kv in o) Remember(kv.Value, items);
+        }
+        else if (n is JsonArray a)
+        {
+            foreach (JsonNode x in a) Remember(x, items);
+        }
     }
 
     static string State(string state, string msg)

@@ -188,6 +188,8 @@ public static class Scenes
         ["MonsterSelect.huiGenTxts0"] = "hgLiLiang", ["MonsterSelect.huiGenTxts1"] = "hgMinJie", ["MonsterSelect.huiGenTxts2"] = "ghMoLi",
         // B2
         ["HuoYue.huSong"] = "huSongGm",
+        // D2
+        ["Backpacks.monsterDG"] = "Monsters",
         // jobs-E
         ["MapControl.lands0"] = "luoSenDe", ["MapControl.lands1"] = "baiYangGu", ["MapControl.lands2"] = "daLaRan", ["MapControl.lands3"] = "bianYuan",
         ["MapControl.lands4"] = "heiSe", ["MapControl.lands5"] = "hanYu", ["MapControl.lands6"] = "chengHai",

@@ -107,4 +107,25 @@ public static class Game
     }
 
     public static bool Said(string msg) { return Until(() => Message == msg); }
+
+    /// The gift code VIP888 redeemed on the settings screen: its items go to the bag (进化石, 体力药水, 兽族进化石, 熟练度卷轴, 部落改族令).
+    public static void RedeemGiftCode()
+    {
+        Host.Open("JhSetting");
+        Host.Set("JhSetting.cdInputTxt", "VIP888");
+        Host.Call("JhSetting.exchangeCdKey");
+        Assert.True(Until(() => AppGlobal.UM.wuPinJLDig.gameObject.activeSelf), Message);
+        Settle();
+    }
+
+    /// The warehouse screen with its first slot taken out: the server hands the player's stored items back to the bag.
+    public static void TakeItemsFromTheWarehouse()
+    {
+        Host.Open("StoreHouse");
+        Settle();
+        Host.Click("StoreHouse.cangKuParent/wupinItemGm(Clone)");
+        Engine.Run(0.3f);
+        Host.Call("StoreDialog.okClick");
+        Settle();
+    }
 }

@@ -226,9 +226,17 @@ public class JobsADialogTests
     public void EvolutionAnimationEndsWithTheNewSkillAndACloseButton()
     {
         Game.NewPlayer(level: 20, maoxianLevel: 30);
-        Host.Call("Backpacks.ShowEvolution", "1", "2008", "3", "兽族幼体进阶成功");
-        evolution evo = Object.FindObjectOfType<evolution>();
-        Assert.Equal("兽族幼体进阶成功", evo.resultTxt.text);
+        Game.RedeemGiftCode();
+        Host.Open("Backpacks");
+        Engine.Run(0.5f);
+        Host.Call("Backpacks.wuPinClick", "2");
+        Host.Call("Backpacks.dialogOkClick");   // the stone asks for a monster
+        Host.Click("CoMonSelectUI.seleParent/seleItem(Clone)/modelButtn");
+        Host.Call("CoMonSelectUI.okClick");
+        evolution evo = null;
+        Assert.True(Game.Until(() => (evo = Object.FindObjectOfType<evolution>()) != null));
+        Assert.Equal("兽族幼体进阶为兽族战士", evo.resultTxt.text);
+        Assert.Equal("兽族战士", UserInfoJH.userMonsters["1"].name);
         Transform close = evo.transform.Find("Close");
         close.gameObject.SetActive(false);
         Assert.True(Game.Until(() => close.gameObject.activeSelf, 8));

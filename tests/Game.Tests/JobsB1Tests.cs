@@ -265,11 +265,18 @@ public class JobsB1Tests
     public void CapturingAWildMonsterAddsItAfterTheChainShakes()
     {
         Game.NewPlayer(maoxianLevel: 11);
-        Host.Open("dialog/buzhuaDG");
-        Host.Call("BuZhuo.init", "{\"id\":\"50\"}");
+        // a bomberman round for a game coin, ended on the player's own bomb; its upload offers a capture
+        Host.Call("OtherGameManager.openBom");
+        Assert.True(Game.Until(() => BombGameCtrl.instance != null && BombGameCtrl.instance.gameObject.activeInHierarchy));
+        Engine.Run(0.2f);
+        Host.Click("BombGameCtrl.startAndExitBtn");
+        Host.Call("BombGameCtrl.dropBomb");
+        Assert.True(Game.Until(() => BombGameCtrl.instance.startUI.activeSelf, 4));
+        Host.Click("BombGameCtrl.startAndExitBtn");
+        Assert.True(Game.Until(() => Object.FindObjectOfType<BuZhuo>() != null));
         Host.Call("BuZhuo.buzhuo");
-        Assert.True(Game.Until(() => UserInfoJH.userMonsters.ContainsKey("3")));
-        Assert.Equal("林地狼", UserInfoJH.userMonsters["3"].name);
+        Assert.True(Game.Until(() => UserInfoJH.userMonsters.ContainsKey("2")));
+        Assert.Equal("林地狼", UserInfoJH.userMonsters["2"].name);
         Assert.True(Game.Until(() => AppGlobal.UM.dialogisOK.titleTxt.text == "恭喜你捕抓成功", 8));
         Assert.Equal("捕捉成功,获得了【林地狼】", Game.Message);
         Host.Call("DialogisOK.okClick");

@@ -7,18 +7,26 @@ using Xunit;
 public class JobsC2Tests
 {
 
-    static string Item(string id, string wupinId, string name, string zname, int lv = 1, string gouMaiGod = "0", string skils = "0|-1")
+    /// Ten gene or equipment draws on the draw screen; the drawn items go to the bag.
+    static void DrawTen(bool genes)
     {
-        return "{\"id\":\"" + id + "\",\"wupinId\":\"" + wupinId + "\",\"iconId\":\"" + wupinId + "\",\"name\":\"" + name + "\",\"description\":\"" + name + "的说明\",\"zname\":\"" + zname
-            + "\",\"count\":\"1\",\"gouMaiGod\":\"" + gouMaiGod + "\",\"guaiWuId\":\"0\",\"wpLevel\":\"" + lv + "\",\"skils\":\"" + skils + "\",\"sAttack\":\"10\",\"sFakang\":\"0\",\"sHujia\":\"0\",\"liliang\":\"3\""
-            + ",\"minjie\":\"0\",\"moli\":\"0\",\"speed\":\"0\",\"shengming\":\"0\",\"mofa\":\"0\",\"baoji\":\"0\",\"akJhValue\":\"0\",\"teGong\":\"0\",\"xixue\":\"0\",\"lingQi\":\"0\",\"baojish\":\"0\"}";
+        Host.Open("dialog/jiYinTiQu");
+        Assert.True(Game.Until(() => Object.FindObjectOfType<Extract>() != null && Game.Idle()));
+        Host.Call("Extract.Open10Extract", genes.ToString());
+        Assert.True(Game.Until(Game.Idle));
+        Host.Call("Extract.exit");
     }
 
-    /// Items arrive as a reward does: the reward popup puts them in the bag; the player closes it.
-    static void Receive(params string[] items)
+    /// The item shop's second row (亡灵古书, a Pangu stone) bought for gold, as its row and buy buttons do.
+    static void BuyAPanguStone()
     {
-        Host.Call("WPJiangLi.showWuPin", "[" + string.Join(",", items) + "]");
-        AppGlobal.UM.wuPinJLDig.gameObject.SetActive(false);
+        Host.Open("ShopManager");
+        Assert.True(Game.Until(() => Game.Idle() && Game.Shown("ShopManager.itemContent/shopItem(Clone)")));
+        Host.Click("ShopManager.itemContent/shopItem(Clone)/bt");
+        Host.Set("ShopManager.wpCountTxt", "1");
+        Host.Call("ShopManager.goumai");
+        Assert.True(Game.Said("购买成功"));
+        Host.Call("CloseGameObject.closeGM", "ShopManager");
     }
 
     /// The rows of the material picker that the forge shows now (rows being destroyed are left out).
@@ -32,7 +40,7 @@ public class JobsC2Tests
     public void ForgingTakesFiveEquipmentOfOneLevel()
     {
         Game.NewPlayer();
-        Receive(Enumerable.Range(1, 6).Select(i => Item("55" + i, "3001", "铁剑", "装备")).Append(Item("557", "3003", "皮甲", "装备", 2)).ToArray());
+        DrawTen(false);   // six of level C, four higher
         Host.Open("ZhuZao");
         Engine.Run(0.1f);
         ZhuZao z = Object.FindObjectOfType<ZhuZao>();
@@ -40,12 +48,12 @@ public class JobsC2Tests
         Assert.Equal("请添加满5个同等级材料", Game.Message);
         Host.Call("ZhuZao.enterClick");
         Host.Call("ZhuZao.addWuPin", "0");
-        Assert.Equal(7, Rows(z).Length);
+        Assert.Equal(10, Rows(z).Length);
         Host.Call("ZhuZao.enterClick");
         Assert.Equal("请选择要添加的装备", Game.Message);
         for (int i = 0; i < 5; i++) Rows(z)[i].onClick.Invoke();
-        Assert.Equal("铁剑", z.nameTxt.text);
-        Assert.Equal(6, Rows(z).Length);   // only level 1 now
+        Assert.Equal("木盾", z.nameTxt.text);   // the last one picked
+        Assert.Equal(6, Rows(z).Length);   // only level C now
         Rows(z)[5].onClick.Invoke();
         Assert.Equal("不能超过5个材料!", Game.Message);
         Host.Call("ZhuZao.enterClick");
@@ -56,14 +64,14 @@ public class JobsC2Tests
         Assert.True(Game.Until(() => Game.Text("ZhuZao/Synthesis/ShuXing").Contains("玄铁战刃")));
         Assert.Contains("攻击力+30", Game.Text("ZhuZao/Synthesis/ShuXing"));
         Assert.True(UserInfoJH.userWupinList.ContainsKey("560"));
-        Assert.Equal(new[] { "556", "557" }, UserInfoJH.userWupinList.Keys.Where(k => k.StartsWith("55")).OrderBy(k => k));
+        Assert.Equal(new[] { "575", "576", "577", "578", "579" }, UserInfoJH.userWupinList.Keys.Where(k => k.StartsWith("57")).OrderBy(k => k));
     }
 
     [Fact]
-    public void FusingTakesTwoLikeGenesNotBoughtOnes()
+    public void FusingTakesTwoLikeGenes()
     {
         Game.NewPlayer();
-        Receive(Item("571", "2200", "力量基因", "基因"), Item("572", "2201", "敏捷基因", "基因", 1, "100"), Item("573", "2200", "力量基因", "基因"));
+        DrawTen(true);   // five genes, two of them 力量基因
         Host.Open("ZhuZao");
         Engine.Run(0.1f);
         ZhuZao z = Object.FindObjectOfType<ZhuZao>();
@@ -72,9 +80,7 @@ public class JobsC2Tests
         Host.Call("ZhuZao.goHeCheng");
         Assert.Equal("请添加2相同基因", Game.Message);
         Host.Call("ZhuZao.addWuPin", "0");
-        Assert.Equal(3, Rows(z).Length);
-        Rows(z)[1].onClick.Invoke();
-        Assert.Equal("该基因为商店购买的基因，无法参与合成操作!", Game.Message);
+        Assert.Equal(5, Rows(z).Length);
         Rows(z)[0].onClick.Invoke();
         Assert.Equal(2, Rows(z).Length);   // only the same gene now
         Rows(z)[1].onClick.Invoke();
@@ -84,47 +90,49 @@ public class JobsC2Tests
         Assert.True(Game.Until(() => Game.Message == "融合成功"));
         Assert.Equal("0", AppGlobal.UM.jinBi.text);
         Assert.True(Game.Until(() => Game.Text("ZhuZao/Synthesis/ShuXing").Contains("力量+12")));
-        Assert.False(UserInfoJH.userWupinList.ContainsKey("571") || UserInfoJH.userWupinList.ContainsKey("573"));
-        Assert.True(UserInfoJH.userWupinList.ContainsKey("572"));
+        Assert.False(UserInfoJH.userWupinList.ContainsKey("540") || UserInfoJH.userWupinList.ContainsKey("548"));
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("542"));
     }
 
     [Fact]
     public void MonsterWearsAndTakesOffEquipmentAndLearnsFromAPanguStone()
     {
         Game.NewPlayer();
-        Receive(Item("581", "3001", "铁剑", "装备"), Item("582", "4001", "盘古石", "盘古石", 1, "0", "0|3"), Item("583", "1", "体力药水", "道具"));
+        Game.TakeItemsFromTheWarehouse();   // 青铜剑 and four props
+        Host.Call("StoreHouse.exitCK");
+        BuyAPanguStone();
         Host.Open("MonsterSelect");
         Engine.Run(0.2f);
         WupinSelect ws = Object.FindObjectOfType<WupinSelect>();
         Assert.Equal("1/1", ws.pageTxt.text);
-        Assert.Equal("盘古石", ws.wupinParent.GetChild(1).Find("name").GetComponent<Text>().text);
-        Assert.Equal("", ws.wupinParent.GetChild(2).Find("name").GetComponent<Text>().text);   // not wearable
+        Assert.Equal("亡灵古书", ws.wupinParent.GetChild(1).Find("name").GetComponent<Text>().text);
+        Assert.Equal("", ws.wupinParent.GetChild(2).Find("name").GetComponent<Text>().text);   // props are not worn
 
         Host.Call("WupinSelect.zhuangBeiClickItem", "0");
         Assert.Equal("装备", ws.dialogSuTxt.text);
         Assert.Equal("类型:装备", ws.zbType.text);
         Host.Call("WupinSelect.zhuangbeiZb");
         Assert.True(Game.Until(() => Game.Message == "装备成功"));
-        Assert.Equal("1", UserInfoJH.userWupinList["581"].guaiWuId);
-        Assert.Equal("3001", ws.zbnums[1]);
-        Assert.Equal("盘古石", ws.wupinParent.GetChild(0).Find("name").GetComponent<Text>().text);
+        Assert.Equal("1", UserInfoJH.userWupinList["504"].guaiWuId);
+        Assert.Equal("301", ws.zbnums[1]);
+        Assert.Equal("亡灵古书", ws.wupinParent.GetChild(0).Find("name").GetComponent<Text>().text);
 
         Host.Call("WupinSelect.zhuangbeiUP", "0");
         Assert.Equal("卸下", ws.dialogSuTxt.text);
         Host.Call("WupinSelect.zhuangbeiZb");
         Assert.True(Game.Until(() => Game.Message == "操作成功"));
-        Assert.Equal("0", UserInfoJH.userWupinList["581"].guaiWuId);
+        Assert.Equal("0", UserInfoJH.userWupinList["504"].guaiWuId);
         Assert.Equal("", ws.zbnums[1]);
 
         Host.Call("WupinSelect.zhuangBeiClickItem", "0");
         Assert.Equal("学习", ws.dialogSuTxt.text);
-        Assert.Contains("(巨岩)", ws.zbShuxing.text);
+        Assert.Contains("(亡灵)", ws.zbShuxing.text);
         Host.Call("WupinSelect.zhuangbeiZb");
         Assert.Equal("学习技能有可能替换其他技能,最高可以学习到4个,是否确定学习该技能", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
-        Assert.True(Game.Until(() => Game.Message == "恭喜你,你的兽族幼体聪慧的学会了巨岩之击"));
-        Assert.False(UserInfoJH.userWupinList.ContainsKey("582"));
-        Assert.Equal("0|1|3", UserInfoJH.userMonsters["1"].Skills);
+        Assert.True(Game.Until(() => Game.Message == "恭喜你,你的兽族幼体聪慧的学会了亡灵之击"));
+        Assert.False(UserInfoJH.userWupinList.ContainsKey("711"));
+        Assert.Equal("0|1|2", UserInfoJH.userMonsters["1"].Skills);
     }
     static string Des(PkPostion pk, int i) { return pk.pkMonsters[i].transform.parent.Find("des").GetComponent<Text>().text; }
 

@@ -124,8 +124,8 @@ public class JobsCTests
         Assert.Equal("请输入正确的礼包码", Game.Message);
         Host.Set("JhSetting.cdInputTxt", "VIP888");
         Host.Call("JhSetting.exchangeCdKey");
-        Assert.True(Game.Until(() => Rewards().Length == 2));
-        Assert.Equal(new[] { "进化石", "体力药水" }, Rewards());
+        Assert.True(Game.Until(() => Rewards().Length == 5));
+        Assert.Equal(new[] { "进化石", "体力药水", "兽族进化石", "熟练度卷轴", "部落改族令" }, Rewards());
         Assert.Equal(5, UserInfoJH.userWupinList["601"].count);
         Assert.Equal("", Host.Target("JhSetting.cdInputTxt").GetComponent<InputField>().text);
     }

@@ -8,17 +8,6 @@ public class JobsD2Tests
 {
 
 
-    /// The warehouse screen with its first slot taken out: the server hands the player's stored items back to the bag.
-    static void TakeItemsFromTheWarehouse()
-    {
-        Host.Open("StoreHouse");
-        Game.Settle();
-        Host.Click("StoreHouse.cangKuParent/wupinItemGm(Clone)");
-        Engine.Run(0.3f);
-        Host.Call("StoreDialog.okClick");
-        Game.Settle();
-    }
-
     /// A warehouse or bag slot clicked, its dialog's button checked and pressed, and the answer's message checked.
     static void MoveThrough(string slot, string button, string said)
     {
@@ -181,7 +170,7 @@ public class JobsD2Tests
     public void BackpackShowsPropsAndEquipmentWithTheirDetails()
     {
         Game.NewPlayer();
-        TakeItemsFromTheWarehouse();
+        Game.TakeItemsFromTheWarehouse();
         Host.Call("StoreHouse.exitCK");
         Host.Open("Backpacks");
         Engine.Run(0.5f);
@@ -204,7 +193,7 @@ public class JobsD2Tests
     public void BackpackUsesAnItemAndChecksTheCount()
     {
         Game.NewPlayer();
-        TakeItemsFromTheWarehouse();
+        Game.TakeItemsFromTheWarehouse();
         Host.Call("StoreHouse.exitCK");
         Host.Open("Backpacks");
         Engine.Run(0.5f);
@@ -215,6 +204,11 @@ public class JobsD2Tests
         Host.Call("Backpacks.dialogOkClickOk");
         Assert.Equal("你没有这么多道具噢！", Game.Message);
         Assert.Equal("3", Host.Target("Backpacks.useCtNumTxt").GetComponent<InputField>().text);
+        Host.Set("Backpacks.useCtNumTxt", "2");
+        Host.Call("Backpacks.dialogOkClickOk");
+        Game.Settle();
+        Assert.Equal("12000", AppGlobal.UM.jinBi.text);
+        Assert.Equal(1, UserInfoJH.userWupinList["505"].count);
 
         Host.Call("Backpacks.wuPinClick", "2");
         Host.Call("Backpacks.dialogOkClick");
@@ -222,13 +216,17 @@ public class JobsD2Tests
         Assert.Equal("使用成功,孵化出了一只新生物！", Game.Message);
         Assert.Equal("亡灵幼体", UserInfoJH.userMonsters["2"].name);
         Assert.False(UserInfoJH.userWupinList.ContainsKey("503"));
+
+        Host.Call("Backpacks.wuPinClick", "1");   // 生物忘情石: used on the monster panel
+        Host.Call("Backpacks.dialogOkClick");
+        Assert.True(Game.Until(() => Game.Shown("MonsterSelect") && !Game.Shown("Backpacks")));
     }
 
     [Fact]
     public void BackpackSellsAPreciousItemAfterAsking()
     {
         Game.NewPlayer();
-        TakeItemsFromTheWarehouse();
+        Game.TakeItemsFromTheWarehouse();
         Host.Call("StoreHouse.exitCK");
         Host.Open("Backpacks");
         Engine.Run(0.5f);
@@ -260,7 +258,7 @@ public class JobsD2Tests
         Assert.True(Game.Until(() => Game.Message == "购买成功"));
         Host.Call("ShopManager.lingQuPaiMaiMonsters");
         Assert.True(Game.Until(() => Game.Message == "领取成功,获得1只生物"));
-        TakeItemsFromTheWarehouse();
+        Game.TakeItemsFromTheWarehouse();
         Host.Call("StoreHouse.exitCK");
         Host.Open("Backpacks");
         Engine.Run(0.5f);
@@ -363,7 +361,7 @@ public class JobsD2Tests
     public void MonsterRenameChecksTheNameThenUsesTheStone()
     {
         Game.NewPlayer();
-        TakeItemsFromTheWarehouse();
+        Game.TakeItemsFromTheWarehouse();
         Host.Call("StoreHouse.exitCK");
         Host.Open("MonsterSelect");
         Game.Settle();

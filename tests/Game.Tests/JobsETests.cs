@@ -394,14 +394,20 @@ public class JobsETests
     public void RaceItemPicksARaceTheDialogueStepsAndThePersonalityShowsWhilePressed()
     {
         Game.NewPlayer();
-        Host.Call("SelectShuLianDu.openSelect", "601", "1");
+        Game.RedeemGiftCode();
+        Host.Open("Backpacks");
+        Engine.Run(0.5f);
         SelectShuLianDu s = (SelectShuLianDu)Host.Instance("SelectShuLianDu");
+        Host.Call("Backpacks.wuPinClick", "4");
+        Host.Call("Backpacks.dialogOkClick");
         Assert.Equal("请选择您部落的新的种族", s.titleTxt.text);
-        s.openSelect("601", 0);
+        Host.Call("Backpacks.wuPinClick", "3");
+        Host.Call("Backpacks.dialogOkClick");
         Assert.Equal("选择你需要增加熟练度的种族", s.titleTxt.text);
         s.click(2);
-        Assert.True(Game.Until(() => Game.Log.Any(l => l.Contains("Shop/useWuPin")) && !AppGlobal.UM.loding.gameObject.activeSelf));
-        Assert.StartsWith("使用成功", Game.Message);
+        Assert.True(Game.Until(() => Game.Message == "使用成功,种族熟练度+10"));
+        Assert.Equal("10", UserInfoJH.ShuLianDus["shouzu"].ToString());
+        Assert.False(JHDataTools.checkWuPin("14"));
 
         Talk tk = AppGlobal.UM.TK;
         bool done = false;
@@ -543,7 +549,7 @@ public class JobsETests
         e.Open10Extract(false);
         Assert.True(Game.Until(() => e.imageGroup.gameObject.activeSelf));
         Assert.True(Game.Until(() => e.ok.gameObject.activeSelf, 12));
-        Assert.Equal("力量基因,敏捷基因,魔力基因,烈焰之剑,寒冰护甲,疾风之靴,生命基因,暴击基因,守护之盾,雷霆战斧",
+        Assert.Equal("铁剑,皮甲,布靴,铁剑,木盾,皮甲,烈焰之剑,疾风之靴,寒冰护甲,雷霆战斧",
             string.Join(",", e.imageGroup.GetComponentsInChildren<Text>(true).Select(t => t.text).Where(t => t.Length > 0)));
         e.exit();
         Assert.Equal("0", GameObject.Find("Window/dialog/getMsg").GetComponent<HttpGetMsg>().getRedPointData["jYResult"].ToString());
