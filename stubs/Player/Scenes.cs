@@ -198,6 +198,9 @@ public static class Scenes
         ["HuoYue.huSong"] = "huSongGm",
         // jobs-C
         ["OpenTools.paihangGm"] = "paiHangBang",
+        // jobs-D
+        // D2
+        ["Backpacks.monsterDG"] = "Monsters",
         // jobs-E
         ["ShowFuli.CZJM"] = "chongzhi",
         ["MapControl.lands0"] = "luoSenDe", ["MapControl.lands1"] = "baiYangGu", ["MapControl.lands2"] = "daLaRan", ["MapControl.lands3"] = "bianYuan",
