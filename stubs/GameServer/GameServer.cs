@@ -1,6 +1,7 @@
 // Stand-in for the game's PHP server (jhd/index.php/<Controller>/<action>): an HttpListener on 127.0.0.1.
 // getServers, xingRegister, xingLogin, xingLogin2 and setNickName are answered here with accounts kept in memory;
-// every other action answers the file answers/<Controller>/<action>.json beside this assembly.
+// every other action answers the file answers/<Controller>/<action>.json beside this assembly (addFirend and deFirend
+// fill theirs with the player named and refuse the system conversation).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -117,6 +118,8 @@ public class GameServer
             case "Command/xingLogin2": return Login2(form, response);
             case "UserInfo/setNickName": return SetNickName(form, cookie);
             case "ViVo/login": return SdkLogin(form, response);
+            case "Chat/addFirend": return AddFirend(form, cookie);
+            case "Chat/deFirend": return DeFirend(form, cookie);
         }
         if (action.StartsWith("AlipayJh/") && !Paid)
         {
@@ -132,6 +135,21 @@ public class GameServer
             string text = File.ReadAllText(file).Replace("{USER_ID}", me == null ? "0" : me.id.ToString());
             if (text.Contains("\"nextAnswer\"") && JsonNode.Parse(text)["nextAnswer"] is JsonObject n)
                 foreach (var kv in n) nextAnswers[sessionId + " " + kv.Key] = kv.Value.ToString();
+            // a fight answer's "newMos":"{USER_MOS}" are the player's own monsters, which gain the fight's exp
+            if (text.Contains("\"{USER_MOS}\""))
+            {
+                int exp = int.Parse(JsonNode.Parse(text)["exp"].ToString());
+                foreach (JsonNode m in me.mos) m["exp"] = (int.Parse(m["exp"].ToString()) + exp).ToString();
+                text = text.Replace("\"{USER_MOS}\"", me.mos.ToJsonString(JsonOpts));
+            }
+            // a poll that sends the newest message id it has gets only the messages after it
+            if (form["msgId"] != null && JsonNode.Parse(text) is JsonObject polled && polled["msgs"] is JsonArray)
+            {
+                int last = int.Parse(Decrypt(form["msgId"], sessionId.Substring(sessionId.Length - 16)));
+                foreach (string list in new[] { "msgs", "sysMsgs" })
+                    (polled[list] as JsonArray)?.RemoveAll(m => int.Parse(m["id"].ToString()) <= last);
+                text = polled.ToJsonString(JsonOpts);
+            }
             return text;
         }
         return State("0", "未实现: " + action);
@@ -320,6 +338,34 @@ public class GameServer
             }
         }
         return null;
+    }
+
+    // the friend added is the one named: a player of that nickname, else a recommended player (Chat/getTJFriendsTwo), else a new player of that name
+    string AddFirend(NameValueCollection form, string cookie)
+    {
+        Session(cookie, out string sessionId);
+        string nick = Decrypt(form["nickName"], sessionId.Substring(sessionId.Length - 16));
+        JsonObject answer = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "answers", "Chat", "addFirend.json"))).AsObject();
+        Account a = accounts.Find(x => x.nickName == nick);
+        foreach (JsonNode p in JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "answers", "Chat", "getTJFriendsTwo.json")))["data"].AsArray())
+            if (a == null && p["nickName"].ToString() == nick) a = new Account { id = int.Parse(p["uid"].ToString()), headGid = p["headGid"].ToString(), level = p["level"].ToString(), vipLevel = p["vipLevel"].ToString() };
+        if (a == null) accounts.Add(a = new Account { id = nextId++, nickName = nick });
+        answer["fuid"] = a.id.ToString();
+        answer["headGid"] = a.headGid;
+        answer["level"] = a.level;
+        answer["vipLevel"] = a.vipLevel;
+        return answer.ToJsonString(JsonOpts);
+    }
+
+    // the system conversation (fid -1) is no friend to delete
+    string DeFirend(NameValueCollection form, string cookie)
+    {
+        Session(cookie, out string sessionId);
+        if (Decrypt(form["fid"], sessionId.Substring(sessionId.Length - 16)) == "-1")
+        {
+            return State("0", "好友不存在");
+        }
+        return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "answers", "Chat", "deFirend.json"));
     }
 
     string SetNickName(NameValueCollection form, string cookie)

@@ -39,6 +39,7 @@ public static class Scenes
             ("Window/Chat/chatItemMe", typeof(CharItem), true), ("Window/Chat/chatItemOther", typeof(CharItem), true),
             ("Window/firents/firendSayItem", typeof(CharItem), true), ("Window/firents/meSayItem", typeof(CharItem), true),
             ("Window/firents/firendItem", typeof(FirendItem), true),
+            ("Window/firents/firendItParent/sysMsg", typeof(UnityEngine.UI.Button), true),   // the list's first row (the system messages), kept by FirendsControls.init
             ("Window/firents/bg/selectFirendWindow/tJFriends0", typeof(FirendItem), true), ("Window/firents/bg/selectFirendWindow/tJFriends1", typeof(FirendItem), true), ("Window/firents/bg/selectFirendWindow/tJFriends2", typeof(FirendItem), true),
             ("Window/dialog/createMoester/xibaoMons/cell0", typeof(CreateItemDown), true),
             ("Window/testOpenSmallGame", typeof(TestOpenSmallGame), true),

@@ -153,7 +153,7 @@ namespace UnityEngine
             {
                 if (r.destroyed || r.isAsset || r.name != parts[0]) continue;
                 Transform t = r.transform.Find(string.Join("/", parts.Skip(1)));
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                if (t != null && r.activeInHierarchy) return t.gameObject;   // as in Unity, a path needs only its first object active
             }
             return null;
         }

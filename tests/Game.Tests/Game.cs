@@ -54,9 +54,9 @@ public static class Game
         Engine.Run(0.5f);
     }
 
-    /// A fresh game, a new account logged in with its character made (race 0), at the main window.
+    /// A fresh game, a new account logged in with its character made (race 0 兽族 unless given), at the main window.
     /// level and maoxianLevel: the food-chain and adventure level the server stand-in gives the account.
-    public static string NewPlayer(string nick = null, int level = 1, int maoxianLevel = 1, int vipLevel = 0)
+    public static string NewPlayer(string nick = null, int level = 1, int maoxianLevel = 1, int vipLevel = 0, int race = 0)
     {
         nick = nick ?? "勇者" + (accounts + 1);
         Start();
@@ -64,7 +64,7 @@ public static class Game
         Register(user, "secret123");
         Host.Server.SetLevel(user, level, maoxianLevel, vipLevel);
         Login(user, "secret123");
-        Host.Call("FirstLogin.selectMon", "0");
+        Host.Call("FirstLogin.selectMon", race.ToString());
         Host.Set("FirstLogin.nickNameTxt", nick);
         Host.Call("FirstLogin.submitNickName");
         Assert.True(Until(() => Shown("Login.scenceWindow")), "main window not shown: " + Message);

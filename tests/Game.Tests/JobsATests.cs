@@ -34,6 +34,8 @@ public class JobsATests
         Assert.Equal("你尚未加入部落噢！快加加入组织吧！", Game.Message);
         Tab(1);
         Assert.True(Game.Until(() => Rows(ChatList).Length == 2 && !Rows(ChatList)[0].StartsWith("传闻")));
+        Engine.Run(12);
+        Assert.Equal(2, Rows(ChatList).Length);   // the polls bring no copies
     }
 
     [Fact]
@@ -56,6 +58,10 @@ public class JobsATests
         Engine.Run(5);
         Host.Call("ChatGetMessage.openMonster", "ChatGetMessage");
         Assert.Equal("种族:兽族", Host.Target("ChatSelectMos.zhongzu").GetComponent<Text>().text);
+        Host.Click("ChatSelectMos/bg/ShowWuPin");
+        Assert.True(Game.Shown("ChatSelectMos"));
+        Assert.Equal("展示物品", Game.Text("ChatSelectMos/bg/PanelName"));
+        Host.Click("ChatSelectMos/bg/ShowMon");
         Host.Call("ChatSelectMos.sendMsg");
         Assert.Equal("<color=white>[世界]</color>说话人|<color=#2800FFFF>【兽族幼体】</color>", Rows(ChatList)[0]);
         Assert.True(Game.Until(() => Object.FindObjectOfType<ChatSelectMos>() == null));
@@ -90,6 +96,7 @@ public class JobsAFriendTests
     {
         DataPath();
         Game.NewPlayer("交友者", level: 20, maoxianLevel: 30);
+        Assert.True(Game.Until(() => UserInfoJH.friends.ContainsKey("20002")));   // the stranger who wrote, listed before the screen opens
         Host.Open("FirendsControls");
         Host.Open("AddFriend");
         Assert.True(Game.Until(() => Game.Text("AddFriend/tJFriends1/nickName") == "娜迦公主"));
@@ -97,9 +104,12 @@ public class JobsAFriendTests
         Assert.Equal("vip2", Game.Text("AddFriend/tJFriends0/vipIt"));
         Host.Call("AddFriend.addFriend");
         Assert.Equal("请输入好友昵称", Game.Message);
+        Host.Set("AddFriend.nickNameTxt", "  林小花  ");
+        Host.Call("AddFriend.addFriend");
+        Assert.True(Game.Until(() => Row("林小花") != null));
+        Assert.True(UserInfoJH.friends.Values.Single(f => f.nickName == "林小花").isFriend);
         Host.Call("AddFriend.addTJ", "0");
-        Assert.True(Game.Until(() => Game.Message == "添加好友成功"));
-        Assert.True(UserInfoJH.friends["20002"].isFriend);
+        Assert.True(Game.Until(() => UserInfoJH.friends["20002"].isFriend));
 
         Row("远古巨龙").bt.onClick.Invoke();
         Assert.Equal("正在与 远古巨龙 聊天中...", FC.firendName.text);
@@ -118,6 +128,8 @@ public class JobsAFriendTests
         Assert.False(UserInfoJH.friends.ContainsKey("20002"));
         Assert.Null(Row("远古巨龙"));
         Assert.Equal("系统消息", FC.firendName.text);
+        Host.Call("FirendsControls.deleteFirend");   // pressed again on the system messages
+        Assert.True(Game.Until(() => Game.Message == "好友不存在"));
     }
 
     [Fact]
@@ -125,8 +137,10 @@ public class JobsAFriendTests
     {
         DataPath();
         Game.NewPlayer("领奖者", level: 20, maoxianLevel: 30);
+        Assert.True(Game.Until(() => UserInfoJH.friends.ContainsKey("20002")));
         Host.Open("FirendsControls");
-        Assert.True(Game.Until(() => Row("远古巨龙") != null));
+        Engine.Step();
+        Assert.Single(FC.firendItParent.Cast<Transform>(), t => t.GetComponent<FirendItem>()?.nickName.text == "远古巨龙");
         Assert.Contains("<color=#FF4C4CFF>系统消息</color>竞技场周奖励：仇恨令x1，请查收", Said());
         Host.Call("FirendsControls.sendMsg");
         Assert.Equal("系统好像并不想搭理你，快去添加好友吧！", Game.Message);
@@ -134,6 +148,8 @@ public class JobsAFriendTests
         Row("远古巨龙").bt.onClick.Invoke();
         Assert.Equal("正在与 远古巨龙(陌生人) 聊天中...", FC.firendName.text);
         Assert.Equal("远古巨龙:你好，交个朋友吧", Said()[0]);
+        Engine.Run(30);
+        Assert.Single(Said(), "远古巨龙:你好，交个朋友吧");   // the next poll brings no copy
         Assert.True(FC.addToFriendGm.activeSelf);
         Host.Call("FirendsControls.addFriend");
         Assert.True(Game.Until(() => Game.Message == "添加好友成功"));
@@ -154,7 +170,6 @@ public class JobsADialogTests
     public void AssistantListsWaysToGetStrongerJumpsToTheFeatureAndIntroducesTheRaces()
     {
         Game.NewPlayer(level: 20, maoxianLevel: 30);
-        Host.Open("RiChang");   // the assistant finds the daily panel with GameObject.Find, which sees open panels only
         Host.Open("dialog/assistant");
         Engine.Step();
         SmallAssistant sa = Object.FindObjectOfType<SmallAssistant>();
@@ -324,7 +339,7 @@ public class JobsABattleTests
     [Fact]
     public void FriendlyFightPlaysEveryRoundAndShowsTheWin()
     {
-        Game.NewPlayer("挑战者", level: 20, maoxianLevel: 30);
+        Game.NewPlayer("挑战者", level: 20, maoxianLevel: 30, race: 1);
         ChooseFriend();
         Host.Call("FirendsControls.friendPk");
         Assert.True(Game.Until(() => PC.isPking));
@@ -341,6 +356,7 @@ public class JobsABattleTests
         Assert.Equal("经验+30", PC.JL.expTxt.text);
         Assert.Equal("10100", AppGlobal.UM.jinBi.text);
         Assert.Equal(30, UserInfoJH.userMonsters["1"].exp);
+        Assert.Equal("亡灵幼体", UserInfoJH.userMonsters["1"].name);   // the fight's experience goes to the player's own creature
         Host.Call("PKControl.ClosePk", "true");
         Assert.False(PC.pkView.activeSelf);
         Assert.False(PC.isPking);
