@@ -210,11 +210,14 @@ namespace UnityEngine
             if (gameObject.InScene && was != now) Engine.ActiveChanged(gameObject, now);
         }
 
+        /// The parents' scales apply (a canvas scale maps world units to its pixels); their rotations don't.
         public Vector3 position
         {
-            get { return _parent == null ? localPosition : _parent.position + localPosition; }
-            set { localPosition = _parent == null ? value : value - _parent.position; }
+            get { return _parent == null ? localPosition : _parent.position + Times(localPosition, _parent.lossyScale); }
+            set { localPosition = _parent == null ? value : Unscale(value - _parent.position, _parent.lossyScale); }
         }
+        static Vector3 Times(Vector3 v, Vector3 s) { return new Vector3(v.x * s.x, v.y * s.y, v.z * s.z); }
+        static Vector3 Unscale(Vector3 v, Vector3 s) { return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z); }
         public Vector3 eulerAngles
         {
             get { return _parent == null ? localEulerAngles : _parent.eulerAngles + localEulerAngles; }
@@ -233,7 +236,7 @@ namespace UnityEngine
         }
         public void Rotate(Vector3 euler) { localEulerAngles = localEulerAngles + euler; }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        /// Moves along the object's own axes (Unity's Space.Self): the Euler rotation applied z, then x, then y.
+        /// Moves along the object's own axes (Unity's Space.Self): the Euler rotation applied z, then x, then y; in world units.
         public void Translate(Vector3 v)
         {
             Vector3 e = eulerAngles * (float)(Math.PI / 180);
@@ -241,7 +244,7 @@ namespace UnityEngine
             v = new Vector3(v.x * cz - v.y * sz, v.x * sz + v.y * cz, v.z);
             v = new Vector3(v.x, v.y * cx - v.z * sx, v.y * sx + v.z * cx);
             v = new Vector3(v.x * cy + v.z * sy, v.y, -v.x * sy + v.z * cy);
-            localPosition = localPosition + v;
+            localPosition = localPosition + (_parent == null ? v : Unscale(v, _parent.lossyScale));
         }
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 

@@ -142,14 +142,15 @@ public class JobsC2Tests
         Assert.Equal("锋矢阵", pk.zFContent.GetChild(1).GetComponentInChildren<Text>().text);
         Assert.True(pk.zFContent.GetChild(0).Find("show").gameObject.activeSelf);
 
-        pk.zFContent.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Host.Click("PkPostion.zFContent/zfBtn(Clone)");
         Assert.Equal("你已经切换为当前阵法了!", Game.Message);
-        pk.zFContent.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Host.Click("PkPostion.zFContent/zfBtn(Clone)[2]");   // 鹤翼阵
         Assert.True(Game.Until(() => Game.Message == "切换阵法成功"));
-        Assert.Equal("<size=20>(攻击+10%)</size>", Des(pk, 0));
-        Assert.Equal("<size=20>(速度-5%)</size>", Des(pk, 2));
+        Assert.Equal("<size=20>(无加成)</size>", Des(pk, 0));
+        Assert.Equal("<size=20>(速度+10%)</size>", Des(pk, 1));
+        Assert.Equal("<size=20>(生命+10%)</size>", Des(pk, 5));
         Assert.Equal("9\n<color=#7EFDE2FF><size=20>(无加成)</size></color>", pk.panParentTrs.GetChild(8).GetChild(0).GetComponent<Text>().text);
-        Assert.True(pk.zFContent.GetChild(1).Find("show").gameObject.activeSelf);
+        Assert.True(pk.zFContent.GetChild(2).Find("show").gameObject.activeSelf);
 
         Host.Click(slot + "0/pkMonsters0");
         Assert.True(Game.Until(() => Game.Message == "下阵成功"));

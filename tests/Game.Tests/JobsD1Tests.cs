@@ -339,17 +339,18 @@ public class JobsD1Tests
     static bool Chase(Eat_Mananger game, bool edible, System.Func<bool> done, float seconds = 60)
     {
         Transform me = game.Player.transform;
+        float px = 1 / game.transform.lossyScale.x;   // the game's canvas: world units to its pixels
         for (float t = 0; t < seconds; t += 0.1f)
         {
             if (done()) return true;
             Eat_EnemyControl[] all = game.GetComponentsInChildren<Eat_EnemyControl>().Where(e => e.EEA != null && e.transform.parent != me).ToArray();
             Eat_EnemyControl target = all.Where(e => (e.EEA.Grade - 2 < game.PKGrade) == edible)
                 .OrderBy(e => System.Math.Abs(e.transform.position.x - me.position.x) + System.Math.Abs(e.transform.position.y - me.position.y)).FirstOrDefault();
-            Vector3 d = target == null ? Vector3.zero : target.transform.position - me.position;
+            Vector3 d = target == null ? Vector3.zero : (target.transform.position - me.position) * px;
             if (edible)
                 foreach (Eat_EnemyControl e in all.Where(e => e.EEA.Grade - 2 >= game.PKGrade))
                 {
-                    Vector3 away = me.position - e.transform.position;
+                    Vector3 away = (me.position - e.transform.position) * px;
                     if (System.Math.Abs(away.x) < 160 && System.Math.Abs(away.y) < 160) d = new Vector3(0, away.y < 0 ? -1000 : 1000, 0);
                 }
             if (d.x == 0 && d.y == 0) { Engine.Run(0.1f); continue; }
@@ -399,6 +400,11 @@ public class JobsD1Tests
         Assert.Equal(-1, player.lookat);
         Assert.Equal(-1, game.Player.transform.localScale.x);
         Assert.True(game.Player.GetComponent<Rigidbody2D>().velocity.x < 0);
+        // steered out of the field on the left, into its wall: let go, and the wall sends it back in
+        Host.Key("Horizontal", 5, -1);
+        Assert.True(game.Player.transform.localPosition.x < -877);
+        Assert.True(Game.Until(() => game.Player.transform.localPosition.x > -800, 5));
+        Assert.True(game.Player.GetComponent<Rigidbody2D>().velocity.x > 0);
 
         Assert.True(Chase(game, true, () => game.Score != "0|"), "nothing eaten");
         int score = game.getInt(game.Score);

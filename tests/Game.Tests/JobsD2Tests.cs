@@ -253,7 +253,7 @@ public class JobsD2Tests
         Host.Call("ShopManager.monsterItemClick");
         ShopManager shop = Object.FindObjectOfType<ShopManager>();
         Assert.True(Game.Until(() => shop.itemContent.childCount == 2 && shop.canPaiMaiLqGm.activeSelf));
-        shop.itemContent.GetChild(0).GetComponent<ShopItemData>().bt.onClick.Invoke();
+        Host.Click("ShopManager.itemContent/shopItem2(Clone)/bt");
         Game.Settle();
         Host.Call("ShopManager.goumaiMon");
         Host.Call("DialogisOK.okClick");
@@ -273,11 +273,10 @@ public class JobsD2Tests
         Assert.Equal("参战的生物不能进行融合", Game.Message);
         Host.Call("FanZhi.fsubmit");
         Assert.Equal("融合需要2只生物噢", Game.Message);
-        Transform rows = Host.Target("FanZhi.monParent").transform;
-        rows.GetChild(1).GetComponent<Button>().onClick.Invoke();
-        rows.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Host.Click("FanZhi.monParent/monItem(Clone)[1]");
+        Host.Click("FanZhi.monParent/monItem(Clone)[1]");
         Assert.Equal("这只生物已经选择,请选择其他生物", Game.Message);
-        rows.GetChild(2).GetComponent<Button>().onClick.Invoke();
+        Host.Click("FanZhi.monParent/monItem(Clone)[2]");
         FanZhi fz = (FanZhi)Host.Instance("FanZhi");
         Assert.Equal("深海娜迦", fz.names[0].text);
         Assert.Equal("岩石巨人", fz.names[1].text);
@@ -288,7 +287,7 @@ public class JobsD2Tests
         Assert.Equal("岩甲娜迦", UserInfoJH.userMonsters["900"].name);
         Assert.False(UserInfoJH.userMonsters.ContainsKey("902"));
         Assert.False(JHDataTools.checkWuPin("15"));
-        Assert.Equal(2, rows.childCount);
+        Assert.Equal(2, Host.Target("FanZhi.monParent").transform.childCount);
     }
 
     [Fact]

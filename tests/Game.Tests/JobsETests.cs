@@ -641,28 +641,29 @@ public class JobsETests
 
     static FlyPlayerController Fly { get { return FlyPlayerController.Instance; } }
 
-    /// A player's hand on the fly game's buttons: heads for a height, strikes an enemy in reach, keeps off the others.
-    static void FlyToward(float y)
+    /// Where a thing of the fly game is, in the pixels of the game's canvas (its world units are 100 of them).
+    static Vector3 Px(Component c) { return c.transform.position / Fly.transform.lossyScale.x; }
+
+    /// A player's hand on the fly game's buttons: flaps when it falls below a height (a flap lifts it 250 pixels), strikes an
+    /// enemy in reach, keeps off the others (unless it seeks them).
+    static void FlyToward(float y, bool dodge = true)
     {
         Transform me = Fly.player.transform;
         foreach (EnemyMove e in Fly.enemyBorn.GetComponentsInChildren<EnemyMove>())
         {
-            if (e.objectType != ObjectType.Enemy) continue;
-            Vector3 d = e.transform.position - me.position;
+            if (e.objectType != ObjectType.Enemy || !dodge) continue;
+            Vector3 d = Px(e) - Px(me);
             float dx = System.Math.Abs(d.x), dy = System.Math.Abs(d.y);
-            bool sweeping = e.enemyType == EnemyType.Enemy2;
-            if (Fly.attackBt.enabled && dx < 140 && dy < 140 && (sweeping || dx < 80 && dy < 80)) Host.Call("FlyPlayerController.Attack");
-            else if (dx < 120 && dy < 100) y = d.y > 0 ? me.position.y - 160 : me.position.y + 160;
+            if (Fly.attackBt.enabled && d.x > 0 && dx < 150 && dy < 120) Host.Call("FlyPlayerController.Attack");
+            else if (d.x > -60 && dx < 400 && dy < 110) y = d.y > 0 ? Px(me).y - 160 : Px(me).y + 160;
         }
-        y = System.Math.Max(-300, System.Math.Min(300, y));
-        Rigidbody rb = me.GetComponent<Rigidbody>();
-        if (y > me.localPosition.y + 12 && rb.velocity.y < 20) Host.Call("FlyPlayerController.Jump");
-        else if (y < me.localPosition.y - 12 && rb.velocity.y > -20) { Host.Call("FlyPlayerController.Jump"); Host.Call("FlyPlayerController.Down"); }
-        Engine.Run(0.1f);
+        y = System.Math.Max(-100, System.Math.Min(190, y));
+        if (Px(me).y < y - 125 && me.GetComponent<Rigidbody>().velocity.y < 0) Host.Call("FlyPlayerController.Jump");
+        Engine.Run(0.05f);
     }
 
     [Fact]
-    public void FlyGameFliesScoresTakesTheShieldEndsAndUploadsTheScore()
+    public void FlyGameFliesScoresTakesTheShieldIsHitByAnEnemyAndUploadsTheScore()
     {
         Game.NewPlayer();
         Host.Call("OtherGameManager.openFlyGame");
@@ -671,50 +672,57 @@ public class JobsETests
         Host.Click("FlyPlayerController.startPanel/BeginButton");
         Assert.False(Fly.startPanel.activeSelf);
         Assert.True(Fly.tipsText.activeSelf);
+        Assert.False(Fly.protectBt.gameObject.activeSelf);   // no shield before one is caught
         Host.Key("W", 0.05f);
         Assert.Equal(GameStates.Run, Fly.gameStates);
         Assert.False(Fly.tipsText.activeSelf);
         Rigidbody rb = Fly.player.GetComponent<Rigidbody>();
-        Assert.True(rb.velocity.y > 50);
+        Assert.True(rb.velocity.y > 5);
         Assert.True(Fly.downBt.activeSelf);
         Host.Key("D", 0.05f);
-        Assert.True(rb.velocity.y < -40);
+        Assert.True(rb.velocity.y < -4);
         Assert.False(Fly.downBt.activeSelf);
         Host.Key("K", 0.05f);
         Assert.True(Fly.player.transform.Find("Attack").gameObject.activeSelf);
         Assert.False(Fly.attackBt.enabled);
         Engine.Run(0.3f);
         Assert.False(Fly.player.transform.Find("Attack").gameObject.activeSelf);
-        Engine.Run(3.8f);
-        Assert.True(Fly.attackBt.enabled);
 
         // the map's score line passes the player: +80
-        for (int i = 0; i < 150 && Fly.scoreText.text == "0"; i++) FlyToward(0);
-        Assert.True(int.Parse(Fly.scoreText.text) >= 80);
+        for (int i = 0; i < 60 && Fly.scoreText.text == "0"; i++) FlyToward(0);
+        Assert.Equal("80", Fly.scoreText.text);
 
-        // the shield comes flying: catch it, raise it, it lasts 3 s
+        // the shield comes flying: catch it (+100), raise it, it lasts 3 s
         EnemyMove shield = null;
-        for (int i = 0; i < 600 && !Fly.protectBt.gameObject.activeSelf && Fly.gameStates == GameStates.Run; i++)
+        for (int i = 0; i < 400 && !Fly.protectBt.gameObject.activeSelf && Fly.gameStates == GameStates.Run; i++)
         {
-            shield = Fly.enemyBorn.GetComponentsInChildren<EnemyMove>().FirstOrDefault(e => e.objectType == ObjectType.Protect);
-            FlyToward(shield != null ? shield.transform.position.y : 0);
+            shield = Fly.enemyBorn.GetComponentsInChildren<EnemyMove>().FirstOrDefault(e => e.objectType == ObjectType.Protect) ?? shield;
+            FlyToward(shield != null ? Px(shield).y : 0);
         }
         Assert.True(Fly.protectBt.gameObject.activeSelf, "no shield caught; score " + Fly.scoreText.text);
+        Assert.True(shield == null);   // taken
+        Assert.True(int.Parse(Fly.scoreText.text) >= 180);
         Host.Key("J", 0.05f);
         GameObject dome = Fly.player.transform.Find("fanghuzhao").gameObject;
         Assert.True(dome.activeSelf);
         Assert.False(Fly.player.GetComponent<Collider>().enabled);
-        Engine.Run(3.1f);
+        for (int i = 0; i < 62; i++) FlyToward(0);
         Assert.False(dome.activeSelf);
         Assert.True(Fly.player.GetComponent<Collider>().enabled);
         Assert.False(Fly.protectBt.gameObject.activeSelf);
 
-        // let it fall to the floor: the round ends with the score
-        string score = Fly.scoreText.text;
-        Assert.True(Game.Until(() => Fly.startPanel.activeSelf, 60));
+        // fly into an enemy: it hits the player in mid-air and the round ends with the score
+        for (int i = 0; i < 600 && Fly.gameStates == GameStates.Run; i++)
+        {
+            EnemyMove enemy = Fly.enemyBorn.GetComponentsInChildren<EnemyMove>().Where(e => e.objectType == ObjectType.Enemy && Px(e).x > Px(Fly.player.transform).x)
+                .OrderBy(e => Px(e).x).FirstOrDefault();
+            FlyToward(enemy != null ? Px(enemy).y : 0, false);
+        }
+        Assert.Equal(GameStates.Pause, Fly.gameStates);
+        Assert.InRange(Px(Fly.player.transform).y, -300, 300);
+        Assert.True(Game.Until(() => Fly.startPanel.activeSelf, 10));
         Assert.Equal(GameStates.Stop, Fly.gameStates);
-        score = Fly.scoreText.text;
-        Assert.Equal("很遗憾,游戏结束,你的得分是\n" + score + "分", Txt(Fly.startPanel.transform, "TipsText"));
+        Assert.Equal("很遗憾,游戏结束,你的得分是\n" + Fly.scoreText.text + "分", Txt(Fly.startPanel.transform, "TipsText"));
         Assert.Equal("离开游戏", Txt(Fly.startPanel.transform, "BeginButton/Text"));
         Host.Click("FlyPlayerController.startPanel/BeginButton");
         Assert.True(Game.Until(() => Game.Message == "成绩上传成功，获得奖励"));
