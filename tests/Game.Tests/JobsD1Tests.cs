@@ -400,15 +400,15 @@ public class JobsD1Tests
         Assert.Equal(-1, player.lookat);
         Assert.Equal(-1, game.Player.transform.localScale.x);
         Assert.True(game.Player.GetComponent<Rigidbody2D>().velocity.x < 0);
-        // steered out of the field on the left, into its wall: let go, and the wall sends it back in
-        Host.Key("Horizontal", 5, -1);
-        Assert.True(game.Player.transform.localPosition.x < -877);
-        Assert.True(Game.Until(() => game.Player.transform.localPosition.x > -800, 5));
-        Assert.True(game.Player.GetComponent<Rigidbody2D>().velocity.x > 0);
+        // steered out of the field at the top, into its wall: let go, and the wall sends it back in
+        Host.Key("Vertical", 3, 1);
+        Assert.True(game.Player.transform.localPosition.y > 545);
+        Assert.True(Game.Until(() => game.Player.transform.localPosition.y < 500, 3));
+        Assert.True(game.Player.GetComponent<Rigidbody2D>().velocity.y < 0);
 
         Assert.True(Chase(game, true, () => game.Score != "0|"), "nothing eaten");
         int score = game.getInt(game.Score);
-        Assert.Contains(score, new[] { 100, 200 });
+        Assert.Contains(score, new[] { 100, 200, 500 });   // a small enemy, or the score prop met on the way
         Assert.Equal(score.ToString(), Game.Text("Eat_Mananger.numValuePanel/ScoreTemp"));
         Assert.Equal((score / 2).ToString(), Game.Text("Eat_Mananger.numValuePanel/SumScoreTemp"));
 

@@ -644,21 +644,36 @@ public class JobsETests
     /// Where a thing of the fly game is, in the pixels of the game's canvas (its world units are 100 of them).
     static Vector3 Px(Component c) { return c.transform.position / Fly.transform.lossyScale.x; }
 
-    /// A player's hand on the fly game's buttons: flaps when it falls below a height (a flap lifts it 250 pixels), strikes an
-    /// enemy in reach, keeps off the others (unless it seeks them).
-    static void FlyToward(float y, bool dodge = true)
+    /// A player's hand on the fly game's buttons: flaps (up to 250 pixels) or dives toward a height, or, for a thing that
+    /// arrives in under a second, the way that meets it; strikes an enemy in reach, keeps out of the others' way (unless it
+    /// seeks them).
+    static void FlyToward(float y, bool dodge = true, float arrive = -1)
     {
         Transform me = Fly.player.transform;
+        float my = Px(me).y, v = me.GetComponent<Rigidbody>().velocity.y * 100;
         foreach (EnemyMove e in Fly.enemyBorn.GetComponentsInChildren<EnemyMove>())
         {
             if (e.objectType != ObjectType.Enemy || !dodge) continue;
             Vector3 d = Px(e) - Px(me);
-            float dx = System.Math.Abs(d.x), dy = System.Math.Abs(d.y);
-            if (Fly.attackBt.enabled && d.x > 0 && dx < 150 && dy < 120) Host.Call("FlyPlayerController.Attack");
-            else if (d.x > -60 && dx < 400 && dy < 110) y = d.y > 0 ? Px(me).y - 160 : Px(me).y + 160;
+            if (Fly.attackBt.enabled && d.x > 0 && d.x < 150 && System.Math.Abs(d.y) < 120) Host.Call("FlyPlayerController.Attack");
+            else if (d.x > -60 && d.x < 500 && System.Math.Abs(d.y) < 130) { y = Px(e).y + (d.y < 0 && Px(e).y < 90 || Px(e).y < -100 ? 200 : -200); arrive = -1; }
         }
-        y = System.Math.Max(-100, System.Math.Min(190, y));
-        if (Px(me).y < y - 125 && me.GetComponent<Rigidbody>().velocity.y < 0) Host.Call("FlyPlayerController.Jump");
+        y = System.Math.Max(-230, System.Math.Min(300, y));
+        bool flap, dive;
+        if (arrive > 0 && arrive < 1)
+        {
+            float t = arrive, fall = 490 * t * t;
+            float stay = System.Math.Abs(my + v * t - fall - y), up = System.Math.Abs(my + 700 * t - fall - y), down = System.Math.Abs(my - 490 * t - fall - y);
+            flap = up < stay && up <= down && my < 85;
+            dive = down < stay && down < up && my > -150;
+        }
+        else
+        {
+            flap = v < 100 && my < y - 60 && my < 85;
+            dive = v > -300 && my > y + 60 && my > -150;
+        }
+        if (flap || v < 0 && my < -250) Host.Call("FlyPlayerController.Jump");
+        else if (dive) { Host.Call("FlyPlayerController.Jump"); Host.Call("FlyPlayerController.Down"); }
         Engine.Run(0.05f);
     }
 
@@ -694,14 +709,16 @@ public class JobsETests
 
         // the shield comes flying: catch it (+100), raise it, it lasts 3 s
         EnemyMove shield = null;
-        for (int i = 0; i < 400 && !Fly.protectBt.gameObject.activeSelf && Fly.gameStates == GameStates.Run; i++)
+        for (int i = 0; i < 600 && !Fly.protectBt.gameObject.activeSelf && Fly.gameStates == GameStates.Run; i++)
         {
             shield = Fly.enemyBorn.GetComponentsInChildren<EnemyMove>().FirstOrDefault(e => e.objectType == ObjectType.Protect) ?? shield;
-            FlyToward(shield != null ? Px(shield).y : 0);
+            float arrive = shield == null ? -1 : (Px(shield).x - Px(Fly.player.transform).x) / (shield.Speed * 100);
+            FlyToward(shield == null ? 0 : arrive > 1 ? Px(shield).y - 200 : Px(shield).y, true, arrive);
         }
         Assert.True(Fly.protectBt.gameObject.activeSelf, "no shield caught; score " + Fly.scoreText.text);
         Assert.True(shield == null);   // taken
         Assert.True(int.Parse(Fly.scoreText.text) >= 180);
+        FlyToward(0);
         Host.Key("J", 0.05f);
         GameObject dome = Fly.player.transform.Find("fanghuzhao").gameObject;
         Assert.True(dome.activeSelf);
@@ -719,7 +736,8 @@ public class JobsETests
             FlyToward(enemy != null ? Px(enemy).y : 0, false);
         }
         Assert.Equal(GameStates.Pause, Fly.gameStates);
-        Assert.InRange(Px(Fly.player.transform).y, -300, 300);
+        Assert.Contains(Fly.enemyBorn.GetComponentsInChildren<EnemyMove>(), e => e.objectType == ObjectType.Enemy
+            && System.Math.Abs(Px(e).x - Px(Fly.player.transform).x) < 120 && System.Math.Abs(Px(e).y - Px(Fly.player.transform).y) < 150);
         Assert.True(Game.Until(() => Fly.startPanel.activeSelf, 10));
         Assert.Equal(GameStates.Stop, Fly.gameStates);
         Assert.Equal("很遗憾,游戏结束,你的得分是\n" + Fly.scoreText.text + "分", Txt(Fly.startPanel.transform, "TipsText"));
