@@ -1,8 +1,7 @@
 // Stand-in for the game's PHP server (jhd/index.php/<Controller>/<action>): an HttpListener on 127.0.0.1.
 // getServers, xingRegister, xingLogin, xingLogin2 and setNickName are answered here with accounts kept in memory;
 // every other action answers the file answers/<Controller>/<action>.json beside this assembly (or <action>.<value>.json, where
-// the answer follows a field of the request: see Follows; addFirend and deFirend fill theirs with the player named and
-// refuse the system conversation).
+// the answer follows a field of the request: see Follows; addFirend fills its answer with the player named).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -123,19 +122,18 @@ public class GameServer
             case "UserInfo/setNickName": return SetNickName(form, cookie);
             case "ViVo/login": return SdkLogin(form, response);
             case "Chat/addFirend": return AddFirend(form, cookie);
-            case "Chat/deFirend": return DeFirend(form, cookie);
         }
         if (action.StartsWith("AlipayJh/") && action != "AlipayJh/createOrder" && !Paid)   // creating an order is not paying
         {
             return State("0", "未支付");
         }
-        string file = Path.Combine(AppContext.BaseDirectory, "answers", action + ".json");
+        string file = AnswerFile(action);
         if (File.Exists(file))
         {
             // an answer that names the asking player's own id writes it as {USER_ID}
             Account me = Session(cookie, out string sessionId);
             // an answer that starts what a later poll reports names that poll's next answer: "nextAnswer":{"Controller/action":"Controller/file"}
-            if (nextAnswers.Remove(sessionId + " " + action, out string next)) file = Path.Combine(AppContext.BaseDirectory, "answers", next + ".json");
+            if (nextAnswers.Remove(sessionId + " " + action, out string next)) file = AnswerFile(next);
             else if (me != null) file = Follow(action, form, me, sessionId, file);
             // an adventure fight follows its level and the account (Maoxian); a fight with the exotic envoy beats him
             if (action == "PkInfo/maoxian" && me != null) file = Maoxian(me, Field(form, "level", sessionId), file);
@@ -146,24 +144,14 @@ public class GameServer
             if (action == "MapStarJl/getMapStarJlInfo") text = text.Replace("{MAP_ID}", (int.Parse(Field(form, "mapId", sessionId)) + 1).ToString());
             if (text.Contains("\"nextAnswer\"") && JsonNode.Parse(text)["nextAnswer"] is JsonObject n)
                 foreach (var kv in n) nextAnswers[sessionId + " " + kv.Key] = kv.Value.ToString();
-            // a fight answer's "newMos":"{USER_MOS}" are the player's own monsters, which gain the fight's exp
-            if (text.Contains("\"{USER_MOS}\""))
-            {
-                int exp = int.Parse(JsonNode.Parse(text)["exp"].ToString());
-                foreach (JsonNode m in me.mos) m["exp"] = (int.Parse(m["exp"].ToString()) + exp).ToString();
-                text = text.Replace("\"{USER_MOS}\"", me.mos.ToJsonString(JsonOpts));
-            }
-            // a poll that sends the newest message id it has gets only the messages after it
-            if (form["msgId"] != null && JsonNode.Parse(text) is JsonObject polled && polled["msgs"] is JsonArray)
-            {
-                int last = int.Parse(Field(form, "msgId", sessionId));
-                foreach (string list in new[] { "msgs", "sysMsgs" })
-                    (polled[list] as JsonArray)?.RemoveAll(m => int.Parse(m["id"].ToString()) <= last);
-                text = polled.ToJsonString(JsonOpts);
-            }
             return text;
         }
         return State("0", "未实现: " + action);
+    }
+
+    static string AnswerFile(string name)
+    {
+        return Path.Combine(AppContext.BaseDirectory, "answers", name + ".json");
     }
 
     // a field that the client encrypts with its MMKey, the last 16 characters of the session id
@@ -176,10 +164,9 @@ public class GameServer
     // beaten, and a fight at the account's own level (every fight of the stand-in is won) moves the account on by one
     static string Maoxian(Account a, string level, string file)
     {
-        string answers = Path.Combine(AppContext.BaseDirectory, "answers");
-        if (!a.yiYuBeaten && level == JsonNode.Parse(File.ReadAllText(Path.Combine(answers, "Option2", "getYiYuPos.json")))["level"].ToString())
+        if (!a.yiYuBeaten && level == JsonNode.Parse(File.ReadAllText(AnswerFile("Option2/getYiYuPos")))["level"].ToString())
         {
-            return Path.Combine(answers, "PkInfo", "maoxianYiYu.json");
+            return AnswerFile("PkInfo/maoxianYiYu");
         }
         if (level == a.maoxianlevel)
         {
@@ -189,10 +176,12 @@ public class GameServer
     }
 
     // answers that follow what is asked: <action>.<value>.json answers this field's value where there is one
-    // (uwpId, an item of the bag: the wupinId of the item that the account was given under that id)
+    // (uwpId, an item of the bag: the wupinId of the item that the account was given under that id; fid -1, the system
+    // conversation, is no friend to delete)
     static readonly Dictionary<string, string> Follows = new Dictionary<string, string>
     {
         ["Shop/useWuPin"] = "uwpId", ["Shop/gouMaiForJinBi"] = "id", ["Option2/chouQuJiYin"] = "type", ["OtherGames/updateLoadScore"] = "type",
+        ["Chat/deFirend"] = "fid",
     };
 
     string Follow(string action, NameValueCollection form, Account me, string sessionId, string file)
@@ -200,18 +189,33 @@ public class GameServer
         if (!Follows.TryGetValue(action, out string field) || form[field] == null) return file;
         string value = Field(form, field, sessionId);
         if (field == "uwpId") value = me.items.GetValueOrDefault(value);
-        string own = Path.Combine(AppContext.BaseDirectory, "answers", action + "." + value + ".json");
+        string own = AnswerFile(action + "." + value);
         return File.Exists(own) ? own : file;
     }
 
     // a new monster of an answer takes the account's next id ({NEW_MO_ID}); the account's adventure level is {MAOXIAN_LEVEL};
-    // a field of the request that an answer repeats is written {field}; the items that an answer gives are remembered by their id
+    // a fight answer's "newMos":"{USER_MOS}" are the player's own monsters, which gain the fight's exp; a field of the request
+    // that an answer repeats is written {field}; a poll that sends the newest message id it has gets only the messages after
+    // it; the items that an answer gives are remembered by their id
     string Fill(string text, NameValueCollection form, Account me, string sessionId)
     {
         if (text.Contains("{NEW_MO_ID}")) text = text.Replace("{NEW_MO_ID}", (me.nextMoId++).ToString());
         text = text.Replace("{MAOXIAN_LEVEL}", me.maoxianlevel);
+        if (text.Contains("\"{USER_MOS}\""))
+        {
+            int exp = int.Parse(JsonNode.Parse(text)["exp"].ToString());
+            foreach (JsonNode m in me.mos) m["exp"] = (int.Parse(m["exp"].ToString()) + exp).ToString();
+            text = text.Replace("\"{USER_MOS}\"", me.mos.ToJsonString(JsonOpts));
+        }
         foreach (string k in form.AllKeys)
             if (k != null && text.Contains("{" + k + "}")) text = text.Replace("{" + k + "}", Field(form, k, sessionId));
+        if (form["msgId"] != null && JsonNode.Parse(text) is JsonObject polled && polled["msgs"] is JsonArray)
+        {
+            int last = int.Parse(Field(form, "msgId", sessionId));
+            foreach (string list in new[] { "msgs", "sysMsgs" })
+                (polled[list] as JsonArray)?.RemoveAll(m => int.Parse(m["id"].ToString()) <= last);
+            text = polled.ToJsonString(JsonOpts);
+        }
         if (text.Contains("\"wupinId\"")) Remember(JsonNode.Parse(text), me.items);
         return text;
     }
@@ -419,9 +423,9 @@ public class GameServer
     {
         Session(cookie, out string sessionId);
         string nick = Field(form, "nickName", sessionId);
-        JsonObject answer = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "answers", "Chat", "addFirend.json"))).AsObject();
+        JsonObject answer = JsonNode.Parse(File.ReadAllText(AnswerFile("Chat/addFirend"))).AsObject();
         Account a = accounts.Find(x => x.nickName == nick);
-        foreach (JsonNode p in JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "answers", "Chat", "getTJFriendsTwo.json")))["data"].AsArray())
+        foreach (JsonNode p in JsonNode.Parse(File.ReadAllText(AnswerFile("Chat/getTJFriendsTwo")))["data"].AsArray())
             if (a == null && p["nickName"].ToString() == nick) a = new Account { id = int.Parse(p["uid"].ToString()), headGid = p["headGid"].ToString(), level = p["level"].ToString(), vipLevel = p["vipLevel"].ToString() };
         if (a == null) accounts.Add(a = new Account { id = nextId++, nickName = nick });
         answer["fuid"] = a.id.ToString();
@@ -429,17 +433,6 @@ public class GameServer
         answer["level"] = a.level;
         answer["vipLevel"] = a.vipLevel;
         return answer.ToJsonString(JsonOpts);
-    }
-
-    // the system conversation (fid -1) is no friend to delete
-    string DeFirend(NameValueCollection form, string cookie)
-    {
-        Session(cookie, out string sessionId);
-        if (Field(form, "fid", sessionId) == "-1")
-        {
-            return State("0", "好友不存在");
-        }
-        return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "answers", "Chat", "deFirend.json"));
     }
 
     string SetNickName(NameValueCollection form, string cookie)

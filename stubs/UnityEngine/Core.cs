@@ -230,7 +230,7 @@ namespace UnityEngine
             get
             {
                 Vector3 s = localScale;
-                for (Transform t = _parent; t != null; t = t._parent) s = new Vector3(s.x * t.localScale.x, s.y * t.localScale.y, s.z * t.localScale.z);
+                for (Transform t = _parent; t != null; t = t._parent) s = Times(s, t.localScale);
                 return s;
             }
         }
