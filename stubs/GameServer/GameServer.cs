@@ -7,12 +7,14 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
+using System.Linq;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Web;
 
@@ -29,6 +31,8 @@ public class GameServer
         public JsonArray mos = new JsonArray();
         public int nextMoId = 2;   // the id of the account's next new monster
         public Dictionary<string, string> items = new Dictionary<string, string>();   // item id -> wupinId, as the answers gave them
+        public int nextItemId = 5001;   // the id of an item whose answer's id the account holds for another kind
+        public Dictionary<string, string> picks = new Dictionary<string, string>();   // what the player set (see Picks) -> monster id
     }
 
     // the five starting races of FirstLogin.selectMon(0..4): model id, race key, race name
@@ -135,11 +139,23 @@ public class GameServer
             // an answer that starts what a later poll reports names that poll's next answer: "nextAnswer":{"Controller/action":"Controller/file"}
             if (nextAnswers.Remove(sessionId + " " + action, out string next)) file = AnswerFile(next);
             else if (me != null) file = Follow(action, form, me, sessionId, file);
+            if (me != null) Pick(action, form, me, sessionId);
             // an adventure fight follows its level and the account (Maoxian); a fight with the exotic envoy beats him
             if (action == "PkInfo/maoxian" && me != null) file = Maoxian(me, Field(form, "level", sessionId), file);
             if (action == "PkInfo/pkWithYiYu" && me != null) me.yiYuBeaten = true;
             string text = File.ReadAllText(file).Replace("{USER_ID}", me == null ? "0" : me.id.ToString());
+            // an item bought with diamonds is the one that its price answer (getPriceZuanShi.<kind>) names
+            if (action == "Shop/gouMaiForZuanShi" && me != null)
+            {
+                string priced = AnswerFile("Shop/getPriceZuanShi." + Field(form, "id", sessionId));
+                foreach (var kv in JsonNode.Parse(File.ReadAllText(File.Exists(priced) ? priced : AnswerFile("Shop/getPriceZuanShi")))["data"].AsObject())
+                    if (kv.Key != "id") text = text.Replace("{" + kv.Key + "}", kv.Value.ToString());
+            }
             if (me != null) text = Fill(text, form, me, sessionId);
+            // the monsters that the answer takes from the player (sacrificed, fused, sold, stored) leave the account
+            string name = Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "answers"), file).Replace('\\', '/').Replace(".json", "");
+            if (me != null && Leaves.TryGetValue(name.Split('.')[0], out string[] gone))
+                foreach (string f in gone) me.mos.RemoveAll(m => m["id"].ToString() == Field(form, f, sessionId));
             // the star rewards of the chapter asked: getMapStarJlInfo names it from 0 (Adventure.RewardForMap), its answer from 1
             if (action == "MapStarJl/getMapStarJlInfo") text = text.Replace("{MAP_ID}", (int.Parse(Field(form, "mapId", sessionId)) + 1).ToString());
             if (text.Contains("\"nextAnswer\"") && JsonNode.Parse(text)["nextAnswer"] is JsonObject n)
@@ -177,60 +193,132 @@ public class GameServer
 
     // answers that follow what is asked: <action>.<value>.json answers this field's value where there is one
     // (uwpId, an item of the bag: the wupinId of the item that the account was given under that id; fid -1, the system
-    // conversation, is no friend to delete)
+    // conversation, is no friend to delete; umid, a monster card: "own" when it is one of the player's)
     static readonly Dictionary<string, string> Follows = new Dictionary<string, string>
     {
         ["Shop/useWuPin"] = "uwpId", ["Shop/gouMaiForJinBi"] = "id", ["Option2/chouQuJiYin"] = "type", ["OtherGames/updateLoadScore"] = "type",
-        ["Chat/deFirend"] = "fid",
+        ["Chat/deFirend"] = "fid", ["Monster/getSingerMonsterInfo"] = "umid", ["Monster/buZhuaMons"] = "isdj", ["Shop/getPriceZuanShi"] = "wpId",
     };
+
+    // what the player sets, kept under a key ({field} of the request filled) for the answers that name it later as {PICK:key}:
+    // action -> key, the request field of the monster set (none: the key is cleared)
+    static readonly Dictionary<string, string[]> Picks = new Dictionary<string, string[]>
+    {
+        ["PkInfo/defendBattle"] = new[] { "defend{p}", "mid" }, ["PkInfo/downBattle"] = new[] { "defend{p}", null },
+        ["JhActivitys/upPaiweMons"] = new[] { "paiWei{p}", "userMid" }, ["Kof/kofBattle"] = new[] { "kof{p}", "mid" },
+        ["QianCengTa/topMonsterForQianCeng"] = new[] { "qianCeng", "userMid" }, ["JhActivitys/topMonsterForDanTiao"] = new[] { "danTiao", "userMid" },
+        ["XunLian/hangUpJPCW"] = new[] { "xunLian", "MonId" }, ["Monster/zhuangBei"] = new[] { "zb{zbId}", "guaiId" },
+    };
+
+    // the answers that take the player's monsters, named by these request fields, from him: sacrificed, fused, sold, stored
+    static readonly Dictionary<string, string[]> Leaves = new Dictionary<string, string[]>
+    {
+        ["Monster/xianjiMos"] = new[] { "userMid" }, ["Monster/fanzhiMonster"] = new[] { "umid1", "umid2" },
+        ["Shop/chuShouMons"] = new[] { "userMid" }, ["WpAndMonStore/StoreThings_monster"] = new[] { "sid" },
+    };
+
+    void Pick(string action, NameValueCollection form, Account me, string sessionId)
+    {
+        // the line-up: a monster put on a position takes it from the one there; one taken down has none
+        if (action == "PkInfo/addPkPostion" || action == "PkInfo/removePkPostion")
+        {
+            string p = form["postion"] == null ? "0" : Field(form, "postion", sessionId);
+            foreach (JsonNode m in me.mos) if (p != "0" && m["pkPostion"].ToString() == p) m["pkPostion"] = "0";
+            Own(me, Field(form, "usGuaiWuId", sessionId))["pkPostion"] = p;
+        }
+        if (!Picks.TryGetValue(action, out string[] pick)) return;
+        string key = Regex.Replace(pick[0], "{(\\w+)}", m => Field(form, m.Groups[1].Value, sessionId));
+        me.picks[key] = pick[1] == null ? "0" : Field(form, pick[1], sessionId);
+    }
 
     string Follow(string action, NameValueCollection form, Account me, string sessionId, string file)
     {
         if (!Follows.TryGetValue(action, out string field) || form[field] == null) return file;
         string value = Field(form, field, sessionId);
         if (field == "uwpId") value = me.items.GetValueOrDefault(value);
+        if (field == "umid" && Own(me, value) != null) value = "own";
         string own = AnswerFile(action + "." + value);
         return File.Exists(own) ? own : file;
     }
 
-    // a new monster of an answer takes the account's next id ({NEW_MO_ID}); the account's adventure level is {MAOXIAN_LEVEL};
-    // a fight answer's "newMos":"{USER_MOS}" are the player's own monsters, which gain the fight's exp; a field of the request
-    // that an answer repeats is written {field}; a poll that sends the newest message id it has gets only the messages after
-    // it; the items that an answer gives are remembered by their id
+    // a new monster of an answer takes the account's next id ({NEW_MO_ID}) and joins the account; the account's adventure level
+    // is {MAOXIAN_LEVEL}; a field of the request that an answer repeats is written {field}; what the player set is {PICK:key} ({PICK:key|x}: x while unset, else "0");
+    // his item of a kind (wupinId) is {ITEM:kind} ("0" when he has none); a fight answer's "newMos":"{USER_MOS}" are the
+    // player's own monsters, which gain the fight's exp; an object with "mid":"{USER_MO}" is his own monster of its id with
+    // the object's fields over it (which he keeps), or without an id the next of his fighting monsters; a poll that sends the
+    // newest message id it has gets only the messages after it; the items that an answer gives are remembered by their id
     string Fill(string text, NameValueCollection form, Account me, string sessionId)
     {
-        if (text.Contains("{NEW_MO_ID}")) text = text.Replace("{NEW_MO_ID}", (me.nextMoId++).ToString());
+        string newId = null;
+        if (text.Contains("{NEW_MO_ID}")) text = text.Replace("{NEW_MO_ID}", newId = (me.nextMoId++).ToString());
         text = text.Replace("{MAOXIAN_LEVEL}", me.maoxianlevel);
-        if (text.Contains("\"{USER_MOS}\""))
-        {
-            int exp = int.Parse(JsonNode.Parse(text)["exp"].ToString());
-            foreach (JsonNode m in me.mos) m["exp"] = (int.Parse(m["exp"].ToString()) + exp).ToString();
-            text = text.Replace("\"{USER_MOS}\"", me.mos.ToJsonString(JsonOpts));
-        }
         foreach (string k in form.AllKeys)
             if (k != null && text.Contains("{" + k + "}")) text = text.Replace("{" + k + "}", Field(form, k, sessionId));
-        if (form["msgId"] != null && JsonNode.Parse(text) is JsonObject polled && polled["msgs"] is JsonArray)
+        text = Regex.Replace(text, "{PICK:([^}|]*)(\\|([^}]*))?}", m => me.picks.GetValueOrDefault(m.Groups[1].Value, m.Groups[2].Success ? m.Groups[3].Value : "0"));
+        text = Regex.Replace(text, "{ITEM:(\\w+)}", m => me.items.FirstOrDefault(i => i.Value == m.Groups[1].Value).Key ?? "0");
+        JsonObject answer = JsonNode.Parse(text).AsObject();
+        if (answer["newMos"]?.ToString() == "{USER_MOS}")
+        {
+            int exp = int.Parse((answer["exp"] ?? answer["shengliData"]?["exp"] ?? "0").ToString());
+            foreach (JsonNode m in me.mos) m["exp"] = (int.Parse(m["exp"].ToString()) + exp).ToString();
+            answer["newMos"] = me.mos.DeepClone();
+        }
+        var fighters = me.mos.Where(m => m["pkPostion"].ToString() != "0").OrderBy(m => m["pkPostion"].ToString()).DefaultIfEmpty(me.mos.FirstOrDefault()).ToList();
+        int fighter = 0;
+        Walk(answer, o =>
+        {
+            if (o["mid"]?.ToString() == "{USER_MO}")
+            {
+                bool named = o["id"] != null;
+                JsonNode mo = named ? Own(me, o["id"].ToString()) : fighters[fighter++ % fighters.Count];
+                o.Remove("mid");
+                foreach (var kv in mo.AsObject())
+                    if (!o.ContainsKey(kv.Key)) o[kv.Key] = kv.Value.DeepClone();
+                    else if (o[kv.Key] is JsonValue v && v.ToString().Contains("{" + kv.Key + "}"))   // "异色{name}"
+                        o[kv.Key] = v.ToString().Replace("{" + kv.Key + "}", kv.Value.ToString());
+                if (named) me.mos[me.mos.IndexOf(mo)] = o.DeepClone();
+            }
+            else if (newId != null && o["id"]?.ToString() == newId && o["mid"] != null) me.mos.Add(o.DeepClone());
+            if (o["id"] != null && o["wupinId"] != null) Give(o, me);
+        });
+        if (form["msgId"] != null && answer["msgs"] is JsonArray)
         {
             int last = int.Parse(Field(form, "msgId", sessionId));
             foreach (string list in new[] { "msgs", "sysMsgs" })
-                (polled[list] as JsonArray)?.RemoveAll(m => int.Parse(m["id"].ToString()) <= last);
-            text = polled.ToJsonString(JsonOpts);
+                (answer[list] as JsonArray)?.RemoveAll(m => int.Parse(m["id"].ToString()) <= last);
         }
-        if (text.Contains("\"wupinId\"")) Remember(JsonNode.Parse(text), me.items);
-        return text;
+        return answer.ToJsonString(JsonOpts);
     }
 
-    static void Remember(JsonNode n, Dictionary<string, string> items)
+    static JsonNode Own(Account me, string id)
+    {
+        return me.mos.FirstOrDefault(m => m["id"].ToString() == id);
+    }
+
+    static void Walk(JsonNode n, Action<JsonObject> visit)
     {
         if (n is JsonObject o)
         {
-            if (o["id"] != null && o["wupinId"] != null) items[o["id"].ToString()] = o["wupinId"].ToString();
-            foreach (var kv in o) Remember(kv.Value, items);
+            visit(o);
+            foreach (var kv in o.ToList()) Walk(kv.Value, visit);
         }
         else if (n is JsonArray a)
         {
-            foreach (JsonNode x in a) Remember(x, items);
+            foreach (JsonNode x in a.ToList()) Walk(x, visit);
         }
+    }
+
+    // an item given keeps its id unless the account holds that id for another kind: then it takes the account's id of its
+    // kind, or a new one
+    static void Give(JsonObject o, Account me)
+    {
+        string id = o["id"].ToString(), kind = o["wupinId"].ToString();
+        if (me.items.TryGetValue(id, out string held) && held != kind)
+        {
+            id = me.items.FirstOrDefault(i => i.Value == kind).Key ?? (me.nextItemId++).ToString();
+            o["id"] = id;
+        }
+        me.items[id] = kind;
     }
 
     static string State(string state, string msg)

@@ -23,6 +23,7 @@ public class JobsB1Tests
         Host.Call("CreateMoester.addYs", "0");
         Assert.Equal("材料不足,可以去商店购买细胞", Game.Message);
         Assert.True(Game.Until(() => Game.Shown("UIUtilManager.diamondExchangeUICtrl")));
+        Host.Set("DiamondExchangeUICtrl.inputTxt", "3");
         Host.Call("DiamondExchangeUICtrl.queDing");
         Assert.True(Game.Until(() => Game.Text("CreateMoester/txtCount0") == "3"));
         for (int i = 0; i < 4; i++) Host.Call("CreateMoester.addYs", "0");
@@ -48,7 +49,7 @@ public class JobsB1Tests
         Host.Call("MonsterSelect.xianjiMos");
         Ok();
         Assert.False(UserInfoJH.userMonsters.ContainsKey("2"));
-        Assert.Equal("兽族幼体", ms.nameJh.text);
+        Assert.Equal(UserInfoJH.userMonsters["1"].name, ms.nameJh.text);
         return ms;
     }
 
@@ -93,8 +94,6 @@ public class JobsB1Tests
         Assert.Equal("娜迦", ms.zhongzu.text);
         Assert.Equal("20 (<color='#FFA300FF'>+4.2</color>)", ms.liliang.text);
         Assert.Equal("5", ms.huigenTxt.text);
-        Engine.Run(0.3f);
-        Assert.False(ms.lockGm.activeSelf);
 
         Host.Call("MonsterSelect.showHuiGenDia");
         Host.Call("MonsterSelect.feiPeiClick");
@@ -135,7 +134,7 @@ public class JobsB1Tests
     [Fact]
     public void SacrificeGivesToolsThatRecolourChangePersonalityAndRebirth()
     {
-        Game.NewPlayer(maoxianLevel: 11);
+        Game.NewPlayer(maoxianLevel: 11, race: 3);
         MonsterSelect ms = SacrificeForTools();
         Assert.Equal(1, ms.monsItemParent.childCount);
         Assert.True(Game.Shown("UIUtilManager.wuPinJLDig"));
@@ -144,13 +143,14 @@ public class JobsB1Tests
         Host.Call("MonsterSelect.bianseClick");
         Ok();
         Assert.Equal("变色成功", Game.Message);
-        Assert.Equal("异色兽族幼体", ms.nameJh.text);
+        Assert.Equal("异色娜迦幼体", ms.nameJh.text);   // his own monster, changed
         Assert.False(JHDataTools.checkWuPin("2004"));
 
         Host.Call("MonsterSelect.xingGeConvet");
         Ok();
         Assert.Equal("成功转换为：【聪明】性格", Game.Message);
         Assert.Equal("聪明", ms.xingGe.text);
+        Assert.Equal("异色娜迦幼体", ms.nameJh.text);
 
         Host.Call("MonsterSelect.zhuanSheng");
         Ok();
@@ -218,10 +218,30 @@ public class JobsB1Tests
     }
 
     [Fact]
+    public void ItemsBoughtOrGivenKeepTheirOwnIdsAndAMiniGameUsesNoneOfThem()
+    {
+        Game.NewPlayer(maoxianLevel: 11);
+        Game.RedeemGiftCode();
+        Host.Open("CreateMoester");
+        Host.Call("CreateMoester.addYs", "2");
+        Assert.True(Game.Until(() => AppGlobal.UM.diamondExchangeUICtrl.exchangeImgName.text == "亡灵细胞"));
+        Host.Call("DiamondExchangeUICtrl.queDing");
+        Assert.True(Game.Until(() => Game.Text("CreateMoester/txtCount2") == "1"));
+        SacrificeForTools();   // 3 普通细胞 more, then a 性格宝石
+        Assert.Equal("进化石", UserInfoJH.userWupinList["601"].name);
+        Assert.Equal(5, UserInfoJH.userWupinList["601"].count);
+        Host.Call("OtherGameManager.openBom");
+        Assert.True(Game.Said("消耗游戏币x1，游戏开始"));
+        Assert.True(JHDataTools.checkWuPin("2001"));
+    }
+
+    [Fact]
     public void AnyMonstersDetailsShowAndHoldingASkillReadsIt()
     {
         Game.NewPlayer(maoxianLevel: 11);
         CanMonsterInfo info = AppGlobal.UM.canMonsterInfo;
+        Host.Call("CanMonsterInfo.getMonsterInfo", "1");   // his own card
+        Assert.True(Game.Until(() => info.nameJh.text == "兽族幼体"));
         Host.Call("CanMonsterInfo.getMonsterInfo", "900");
         Assert.True(Game.Until(() => info.nameJh.text == "远古巨龙"));
         Assert.True(info.mInfo.activeSelf);

@@ -92,7 +92,7 @@ public class JobsCTests
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "恭喜你领取了新生物"));
         Assert.Equal("50", AppGlobal.UM.zuanShi.text);
-        Assert.Equal("小兽族", UserInfoJH.userMonsters["2"].name);
+        Assert.Equal(1.5f, UserInfoJH.userMonsters["1"].liliangAdd);   // the monster published comes back trained
         Transform sure = Object.FindObjectOfType<JiaoPei>().transform.Find("SureRefresh/bg");
         Assert.Contains(">1.5<", sure.Find("strengthInfo/strengthChange").GetComponent<Text>().text);
         Assert.Contains("↑0.3", sure.Find("strengthInfo/cg").GetComponent<Text>().text);
@@ -187,7 +187,7 @@ public class JobsCTests
         Host.Call("ShopManager.goumaiMon");
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "购买成功"));
-        Assert.Equal("深海娜迦", UserInfoJH.userMonsters["900"].name);
+        Assert.Equal("深海娜迦", UserInfoJH.userMonsters["2"].name);
         Assert.Equal("60", AppGlobal.UM.zuanShi.text);
 
         Host.Open("ShopChuShouMon");
@@ -204,7 +204,7 @@ public class JobsCTests
         Host.Set("ShopChuShouMon.priceValueTxt", "500");
         Host.Call("ShopChuShouMon.submit");
         Assert.True(Game.Until(() => Game.Message == "出售成功,等待买家购买"));
-        Assert.False(UserInfoJH.userMonsters.ContainsKey("900"));
+        Assert.False(UserInfoJH.userMonsters.ContainsKey("2"));
         Assert.False(sell.gameObject.activeSelf);
     }
 
@@ -218,7 +218,7 @@ public class JobsCTests
         Assert.True(Game.Until(() => shop.canPaiMaiLqGm.activeSelf));
         Host.Call("ShopManager.lingQuPaiMaiMonsters");
         Assert.True(Game.Until(() => Game.Message == "领取成功,获得1只生物"));
-        Assert.Equal("岩石巨人", UserInfoJH.userMonsters["902"].name);
+        Assert.Equal("岩石巨人", UserInfoJH.userMonsters["2"].name);
         Assert.False(shop.canPaiMaiLqGm.activeSelf);
     }
 
@@ -242,19 +242,22 @@ public class JobsCTests
     [Fact]
     public void AdventureLevelIsFoughtAndRewarded()
     {
-        Game.NewPlayer(level: 3, maoxianLevel: 6);
+        Game.NewPlayer(level: 3, maoxianLevel: 6, race: 3);
         OpenAdventureMap();
         Host.Call("LevelControl.goLevel", "7");
         Assert.Equal("年轻人，您前面关卡还未通过考验噢。", Game.Message);
         MaoXianControl map = Object.FindObjectOfType<MaoXianControl>();
         map.lv[0].GetChild(5).GetComponent<Button>().onClick.Invoke();
         PKControl pc = AppGlobal.UM.PC;
+        Assert.True(Game.Until(() => pc.monsterLeftList.ContainsKey(5)));
+        Assert.Equal("娜迦幼体", pc.monsterLeftList[5]["name"].ToString());   // his own monster fights
         Assert.True(Game.Until(() => pc.JL.expTxt.text == "经验+30"));
         Assert.Equal("金币+200", pc.JL.jinbiTxt.text);
         Assert.Equal("10200", AppGlobal.UM.jinBi.text);
         Assert.Equal("35", AppGlobal.UM.TiLi);
         Assert.Equal(3, UserInfoJH.userStarInfo["6"]);
-        Assert.Equal(2, UserInfoJH.userMonsters["1"].level);
+        Assert.Equal("娜迦幼体", UserInfoJH.userMonsters["1"].name);
+        Assert.Equal(30, UserInfoJH.userMonsters["1"].exp);
         Assert.True(UserInfoJH.userWupinList.ContainsKey("801"));
         EndBattle();
         Assert.False(pc.JL.gameObject.activeSelf);
@@ -322,7 +325,7 @@ public class JobsCTests
         GameObject offer = Host.Target("ShouChongGm.shouchonBtGm");
         Host.Call("ShouChongGm.drawLibao");
         Assert.True(Game.Until(() => Game.Message == "领取首充大礼包成功"));
-        Assert.Equal("炎龙", UserInfoJH.userMonsters["40"].name);
+        Assert.Equal("炎龙", UserInfoJH.userMonsters["2"].name);
         Assert.True(UserInfoJH.userWupinList.ContainsKey("901"));
         Assert.False(Game.Shown("ShouChongGm"));
         Assert.True(Game.Until(() => offer == null));   // the first-recharge button is gone

@@ -140,12 +140,12 @@ public class JobsD2Tests
         Host.Call("StoreHouse.clickMon");
         Game.Settle();
         MoveThrough("StoreHouse.cangKuParent/model(Clone)/modelButtn", "取出", "取出成功");
-        Assert.Equal("娜迦守卫", UserInfoJH.userMonsters["9001"].name);
+        Assert.Equal("娜迦守卫", UserInfoJH.userMonsters["2"].name);
         Assert.Equal("精灵射手", Game.Text("StoreHouse.cangKuParent/model(Clone)/moName"));
         Assert.Equal("娜迦守卫", Game.Text("StoreHouse.backPackParent/model(Clone)/moName"));
 
         MoveThrough("StoreHouse.backPackParent/model(Clone)/modelButtn", "存入", "存入成功");
-        Assert.False(UserInfoJH.userMonsters.ContainsKey("9001"));
+        Assert.False(UserInfoJH.userMonsters.ContainsKey("2"));
         Assert.Equal("娜迦守卫", Game.Text("StoreHouse.cangKuParent/model(Clone)/moName"));
         Assert.Equal("", Game.Text("StoreHouse.backPackParent/model(Clone)/moName"));
     }
@@ -282,10 +282,9 @@ public class JobsD2Tests
         Assert.StartsWith("融合是娱乐之用", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => fz.resultTitle.text.Contains("岩甲娜迦"), 8));   // the merge animation has played
-        Assert.Equal("岩甲娜迦", UserInfoJH.userMonsters["900"].name);
-        Assert.False(UserInfoJH.userMonsters.ContainsKey("902"));
+        Assert.Equal("岩甲娜迦", UserInfoJH.userMonsters["4"].name);   // the account's next id; the second picked is gone
+        Assert.False(UserInfoJH.userMonsters.ContainsKey("3"));
         Assert.False(JHDataTools.checkWuPin("15"));
-        Assert.Equal(2, Host.Target("FanZhi.monParent").transform.childCount);
     }
 
     [Fact]

@@ -286,6 +286,13 @@ public class JobsETests
         d.downBattleEnter();
         Assert.True(Game.Until(() => Game.Message == "下阵成功"));
         Assert.Equal("<size=20>(速度+10%)</size>", Txt(slot1, "name"));
+
+        d.battle(5);   // the slot picked holds the monster set
+        d.showChoose();
+        Object.FindObjectOfType<CoMonSelectUI>().seleParent.GetChild(0).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
+        Object.FindObjectOfType<CoMonSelectUI>().okClick();
+        Assert.True(Game.Until(() => Game.Message == "上阵成功"));
+        Assert.Equal("<1>兽族幼体", Txt(d.selectRoomParent.GetChild(4), "name"));
     }
 
     [Fact]
@@ -490,7 +497,7 @@ public class JobsETests
         Host.Call("InitScenceWindowMain.addBtClick", "2");
         DiamondExchangeUICtrl d = AppGlobal.UM.diamondExchangeUICtrl;
         Assert.True(Game.Until(() => d.priceTxt.text == "10"));
-        Assert.Equal("细胞", d.exchangeImgName.text);
+        Assert.Equal("野果", d.exchangeImgName.text);
         Host.Set("DiamondExchangeUICtrl.inputTxt", "0");
         d.queDing();
         Assert.Equal("购买数量必须大于零!", Game.Message);
