@@ -653,15 +653,15 @@ public class JobsETests
         Assert.False(f.facMap.gameObject.activeSelf);
     }
 
-    static FlyPlayerController Fly { get { return FlyPlayerController.Instance; } }
+    internal static FlyPlayerController Fly { get { return FlyPlayerController.Instance; } }
 
     /// Where a thing of the fly game is, in the pixels of the game's canvas (its world units are 100 of them).
-    static Vector3 Px(Component c) { return c.transform.position / Fly.transform.lossyScale.x; }
+    internal static Vector3 Px(Component c) { return c.transform.position / Fly.transform.lossyScale.x; }
 
     /// A player's hand on the fly game's buttons: flaps (up to 250 pixels) or dives toward a height, or, for a thing that
     /// arrives in under a second, the way that meets it; strikes an enemy in reach, keeps out of the others' way (unless it
     /// seeks them).
-    static void FlyToward(float y, bool dodge = true, float arrive = -1)
+    internal static void FlyToward(float y, bool dodge = true, float arrive = -1)
     {
         Transform me = Fly.player.transform;
         float my = Px(me).y, v = me.GetComponent<Rigidbody>().velocity.y * 100;

@@ -4,7 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// The mini-games that OtherGameManager starts for a game coin: bomberman (BombGameCtrl) and the guardian (TankGameCtrl).
+/// The mini-games that OtherGameManager starts for a game coin: bomberman (BombGameCtrl), the guardian (TankGameCtrl) and the fly game
+/// (FlyPlayerController, whose round JobsETests plays).
 public class MiniGamesTests
 {
     static BombGameCtrl Bomb { get { return BombGameCtrl.instance; } }
@@ -195,5 +196,38 @@ public class MiniGamesTests
         Engine.Step();
         Assert.True(enemy == null);
         Assert.Equal(Tank.getfloat(enemy.score).ToString(), Tank.showScoreTxt.text);
+    }
+
+    [Fact]
+    public void FlyGameEnemy3ShootsABulletThatHitsThePlayerAndEndsTheRound()
+    {
+        Game.NewPlayer();
+        Host.Call("OtherGameManager.openFlyGame");
+        Assert.True(Game.Until(() => JobsETests.Fly != null && JobsETests.Fly.gameObject.activeInHierarchy));
+        FlyPlayerController fly = JobsETests.Fly;
+        Engine.Run(0.2f);
+        Host.Click("FlyPlayerController.startPanel/BeginButton");
+        Host.Call("FlyPlayerController.Jump");
+        Assert.Equal(GameStates.Run, fly.gameStates);
+
+        // with the spawner's timers stopped, an Enemy3 comes (as its timer calls it); it fires a bullet ahead of it every 1.5 s,
+        // and the player flies to meet the bullet
+        Host.Call("EnemyBorn.StopIEC");
+        Host.Call("EnemyBorn.Enemy3Born");
+        EnemyMove enemy3 = fly.enemyBorn.GetComponentsInChildren<EnemyMove>().Single(e => e.enemyType == EnemyType.Enemy3);
+        EnemyMove bullet = null;
+        for (int i = 0; i < 100 && fly.gameStates == GameStates.Run; i++)
+        {
+            bullet = fly.enemyBorn.GetComponentsInChildren<EnemyMove>().FirstOrDefault(e => e.name == "Bullet(Clone)") ?? bullet;
+            float arrive = bullet == null ? -1 : (JobsETests.Px(bullet).x - JobsETests.Px(fly.player.transform).x) / (bullet.Speed * 100);
+            JobsETests.FlyToward(JobsETests.Px(bullet ?? enemy3).y, false, arrive);
+        }
+        Assert.NotNull(bullet);
+        Assert.Equal(GameStates.Pause, fly.gameStates);
+        Vector3 d = JobsETests.Px(bullet) - JobsETests.Px(fly.player.transform);
+        Assert.True(System.Math.Abs(d.x) < 60 && System.Math.Abs(d.y) < 60, "hit from " + d);
+        Assert.True(JobsETests.Px(enemy3).x - JobsETests.Px(fly.player.transform).x > 120);   // the bullet, not the Enemy3 itself
+        Assert.True(Game.Until(() => fly.startPanel.activeSelf, 10));
+        Assert.Equal(GameStates.Stop, fly.gameStates);
     }
 }
