@@ -210,10 +210,11 @@ public class GameServer
         ["XunLian/hangUpJPCW"] = new[] { "xunLian", "MonId" }, ["Monster/zhuangBei"] = new[] { "zb{zbId}", "guaiId" },
     };
 
-    // the answers that take the player's monsters, named by these request fields, from him: sacrificed, fused, sold, stored
+    // the answers that take the player's monsters, named by these request fields, from him: sacrificed, fused, sold, stored,
+    // turned into a handbook entry
     static readonly Dictionary<string, string[]> Leaves = new Dictionary<string, string[]>
     {
-        ["Monster/xianjiMos"] = new[] { "userMid" }, ["Monster/fanzhiMonster"] = new[] { "umid1", "umid2" },
+        ["Monster/xianjiMos"] = new[] { "userMid" }, ["Monster/fanzhiMonster"] = new[] { "umid1", "umid2" }, ["Option2/unlockMonsterTuJian"] = new[] { "usermid" },
         ["Shop/chuShouMons"] = new[] { "userMid" }, ["WpAndMonStore/StoreThings_monster"] = new[] { "sid" },
     };
 
