@@ -29,6 +29,8 @@ public class GameServer
         public JsonArray mos = new JsonArray();
         public int nextMoId = 2;   // the id of the account's next new monster
         public Dictionary<string, string> items = new Dictionary<string, string>();   // item id -> wupinId, as the answers gave them
+        public Dictionary<string, JsonObject> rooms = new Dictionary<string, JsonObject>();   // game (FactionFight, JunTuan, TongLing) -> the room he is in
+        public string blName, blZhongzu;   // the tribe he founded: its name and race
     }
 
     // the five starting races of FirstLogin.selectMon(0..4): model id, race key, race name
@@ -142,6 +144,8 @@ public class GameServer
             if (me != null) text = Fill(text, form, me, sessionId);
             // the star rewards of the chapter asked: getMapStarJlInfo names it from 0 (Adventure.RewardForMap), its answer from 1
             if (action == "MapStarJl/getMapStarJlInfo") text = text.Replace("{MAP_ID}", (int.Parse(Field(form, "mapId", sessionId)) + 1).ToString());
+            if (me != null) text = Room(action, form, me, sessionId, text);
+            if (me != null) text = Tribe(action, form, me, sessionId, text);
             if (text.Contains("\"nextAnswer\"") && JsonNode.Parse(text)["nextAnswer"] is JsonObject n)
                 foreach (var kv in n) nextAnswers[sessionId + " " + kv.Key] = kv.Value.ToString();
             return text;
@@ -182,6 +186,7 @@ public class GameServer
     {
         ["Shop/useWuPin"] = "uwpId", ["Shop/gouMaiForJinBi"] = "id", ["Option2/chouQuJiYin"] = "type", ["OtherGames/updateLoadScore"] = "type",
         ["Chat/deFirend"] = "fid",
+        ["FactionFight/inRoom"] = "roomId",
     };
 
     string Follow(string action, NameValueCollection form, Account me, string sessionId, string file)
@@ -471,5 +476,81 @@ public class GameServer
             ["canRest"] = "0", ["jinJie"] = "0",
         });
         return new JsonObject { ["state"] = "1", ["msg"] = "创建角色成功", ["mos"] = a.mos.DeepClone(), ["headGid"] = a.headGid }.ToJsonString(JsonOpts);
+    }
+
+    // the room that the player creates or joins (FactionFight/inRoom follows the roomId asked), one a game, is kept as its answer
+    // gave it: the room he creates has him as its captain and the difficulty he asked (nandu); he puts his own monster (mid, an id of his monsters) in the slot he picks (p),
+    // readies or unreadies it, and as captain empties a slot; these answers and the room's poll give the room as it stands
+    static readonly Dictionary<string, string> RoomSteps = new Dictionary<string, string>
+    {
+        ["FactionFight/createFactionRoom"] = "create", ["JunTuan/createJTRoom"] = "create", ["TongLing/createTLRoom"] = "create",
+        ["FactionFight/inRoom"] = "join", ["JunTuan/jtInRoom"] = "join", ["TongLing/inTLRoom"] = "join",
+        ["FactionFight/exitRoom"] = "exit", ["JunTuan/jtExitRoom"] = "exit", ["TongLing/exitTLRoom"] = "exit",
+        ["FactionFight/Battle"] = "battle", ["JunTuan/jtBattle"] = "battle", ["TongLing/tlBattle"] = "battle",
+        ["FactionFight/blReady"] = "ready", ["JunTuan/jtReady"] = "ready", ["TongLing/tlReady"] = "ready",
+        ["FactionFight/TRRoom"] = "kick", ["JunTuan/TRRoom"] = "kick", ["TongLing/TRRoom"] = "kick",
+        ["FactionFight/ReLoad"] = "poll", ["JunTuan/jtReLoad"] = "poll", ["TongLing/tlReLoad"] = "poll",
+    };
+
+    string Room(string action, NameValueCollection form, Account me, string sessionId, string text)
+    {
+        if (!RoomSteps.TryGetValue(action, out string step)) return text;
+        string game = action.Split('/')[0];
+        JsonObject answer = JsonNode.Parse(text).AsObject();
+        if (step == "create" || step == "join")
+        {
+            if (answer["state"].ToString() != "1") return text;
+            if (step == "create") answer["nickName"] = me.nickName;
+            if (form["nandu"] != null) answer["nandu"] = Field(form, "nandu", sessionId);
+            me.rooms[game] = answer;
+            return answer.ToJsonString(JsonOpts);
+        }
+        if (step == "exit") me.rooms.Remove(game);
+        if (!me.rooms.TryGetValue(game, out JsonObject room)) return text;
+
+        JsonArray mons = room["monArrs"].AsArray();
+        string slot = game == "TongLing" ? "pkPostion" : "pkPosition";   // the temple's answers spell it so, and name the model sourceMid
+        string p = form["p"] == null ? null : Field(form, "p", sessionId);
+        JsonNode mine = null, taken = null;
+        foreach (JsonNode m in mons)
+        {
+            if (m["uid"].ToString() == me.id.ToString()) mine = m;
+            else if (m[slot].ToString() == p) taken = m;
+        }
+        if (step == "battle")
+        {
+            JsonNode mo = null;
+            foreach (JsonNode m in me.mos) if (m["id"].ToString() == Field(form, "mid", sessionId)) mo = m;
+            if (mo == null || taken != null) return State("0", mo == null ? "没有这只生物" : "该位置已有生物");
+            mons.Remove(mine);
+            mons.Add(new JsonObject
+            {
+                [slot] = p, [game == "TongLing" ? "sourceMid" : "imageId"] = mo["mid"].ToString(), ["isReady"] = mine == null ? "0" : mine["isReady"].ToString(),
+                ["uid"] = me.id.ToString(), ["isBY"] = mo["isBY"].ToString(), ["byColor"] = mo["byColor"].ToString(), ["lv"] = me.level, ["nickName"] = me.nickName,
+            });
+        }
+        if (step == "ready" && mine != null) mine["isReady"] = mine["isReady"].ToString() == "1" ? "0" : "1";
+        if (step == "kick" && room["nickName"].ToString() == me.nickName) mons.RemoveAll(m => m[slot].ToString() == p);
+        if (step == "poll") answer["nickName"] = room["nickName"].ToString();
+        answer["monArrs"] = mons.DeepClone();
+        return answer.ToJsonString(JsonOpts);
+    }
+
+    // the tribe that the player founds (createBl: blName, zhongzu) is his until he leaves it: its page names it, its race and him as its chief
+    string Tribe(string action, NameValueCollection form, Account me, string sessionId, string text)
+    {
+        if (action == "Option/createBl")
+        {
+            me.blName = Field(form, "blName", sessionId);
+            me.blZhongzu = Field(form, "zhongzu", sessionId);
+        }
+        if (action == "Option/exitBuLuo") me.blName = null;
+        if (action != "Option/buLuoInfo" || me.blName == null) return text;
+        JsonObject answer = JsonNode.Parse(text).AsObject();
+        answer["data"]["blName"] = me.blName;
+        answer["data"]["zhongzu"] = me.blZhongzu;
+        answer["data"]["nickName"] = me.nickName;
+        answer["data"]["zhiweiLv"] = "1";
+        return answer.ToJsonString(JsonOpts);
     }
 }

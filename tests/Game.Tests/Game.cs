@@ -91,14 +91,14 @@ public static class Game
         Engine.Run(0.5f);
     }
 
-    /// A player at food chain 10 founds a tribe on the tribe screen and is then its chief: the tribe's own page shows.
-    public static InBuLuo FoundATribe()
+    /// A player at food chain 10 founds a tribe (星辰部落, 精灵 unless given) on the tribe screen and is then its chief: the tribe's own page shows.
+    public static InBuLuo FoundATribe(string name = "星辰部落", string race = "jingling")
     {
         NewPlayer(level: 10, maoxianLevel: 2);
         Host.Open("dialog/buluo");
         Settle();
-        Host.Set("NotBuluo.blNameTxt", "星辰部落");
-        Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/jingling");
+        Host.Set("NotBuluo.blNameTxt", name);
+        Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/" + race);
         Host.Call("NotBuluo.createBl");
         Assert.True(Said("创建部落成功"));
         Assert.True(Until(() => Shown("InBuLuo")));

@@ -192,11 +192,11 @@ public class JobsB2Tests
     [Fact]
     public void TribeHomePageShowsTheTribeAndTheChiefEditsTheNotice()
     {
-        InBuLuo bl = Game.FoundATribe();
+        InBuLuo bl = Game.FoundATribe("霜狼部落", "shouzu");
         string info = Game.Text("InBuLuo.buLuoInfoTxt");
-        Assert.StartsWith("部落：星辰部落\n酋长:勇者\n种族:精灵\n等级:2(350/1000)\n成员数量:12/50\n当前加成：经验+0.06", info);
+        Assert.StartsWith("部落：霜狼部落\n酋长:" + AppGlobal.UM.nickName.text + "\n种族:兽族\n等级:2(350/1000)\n成员数量:12/50\n当前加成：经验+0.06", info);
         Assert.EndsWith("\n资源:8600", info);
-        Assert.Equal("星辰部落", Game.Text("InBuLuo.blNameTxt"));
+        Assert.Equal("霜狼部落", Game.Text("InBuLuo.blNameTxt"));
         Assert.True(bl.transform.Find("dg/buLuoInfo/Button").gameObject.activeSelf);
         Transform notice = Notice(bl);
         Assert.True(notice.Find("btns").gameObject.activeSelf);

@@ -213,7 +213,7 @@ public class JobsC2Tests
     [Fact]
     public void LegionLobbyListsRoomsCreatesOneAndJoinsAnother()
     {
-        Game.NewPlayer("魔兽队长", level: 32);
+        Game.NewPlayer("兽潮队长", level: 32);
         OldLegion legion = OpenLegion();
         Transform row = legion.seleltRoomParent.GetChild(0);
         Assert.Equal("林间猎手的队伍", row.Find("name").GetComponent<Text>().text);
@@ -221,7 +221,7 @@ public class JobsC2Tests
 
         Transform chats = GameObject.Find("Window/NamalTools/chatBtn/chats").transform;
         Host.Call("OldLegion.createJT");
-        Assert.True(Game.Until(() => legion.roomTitle.text == "队长:魔兽队长"));
+        Assert.True(Game.Until(() => legion.roomTitle.text == "队长:兽潮队长"));
         Assert.Equal("剩余奖励次数:3", legion.leftCountTxt.text);
         Assert.True(legion.roomGm.activeSelf);
         Assert.Same(legion.roomGm.transform, chats.parent);   // the chat box moves into the room
@@ -255,7 +255,7 @@ public class JobsC2Tests
         Assert.Equal("您还未选择出战生物！", Game.Message);
         Host.Call("OldLegion.battleEnter", "1");
         Assert.True(Game.Until(() => Game.Message == "出战成功"));
-        Assert.Equal("[32]勇者", Slot(legion.RoomContent, 2, "name"));
+        Assert.Equal("[32]" + AppGlobal.UM.nickName.text, Slot(legion.RoomContent, 2, "name"));   // his monster in the slot he picked
         Host.Call("OldLegion.ready");
         Assert.True(Game.Until(() => Game.Message == "准备成功"));
         Assert.True(legion.RoomContent.GetChild(1).Find("ready").gameObject.activeSelf);
@@ -315,16 +315,17 @@ public class JobsC2Tests
     }
 
     [Fact]
-    public void TempleRoomWarnsOfANewOwnerFightsForASlotAndOpensTheFinalChest()
+    public void TempleRoomKeepsItsOwnerFightsForASlotAndOpensTheFinalChest()
     {
-        Game.NewPlayer("通灵房主", level: 23);
+        Game.NewPlayer("神殿守望", level: 23);
         TongLing temple = OpenTemple();
-        Host.Call("TongLing.createTl", "3");
-        Assert.True(Game.Until(() => temple.roomOwner.text == "房主:通灵房主"));
-        Assert.Equal("当前第1关(噩梦)", temple.roomTitle.text);
+        Host.Call("TongLing.createTl", "2");
+        Assert.True(Game.Until(() => temple.roomOwner.text == "房主:神殿守望"));
+        Assert.Equal("当前第1关(困难)", temple.roomTitle.text);
         Assert.Equal("剩余奖励次数:3", temple.leftCountTxt.text);
-        Assert.True(Game.Until(() => Game.Message == "房主变更为林间猎手"));   // the room's poll
-        Assert.Equal("鹤翼阵\n(点击切换阵法)", temple.zfText.text);
+        Assert.True(Game.Until(() => temple.zfText.text == "鹤翼阵\n(点击切换阵法)"));   // the room's poll: he is still its owner
+        Assert.Equal("房主:神殿守望", temple.roomOwner.text);
+        Assert.DoesNotContain("房主变更为", Game.Message);
         Assert.Equal("<size=20>(生命-10%)</size>", Slot(temple.selectRoomParent, 4, "des"));
         Host.Call("TongLing.battle", "2");
         Host.Call("TongLing.showChoose");
@@ -332,7 +333,7 @@ public class JobsC2Tests
         Assert.Equal("您还未选择出战生物！", Game.Message);
         Host.Call("TongLing.battleEnter", "1");
         Assert.True(Game.Until(() => Game.Message == "出战成功"));
-        Assert.Equal("[23]勇者", Slot(temple.selectRoomParent, 2, "name"));
+        Assert.Equal("[23]神殿守望", Slot(temple.selectRoomParent, 2, "name"));
         Host.Call("TongLing.ready");
         Assert.True(Game.Until(() => Game.Message == "准备成功"));
         Assert.True(temple.selectRoomParent.GetChild(1).Find("ready").gameObject.activeSelf);

@@ -566,7 +566,7 @@ public class JobsETests
     [Fact]
     public void TribeWarRoomIsFoundJoinedLeftCreatedManagedAndSearchesForAnOpponent()
     {
-        Game.NewPlayer("部落队长");
+        Game.NewPlayer("霜狼队长", race: 3);
         Host.Open("dialog/banpaiFight");
         FightOfFaction f = Object.FindObjectOfType<FightOfFaction>();
         Engine.Run(0.1f);
@@ -589,38 +589,50 @@ public class JobsETests
         Assert.True(Game.Until(() => Game.Message == "已退出房间"));
         Assert.False(f.fightRoom.activeSelf);
         Assert.Equal("", AppGlobal.duiWuType);
-
-        f.createRoom();
-        Assert.True(Game.Until(() => f.roomTxt.text == "队长:部落队长" && f.blzyText.text == "部落资源:3000"));
-        Assert.Equal("部落积分:150", f.bljf.text);
-        Assert.True(f.facMap.gameObject.activeSelf);
+        // the second room of the list is the one joined: its captain, and its poll keeps him
         int polls = Game.Log.Count(l => l.Contains("FactionFight/ReLoad"));
+        f.seleltRoomParent.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Assert.True(Game.Until(() => Game.Log.Count(l => l.Contains("FactionFight/ReLoad")) > polls));
+        Assert.Equal("队长:岩石王", f.roomTxt.text);
+        Assert.Equal("加入队伍成功", Game.Message);
+        Assert.Equal("[20]岩石王", Txt(f.RoomContent.GetChild(0), "name"));
+        f.closeRoomClick();
+        AppGlobal.UM.dialogisOK.okClick();
+        Assert.True(Game.Until(() => Game.Message == "已退出房间"));
+
+        // a room of his own: he is its captain, and his monster stands in the slot he picks
+        f.createRoom();
+        Assert.True(Game.Until(() => f.roomTxt.text == "队长:霜狼队长" && f.facMap.gameObject.activeSelf));   // the room's poll: in the map
+        Assert.Equal("部落资源:3000", f.blzyText.text);
+        Assert.Equal("部落积分:150", f.bljf.text);
+        polls = Game.Log.Count(l => l.Contains("FactionFight/ReLoad"));
         Engine.Run(8.5f);
         Assert.True(Game.Until(() => Game.Log.Count(l => l.Contains("FactionFight/ReLoad")) > polls));
 
         f.battle(1);
-        Assert.True(f.tRBtn.activeSelf);
+        Assert.False(f.tRBtn.activeSelf);   // an empty slot: nobody to kick
         f.battleEnter("-1");
         Assert.Equal("您还未选择出战生物！", Game.Message);
         f.battle(2);
-        Assert.False(f.tRBtn.activeSelf);
         f.showChoose();
         CoMonSelectUI choose = Object.FindObjectOfType<CoMonSelectUI>();
         choose.seleParent.GetChild(0).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
         choose.okClick();
         Assert.True(Game.Until(() => Game.Message == "上阵成功" && Game.Idle()));
-        Assert.Equal("[20]岩石王", Txt(f.RoomContent.GetChild(1), "name"));
+        Assert.Equal("[1]霜狼队长", Txt(f.RoomContent.GetChild(1), "name"));
+        Assert.Same(JhUtils.getMonseterModel("14"), f.RoomContent.GetChild(1).Find("model").GetComponent<Image>().overrideSprite);   // his 娜迦幼体
+        Assert.True(f.RoomContent.GetChild(0).Find("title").gameObject.activeSelf);
         Engine.Run(1.1f);
         Assert.StartsWith("战斗冷却：0", f.leftTimeText.text);
+        f.ready();
+        Assert.True(Game.Until(() => Game.Message == "准备就绪" && Game.Idle()));
+        Assert.True(f.RoomContent.GetChild(1).Find("ready").gameObject.activeSelf);
+        Assert.Equal("已准备", f.readyText.text);
         f.battle(2);
         Assert.True(f.tRBtn.activeSelf);
         f.TRen();
         Assert.True(Game.Until(() => Game.Message == "已将成员踢出" && Game.Idle()));
         Assert.True(f.RoomContent.GetChild(1).Find("title").gameObject.activeSelf);
-        f.ready();
-        Assert.True(Game.Until(() => Game.Message == "准备就绪" && Game.Idle()));
-        Assert.True(f.RoomContent.GetChild(0).Find("ready").gameObject.activeSelf);
-        Assert.Equal("已准备", f.readyText.text);
         f.openComZfUI();
         ComZfChoose zf = null;
         Assert.True(Game.Until(() => (zf = Object.FindObjectOfType<ComZfChoose>()) != null && zf.zFContent.childCount == 3 && Game.Idle()));
