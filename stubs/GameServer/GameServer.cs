@@ -248,8 +248,9 @@ public class GameServer
     }
 
     // a new monster of an answer takes the account's next id ({NEW_MO_ID}) and joins the account; the account's adventure level
-    // is {MAOXIAN_LEVEL}; a field of the request that an answer repeats is written {field}; what the player set is {PICK:key} ({PICK:key|x}: x while unset, else "0");
-    // his item of a kind (wupinId) is {ITEM:kind} ("0" when he has none); a fight answer's "newMos":"{USER_MOS}" are the
+    // is {MAOXIAN_LEVEL}; a field of the request that an answer repeats is written {field}; what the player set is {PICK:key}
+    // ({PICK:key|x}: x while unset, else "0"); his item of a kind (wupinId) is {ITEM:kind} ("0" when he has none); a fight
+    // answer's "newMos":"{USER_MOS}" are the
     // player's own monsters, which gain the fight's exp; an object with "mid":"{USER_MO}" is his own monster of its id with
     // the object's fields over it (which he keeps), or without an id the next of his fighting monsters; a poll that sends the
     // newest message id it has gets only the messages after it; the items that an answer gives are remembered by their id
