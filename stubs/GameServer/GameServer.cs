@@ -154,7 +154,7 @@ public class GameServer
                     if (kv.Key != "id") text = text.Replace("{" + kv.Key + "}", kv.Value.ToString());
             }
             if (me != null) text = Fill(text, form, me, sessionId);
-            // the monsters that the answer takes from the player (sacrificed, fused, sold, stored) leave the account
+            // the monsters that the answer takes from the player (Leaves) leave the account
             string name = Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "answers"), file).Replace('\\', '/').Replace(".json", "");
             if (me != null && Leaves.TryGetValue(name.Split('.')[0], out string[] gone))
                 foreach (string f in gone) me.mos.RemoveAll(m => m["id"].ToString() == Field(form, f, sessionId));
@@ -270,13 +270,14 @@ public class GameServer
             foreach (JsonNode m in me.mos) m["exp"] = (int.Parse(m["exp"].ToString()) + exp).ToString();
             answer["newMos"] = me.mos.DeepClone();
         }
-        var fighters = me.mos.Where(m => m["pkPostion"].ToString() != "0").OrderBy(m => m["pkPostion"].ToString()).DefaultIfEmpty(me.mos.FirstOrDefault()).ToList();
+        List<JsonNode> fighters = null;   // his deployed monsters by position, made when a fight answer asks for them
         int fighter = 0;
         Walk(answer, o =>
         {
             if (o["mid"]?.ToString() == "{USER_MO}")
             {
                 bool named = o["id"] != null;
+                fighters ??= me.mos.Where(m => m["pkPostion"].ToString() != "0").OrderBy(m => m["pkPostion"].ToString()).DefaultIfEmpty(me.mos.FirstOrDefault()).ToList();
                 JsonNode mo = named ? Own(me, o["id"].ToString()) : fighters[fighter++ % fighters.Count];
                 o.Remove("mid");
                 foreach (var kv in mo.AsObject())

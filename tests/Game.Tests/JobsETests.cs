@@ -289,8 +289,9 @@ public class JobsETests
 
         d.battle(5);   // the slot picked holds the monster set
         d.showChoose();
-        Object.FindObjectOfType<CoMonSelectUI>().seleParent.GetChild(0).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
-        Object.FindObjectOfType<CoMonSelectUI>().okClick();
+        choose = Object.FindObjectOfType<CoMonSelectUI>();
+        choose.seleParent.GetChild(0).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
+        choose.okClick();
         Assert.True(Game.Until(() => Game.Message == "上阵成功"));
         Assert.Equal("<1>兽族幼体", Txt(d.selectRoomParent.GetChild(4), "name"));
     }
