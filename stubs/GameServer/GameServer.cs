@@ -153,9 +153,9 @@ public class GameServer
                 foreach (var kv in JsonNode.Parse(File.ReadAllText(File.Exists(priced) ? priced : AnswerFile("Shop/getPriceZuanShi")))["data"].AsObject())
                     if (kv.Key != "id") text = text.Replace("{" + kv.Key + "}", kv.Value.ToString());
             }
-            if (me != null) text = Fill(text, form, me, sessionId);
-            // the monsters that the answer takes from the player (Leaves) leave the account
             string name = Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "answers"), file).Replace('\\', '/').Replace(".json", "");
+            if (me != null) text = Fill(text, form, me, sessionId, name);
+            // the monsters that the answer takes from the player (Leaves) leave the account
             if (me != null && Leaves.TryGetValue(name.Split('.')[0], out string[] gone))
                 foreach (string f in gone) me.mos.RemoveAll(m => m["id"].ToString() == Field(form, f, sessionId));
             // the star rewards of the chapter asked: getMapStarJlInfo names it from 0 (Adventure.RewardForMap), its answer from 1
@@ -205,6 +205,13 @@ public class GameServer
         ["FactionFight/inRoom"] = "roomId",
     };
 
+    // the fights fought by the monsters that the player picked for them, where he picked any: the fight's answer -> the start of
+    // their keys (KOF's three, kofBattle; the room's slot, kept under the room's game by Room)
+    static readonly Dictionary<string, string> Fighters = new Dictionary<string, string>
+    {
+        ["Kof/kofReLoad"] = "kof", ["FactionFight/ReLoadPk"] = "FactionFight", ["JunTuan/jtReLoadPk"] = "JunTuan", ["TongLing/tlReLoadPk"] = "TongLing",
+    };
+
     // what the player sets, kept under a key ({field} of the request filled) for the answers that name it later as {PICK:key}:
     // action -> key, the request field of the monster set (none: the key is cleared)
     static readonly Dictionary<string, string[]> Picks = new Dictionary<string, string[]>
@@ -215,11 +222,11 @@ public class GameServer
         ["XunLian/hangUpJPCW"] = new[] { "xunLian", "MonId" }, ["Monster/zhuangBei"] = new[] { "zb{zbId}", "guaiId" },
     };
 
-    // the answers that take the player's monsters, named by these request fields, from him: sacrificed, fused, sold, stored,
-    // turned into a handbook entry
+    // the answers that take the player's monsters, named by these request fields, from him: sacrificed, fused (the first picked
+    // is the fusion's result), sold, stored, turned into a handbook entry
     static readonly Dictionary<string, string[]> Leaves = new Dictionary<string, string[]>
     {
-        ["Monster/xianjiMos"] = new[] { "userMid" }, ["Monster/fanzhiMonster"] = new[] { "umid1", "umid2" }, ["Option2/unlockMonsterTuJian"] = new[] { "usermid" },
+        ["Monster/xianjiMos"] = new[] { "userMid" }, ["Monster/fanzhiMonster"] = new[] { "umid2" }, ["Option2/unlockMonsterTuJian"] = new[] { "usermid" },
         ["Shop/chuShouMons"] = new[] { "userMid" }, ["WpAndMonStore/StoreThings_monster"] = new[] { "sid" },
     };
 
@@ -247,17 +254,19 @@ public class GameServer
         return File.Exists(own) ? own : file;
     }
 
-    // a new monster of an answer takes the account's next id ({NEW_MO_ID}) and joins the account; the account's adventure level
+    // a new monster of an answer takes the account's next id ({NEW_MO_ID}), or the id of his monster that it replaces (named
+    // by a field of the request: {NEW_MO_ID:field}), and joins the account; the account's adventure level
     // is {MAOXIAN_LEVEL}; a field of the request that an answer repeats is written {field}; what the player set is {PICK:key}
     // ({PICK:key|x}: x while unset, else "0"); his item of a kind (wupinId) is {ITEM:kind} ("0" when he has none); a fight
     // answer's "newMos":"{USER_MOS}" are the
     // player's own monsters, which gain the fight's exp; an object with "mid":"{USER_MO}" is his own monster of its id with
     // the object's fields over it (which he keeps), or without an id the next of his fighting monsters; a poll that sends the
     // newest message id it has gets only the messages after it; the items that an answer gives are remembered by their id
-    string Fill(string text, NameValueCollection form, Account me, string sessionId)
+    string Fill(string text, NameValueCollection form, Account me, string sessionId, string name)
     {
         string newId = null;
-        if (text.Contains("{NEW_MO_ID}")) text = text.Replace("{NEW_MO_ID}", newId = (me.nextMoId++).ToString());
+        Match nm = Regex.Match(text, "{NEW_MO_ID(:(\\w+))?}");
+        if (nm.Success) text = text.Replace(nm.Value, newId = nm.Groups[2].Success ? Field(form, nm.Groups[2].Value, sessionId) : (me.nextMoId++).ToString());
         text = text.Replace("{MAOXIAN_LEVEL}", me.maoxianlevel);
         foreach (string k in form.AllKeys)
             if (k != null && text.Contains("{" + k + "}")) text = text.Replace("{" + k + "}", Field(form, k, sessionId));
@@ -270,14 +279,17 @@ public class GameServer
             foreach (JsonNode m in me.mos) m["exp"] = (int.Parse(m["exp"].ToString()) + exp).ToString();
             answer["newMos"] = me.mos.DeepClone();
         }
-        List<JsonNode> fighters = null;   // his deployed monsters by position, made when a fight answer asks for them
+        // his monsters that the fight's game keeps as picked for it (Fighters), else his deployed monsters by position, made when
+        // a fight answer asks for them
+        List<JsonNode> fighters = null;
         int fighter = 0;
         Walk(answer, o =>
         {
             if (o["mid"]?.ToString() == "{USER_MO}")
             {
                 bool named = o["id"] != null;
-                fighters ??= me.mos.Where(m => m["pkPostion"].ToString() != "0").OrderBy(m => m["pkPostion"].ToString()).DefaultIfEmpty(me.mos.FirstOrDefault()).ToList();
+                fighters ??= me.picks.Where(p => Fighters.TryGetValue(name, out string key) && p.Key.StartsWith(key)).OrderBy(p => p.Key).Select(p => Own(me, p.Value)).Where(m => m != null).ToList();
+                if (fighters.Count == 0) fighters = me.mos.Where(m => m["pkPostion"].ToString() != "0").OrderBy(m => m["pkPostion"].ToString()).DefaultIfEmpty(me.mos.FirstOrDefault()).ToList();
                 JsonNode mo = named ? Own(me, o["id"].ToString()) : fighters[fighter++ % fighters.Count];
                 o.Remove("mid");
                 foreach (var kv in mo.AsObject())
@@ -286,7 +298,12 @@ public class GameServer
                         o[kv.Key] = v.ToString().Replace("{" + kv.Key + "}", kv.Value.ToString());
                 if (named) me.mos[me.mos.IndexOf(mo)] = o.DeepClone();
             }
-            else if (newId != null && o["id"]?.ToString() == newId && o["mid"] != null) me.mos.Add(o.DeepClone());
+            else if (newId != null && o["id"]?.ToString() == newId && o["mid"] != null)
+            {
+                int at = me.mos.IndexOf(Own(me, newId));
+                if (at < 0) me.mos.Add(o.DeepClone());
+                else me.mos[at] = o.DeepClone();
+            }
             if (o["id"] != null && o["wupinId"] != null) Give(o, me);
         });
         if (form["msgId"] != null && answer["msgs"] is JsonArray)
@@ -571,7 +588,7 @@ public class GameServer
 
     // the room that the player creates or joins (FactionFight/inRoom follows the roomId asked), one a game, is kept as its answer
     // gave it: the room he creates has him as its captain and the difficulty he asked (nandu); he puts his own monster (mid, an id of his monsters) in the slot he picks (p),
-    // readies or unreadies it, and as captain empties a slot; these answers and the room's poll give the room as it stands
+    // (kept as his pick for the room's fight, see Fighters), readies or unreadies it, and as captain empties a slot; these answers and the room's poll give the room as it stands
     static readonly Dictionary<string, string> RoomSteps = new Dictionary<string, string>
     {
         ["FactionFight/createFactionRoom"] = "create", ["JunTuan/createJTRoom"] = "create", ["TongLing/createTLRoom"] = "create",
@@ -580,7 +597,7 @@ public class GameServer
         ["FactionFight/Battle"] = "battle", ["JunTuan/jtBattle"] = "battle", ["TongLing/tlBattle"] = "battle",
         ["FactionFight/blReady"] = "ready", ["JunTuan/jtReady"] = "ready", ["TongLing/tlReady"] = "ready",
         ["FactionFight/TRRoom"] = "kick", ["JunTuan/TRRoom"] = "kick", ["TongLing/TRRoom"] = "kick",
-        ["FactionFight/ReLoad"] = "poll", ["JunTuan/jtReLoad"] = "poll", ["TongLing/tlReLoad"] = "poll",
+        ["FactionFight/ReLoad"] = "poll", ["JunTuan/jtReLoad"] = "poll", ["TongLing/tlReLoad"] = "poll", ["JunTuan/jtOpenMap"] = "map",
     };
 
     string Room(string action, NameValueCollection form, Account me, string sessionId, string text)
@@ -594,9 +611,14 @@ public class GameServer
             if (step == "create") answer["nickName"] = me.nickName;
             if (form["nandu"] != null) answer["nandu"] = Field(form, "nandu", sessionId);
             me.rooms[game] = answer;
+            me.picks.Remove(game);
             return answer.ToJsonString(JsonOpts);
         }
-        if (step == "exit") me.rooms.Remove(game);
+        if (step == "exit")
+        {
+            me.rooms.Remove(game);
+            me.picks.Remove(game);
+        }
         if (!me.rooms.TryGetValue(game, out JsonObject room)) return text;
 
         JsonArray mons = room["monArrs"].AsArray();
@@ -618,10 +640,20 @@ public class GameServer
                 [slot] = p, [game == "TongLing" ? "sourceMid" : "imageId"] = mo["mid"].ToString(), ["isReady"] = mine == null ? "0" : mine["isReady"].ToString(),
                 ["uid"] = me.id.ToString(), ["isBY"] = mo["isBY"].ToString(), ["byColor"] = mo["byColor"].ToString(), ["lv"] = me.level, ["nickName"] = me.nickName,
             });
+            me.picks[game] = mo["id"].ToString();
         }
         if (step == "ready" && mine != null) mine["isReady"] = mine["isReady"].ToString() == "1" ? "0" : "1";
         if (step == "kick" && room["nickName"].ToString() == me.nickName) mons.RemoveAll(m => m[slot].ToString() == p);
-        if (step == "poll") answer["nickName"] = room["nickName"].ToString();
+        if (step == "poll")
+        {
+            answer["nickName"] = room["nickName"].ToString();
+            // his side of the room's fight: the tribe he founded, the team of the room's captain
+            if (answer["result"]?["buluos"] is JsonArray tribes && me.blName != null) tribes[0]["blName"] = me.blName;
+            if (answer["result"]?["wofang"] != null) answer["result"]["wofang"] = room["nickName"] + "的队伍";
+        }
+        // the captain of his own legion room starts its fight himself (goJTPK): the map he opens starts none
+        if (step == "map" && room["nickName"].ToString() == me.nickName) answer.Remove("nextAnswer");
+        if (step == "map") return answer.ToJsonString(JsonOpts);
         answer["monArrs"] = mons.DeepClone();
         return answer.ToJsonString(JsonOpts);
     }

@@ -17,7 +17,7 @@ public class JobsB1Tests
     }
 
     /// The creation screen: no cells, so the empty slot opens the quick-buy; buy, put 3 cells in, create, wait for the show.
-    static void CreateMonster()
+    internal static void CreateMonster()
     {
         Host.Open("CreateMoester");
         Host.Call("CreateMoester.addYs", "0");

@@ -280,6 +280,31 @@ public class JobsC2Tests
         Assert.True(Game.Until(() => Game.Message == "已退出队伍"));
         Assert.False(legion.roomGm.activeSelf);
     }
+    [Fact]
+    public void LegionCaptainChallengesAMonsterOfTheMapWithTheMonsterHePutIn()
+    {
+        Game.NewPlayer("魔兽队长", level: 32);
+        JobsB1Tests.CreateMonster();   // a second monster, out of the line-up
+        OldLegion legion = OpenLegion();
+        Host.Call("OldLegion.createJT");
+        Assert.True(Game.Until(() => legion.roomTitle.text == "队长:魔兽队长"));
+        Host.Call("OldLegion.battle", "2");
+        Host.Call("OldLegion.showChoose");
+        Host.Call("OldLegion.battleEnter", "2");
+        Assert.True(Game.Said("出战成功"));
+        Host.Call("OldLegion.ready");
+        Host.Call("OldLegion.openMap");
+        Assert.True(Game.Said("开始寻找魔兽"));
+        PKControl pc = AppGlobal.UM.PC;
+        Engine.Run(6);   // the room's polls: no fight until the captain picks a monster of the map
+        Assert.False(pc.isPking);
+        legion.monMap.mapContent.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        Assert.True(Game.Said("挑战成功,战斗开始"));
+        Assert.True(Game.Until(() => pc.isPking, 8));
+        Assert.StartsWith("魔兽队长的队伍\n", pc.nameTxts[0].text);
+        Assert.True(Game.Until(() => Host.Show(Host.Target("PKControl")).Contains("leftParent/child4/Image/info/nameTxt: 深海娜迦"), 5));
+    }
+
     static TongLing OpenTemple()
     {
         Host.Open("RiChang");

@@ -124,6 +124,8 @@ public class JobsD1Tests
     public void Kof3v3SetsTheLineUpFightsASeriesAndOpensThePointsShop()
     {
         Game.NewPlayer(level: 25, maoxianLevel: 2);
+        JobsB1Tests.CreateMonster();   // a second monster, out of the line-up: the one picked
+        Host.Call("CloseGameObject.closeGM", "CreateMoester");
         Host.Open("RiChang");
         Assert.False(Game.Shown("RiChang.pk3v3Mask"));
         Host.Call("UIUtilManager.setParent", "Window/dialog");
@@ -139,22 +141,23 @@ public class JobsD1Tests
         Engine.Run(0.5f);
         Host.Call("CoMonSelectUI.okClick");
         Assert.Equal("您还未选择出战生物！", Game.Message);
-        Host.Click("CoMonSelectUI.seleParent/seleItem(Clone)/modelButtn");
+        Host.Click("CoMonSelectUI.seleParent/seleItem(Clone)[1]/modelButtn");
         Host.Call("CoMonSelectUI.okClick");
         Assert.Equal("上阵后今日内该位置不能更换生物，确定上阵该生物？", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Said("上阵成功"));
         Game.Settle();
-        Assert.Equal("[1]兽族幼体", Game.Text("KofFifger.RoomContent/room1/name"));
+        Assert.Equal("[1]深海娜迦", Game.Text("KofFifger.RoomContent/room1/name"));
         Assert.Null(Host.Instance("CoMonSelectUI"));
 
         Host.Call("KofFifger.ClickMatch");
         Assert.True(Game.Said("匹配成功"));
         KofFifger kof = (KofFifger)Host.Instance("KofFifger");
-        Assert.Same(JhUtils.getMonseterIcon("1"), kof.leftImgs[0].overrideSprite);
+        Assert.Same(JhUtils.getMonseterIcon("14"), kof.leftImgs[0].overrideSprite);
         Assert.Same(JhUtils.getMonseterIcon("30"), kof.rightImgs[0].overrideSprite);
         Assert.True(Game.Until(() => AppGlobal.UM.PC.JL.expTxt.text == "积分+30", 8));
         Assert.StartsWith("擂台霸主", AppGlobal.UM.PC.nameTxts[1].text);
+        Assert.True(Game.Until(() => Host.Show(Host.Target("PKControl")).Contains("leftParent/child4/Image/info/nameTxt: 深海娜迦"), 5));   // fought by the monster picked
         Assert.Equal("剩余 3 次", Game.Text("KofFifger/firstLayer/fightBtn/RemainingNumber"));
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.name == "战斗积分卡");
 

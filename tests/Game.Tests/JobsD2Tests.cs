@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -245,7 +246,7 @@ public class JobsD2Tests
     [Fact]
     public void FusionOpensFromTheRingAndChecksTheChosenMonsters()
     {
-        Game.NewPlayer();
+        string user = Game.NewPlayer();
         // two monsters that are not in the line-up: one bought on the market, one won at auction
         Host.Open("ShopManager");
         Host.Call("ShopManager.monsterItemClick");
@@ -282,9 +283,14 @@ public class JobsD2Tests
         Assert.StartsWith("融合是娱乐之用", Game.Text("DialogisOK.titleTxt"));
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => fz.resultTitle.text.Contains("岩甲娜迦"), 8));   // the merge animation has played
-        Assert.Equal("岩甲娜迦", UserInfoJH.userMonsters["4"].name);   // the account's next id; the second picked is gone
+        Assert.Equal("岩甲娜迦", UserInfoJH.userMonsters["2"].name);   // in the first picked's place; the second picked is gone
         Assert.False(UserInfoJH.userMonsters.ContainsKey("3"));
         Assert.False(JHDataTools.checkWuPin("15"));
+        // the account holds what the client lists
+        JhSDKUtils.loginOut();
+        Assert.True(Game.Until(() => Object.FindObjectOfType<Login>() != null && Game.Shown("SelectServer.loginGm")));
+        Game.Login(user, "secret123");
+        Assert.Equal(new[] { "兽族幼体", "岩甲娜迦" }, UserInfoJH.userMonsters.Values.Select(m => m.name).OrderBy(n => n));
     }
 
     [Fact]

@@ -673,6 +673,28 @@ public class JobsETests
         Assert.False(f.facMap.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void TribeWarFromHisOwnRoomIsFoughtByTheMonsterHePutInUnderHisTribesName()
+    {
+        Game.FoundATribe("岩心部落", "juyan");
+        JobsB1Tests.CreateMonster();   // a second monster, out of the line-up
+        Host.Open("dialog/banpaiFight");
+        FightOfFaction f = Object.FindObjectOfType<FightOfFaction>();
+        f.createRoom();
+        Assert.True(Game.Until(() => f.facMap.gameObject.activeSelf));
+        f.battle(2);
+        f.showChoose();
+        f.battleEnter("2");
+        Assert.True(Game.Said("上阵成功"));
+        f.OpenMap();
+        Assert.True(Game.Said("挂机地图已开启,等待对手"));
+        f.facMap.mapContent.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        PKControl pc = AppGlobal.UM.PC;
+        Assert.True(Game.Until(() => pc.isPking));
+        Assert.StartsWith("岩心部落\n", pc.nameTxts[0].text);
+        Assert.True(Game.Until(() => Host.Show(Host.Target("PKControl")).Contains("leftParent/child4/Image/info/nameTxt: 深海娜迦"), 5));
+    }
+
     internal static FlyPlayerController Fly { get { return FlyPlayerController.Instance; } }
 
     /// Where a thing of the fly game is, in the pixels of the game's canvas (its world units are 100 of them).
