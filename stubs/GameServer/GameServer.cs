@@ -279,17 +279,14 @@ public class GameServer
             foreach (JsonNode m in me.mos) m["exp"] = (int.Parse(m["exp"].ToString()) + exp).ToString();
             answer["newMos"] = me.mos.DeepClone();
         }
-        // his monsters that the fight's game keeps as picked for it (Fighters), else his deployed monsters by position, made when
-        // a fight answer asks for them
-        List<JsonNode> fighters = null;
+        List<JsonNode> fighters = null;   // made when a fight answer asks for them
         int fighter = 0;
         Walk(answer, o =>
         {
             if (o["mid"]?.ToString() == "{USER_MO}")
             {
                 bool named = o["id"] != null;
-                fighters ??= me.picks.Where(p => Fighters.TryGetValue(name, out string key) && p.Key.StartsWith(key)).OrderBy(p => p.Key).Select(p => Own(me, p.Value)).Where(m => m != null).ToList();
-                if (fighters.Count == 0) fighters = me.mos.Where(m => m["pkPostion"].ToString() != "0").OrderBy(m => m["pkPostion"].ToString()).DefaultIfEmpty(me.mos.FirstOrDefault()).ToList();
+                fighters ??= Fighting(me, name);
                 JsonNode mo = named ? Own(me, o["id"].ToString()) : fighters[fighter++ % fighters.Count];
                 o.Remove("mid");
                 foreach (var kv in mo.AsObject())
@@ -313,6 +310,15 @@ public class GameServer
                 (answer[list] as JsonArray)?.RemoveAll(m => int.Parse(m["id"].ToString()) <= last);
         }
         return answer.ToJsonString(JsonOpts);
+    }
+
+    // his monsters that fight in the fight answer: the ones he picked for that fight (Fighters), else his deployed ones by position
+    static List<JsonNode> Fighting(Account me, string name)
+    {
+        List<JsonNode> picked = !Fighters.TryGetValue(name, out string key) ? new List<JsonNode>()
+            : me.picks.Where(p => p.Key.StartsWith(key)).OrderBy(p => p.Key).Select(p => Own(me, p.Value)).Where(m => m != null).ToList();
+        if (picked.Count > 0) return picked;
+        return me.mos.Where(m => m["pkPostion"].ToString() != "0").OrderBy(m => m["pkPostion"].ToString()).DefaultIfEmpty(me.mos.FirstOrDefault()).ToList();
     }
 
     static JsonNode Own(Account me, string id)
@@ -620,6 +626,13 @@ public class GameServer
             me.picks.Remove(game);
         }
         if (!me.rooms.TryGetValue(game, out JsonObject room)) return text;
+        bool captain = room["nickName"].ToString() == me.nickName;
+        if (step == "map")
+        {
+            // the captain of his own legion room starts its fight himself (goJTPK): the map he opens starts none
+            if (captain) answer.Remove("nextAnswer");
+            return answer.ToJsonString(JsonOpts);
+        }
 
         JsonArray mons = room["monArrs"].AsArray();
         string slot = game == "TongLing" ? "pkPostion" : "pkPosition";   // the temple's answers spell it so, and name the model sourceMid
@@ -643,7 +656,7 @@ public class GameServer
             me.picks[game] = mo["id"].ToString();
         }
         if (step == "ready" && mine != null) mine["isReady"] = mine["isReady"].ToString() == "1" ? "0" : "1";
-        if (step == "kick" && room["nickName"].ToString() == me.nickName) mons.RemoveAll(m => m[slot].ToString() == p);
+        if (step == "kick" && captain) mons.RemoveAll(m => m[slot].ToString() == p);
         if (step == "poll")
         {
             answer["nickName"] = room["nickName"].ToString();
@@ -651,9 +664,6 @@ public class GameServer
             if (answer["result"]?["buluos"] is JsonArray tribes && me.blName != null) tribes[0]["blName"] = me.blName;
             if (answer["result"]?["wofang"] != null) answer["result"]["wofang"] = room["nickName"] + "的队伍";
         }
-        // the captain of his own legion room starts its fight himself (goJTPK): the map he opens starts none
-        if (step == "map" && room["nickName"].ToString() == me.nickName) answer.Remove("nextAnswer");
-        if (step == "map") return answer.ToJsonString(JsonOpts);
         answer["monArrs"] = mons.DeepClone();
         return answer.ToJsonString(JsonOpts);
     }
