@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -69,6 +70,7 @@ public static class Game
         Host.Call("FirstLogin.submitNickName");
         Assert.True(Until(() => Shown("Login.scenceWindow")), "main window not shown: " + Message);
         Engine.Run(1f);
+        Until(Idle);   // the events window the main window opens after 0.4 s (food chain 3 and up) closes the overlay when its answer is back
         return user;
     }
 
@@ -84,9 +86,14 @@ public static class Game
     /// No answer is awaited (the loading overlay is closed).
     public static bool Idle() { return !AppGlobal.UM.loding.gameObject.activeSelf; }
 
+    /// Whether the server's answer to an action (e.g. "getNotice" or "Option/getNotice") has come back in this game.
+    public static bool Answered(string action) { return Log.Any(l => l.Contains("/" + action + ": ")); }
+
     /// Waits until the loading overlay is gone, then a little more for the answer's follow-ups.
+    /// A window opened with its animation shows (and posts) a frame later: that frame runs first.
     public static void Settle()
     {
+        Engine.Step();
         Until(Idle);
         Engine.Run(0.5f);
     }
@@ -101,7 +108,7 @@ public static class Game
         Host.Call("NotBuluo.zhongzuClick", "NotBuluo/zhongzus/" + race);
         Host.Call("NotBuluo.createBl");
         Assert.True(Said("创建部落成功"));
-        Assert.True(Until(() => Shown("InBuLuo")));
+        Assert.True(Until(() => Shown("InBuLuo") && Answered("Option/buLuoInfo") && Answered("Option/getNotice")));   // two answers, one overlay
         Settle();
         return (InBuLuo)Host.Instance("InBuLuo");
     }

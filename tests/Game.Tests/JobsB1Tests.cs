@@ -11,8 +11,9 @@ public class JobsB1Tests
     /// Presses the confirm button of the open yes/no dialog and waits for the answer.
     static void Ok()
     {
+        AppGlobal.UM.messageRect.txt.text = "";
         Host.Call("DialogisOK.okClick");
-        Assert.True(Game.Until(Game.Idle));
+        Assert.True(Game.Until(() => Game.Message.Length > 0 && Game.Idle()));   // its own answer's message: the panel's skill check may close the overlay first
         Engine.Run(0.2f);
     }
 
@@ -191,7 +192,7 @@ public class JobsB1Tests
         Assert.False(ms.sureRefreshObj.activeSelf);
 
         Host.Call("MonsterSelect.yuanFenClick");
-        Assert.True(Game.Until(() => ms.yuanFenGm.activeSelf && Game.Idle()));
+        Assert.True(Game.Until(() => ms.yuanFenGm.activeSelf && Game.Answered("Monster/selectYuanFenInfo") && Game.Idle()));
         Assert.Equal("与【青铜剑】同时装备", Txt(ms.yuanFenGm.transform.GetChild(1).Find("des")));
         Assert.Equal("敏捷+8", Txt(ms.yuanFenGm.transform.GetChild(2).Find("att")));
         Host.Call("MonsterSelect.reloadYuanFenClick");

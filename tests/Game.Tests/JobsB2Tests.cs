@@ -325,6 +325,7 @@ public class JobsB2Tests
         InBuLuo bl = Game.FoundATribe();
         Host.Call("InBuLuo.click", "7");
         Assert.NotNull(bl.GetComponentInChildren<TribalPeriphery>());
+        Game.Settle();   // the boss's answer, before the tribe window closes
         Host.Call("InBuLuo.showWZCK", "InBuLuo");
         Assert.True(Game.Until(() => Host.Instance("BlStore") != null));
 

@@ -28,8 +28,6 @@ public class JobsCTests
         return Enumerable.Range(0, p.childCount).Select(i => p.GetChild(i).Find("name").GetComponent<Text>().text).ToArray();
     }
 
-    static bool Answered(string action) { return Game.Log.Any(l => l.Contains("/" + action + ": ")); }
-
     [Fact]
     public void PointsShopListsItemsAndExchangesOne()
     {
@@ -80,7 +78,7 @@ public class JobsCTests
     {
         Game.NewPlayer();
         Host.Open("dialog/jiaoPei");
-        Assert.True(Game.Until(() => Answered("selectJiaoPeiInfo")));
+        Assert.True(Game.Until(() => Game.Answered("selectJiaoPeiInfo")));
         Host.Call("JiaoPei.lQSW");
         Assert.Equal("没有发布生物,无法领取生物!", Game.Message);
         Host.Call("JiaoPei.JPAndXZ");
@@ -176,14 +174,15 @@ public class JobsCTests
     {
         Game.NewPlayer(level: 22);
         Host.Open("ShopManager");
+        Game.Settle();   // the item shop's answer, which would fill the list after the market's
         Host.Call("ShopManager.monsterItemClick");
         ShopManager shop = Object.FindObjectOfType<ShopManager>();
-        Assert.True(Game.Until(() => shop.itemContent.childCount == 2 && shop.itemContent.gameObject.activeSelf));
+        Assert.True(Game.Until(() => Game.Answered("Shop/getShopMonList") && shop.itemContent.childCount == 2 && shop.itemContent.gameObject.activeSelf));
         Assert.Equal("全部", shop.saiXuanTagTxt.text);
         Assert.Equal("深海娜迦(20)", shop.itemContent.GetChild(0).GetComponent<ShopItemData>().nameTxt.text);
         shop.itemContent.GetChild(0).GetComponent<ShopItemData>().bt.onClick.Invoke();
         Assert.Equal("900", shop.currentUserMid);
-        Game.Until(() => Answered("getShopMonsterInfo"));
+        Game.Until(() => Game.Answered("getShopMonsterInfo"));
         Host.Call("ShopManager.goumaiMon");
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "购买成功"));
@@ -213,6 +212,7 @@ public class JobsCTests
     {
         Game.NewPlayer();
         Host.Open("ShopManager");
+        Game.Settle();   // the item shop's answer, which would fill the list after the market's
         Host.Call("ShopManager.monsterItemClick");
         ShopManager shop = Object.FindObjectOfType<ShopManager>();
         Assert.True(Game.Until(() => shop.canPaiMaiLqGm.activeSelf));
@@ -422,7 +422,7 @@ public class JobsCTests
         Assert.Equal("屠龙勇士", see.chengHaoTxt.text);
         Assert.True(see.addFBt.activeSelf);
         see.addFriend();
-        Assert.True(Game.Until(() => Answered("addFirend")));
+        Assert.True(Game.Until(() => Game.Answered("addFirend")));
     }
 
     [Fact]

@@ -249,6 +249,7 @@ public class JobsD2Tests
         string user = Game.NewPlayer();
         // two monsters that are not in the line-up: one bought on the market, one won at auction
         Host.Open("ShopManager");
+        Game.Settle();   // the item shop's answer, which would fill the list after the market's
         Host.Call("ShopManager.monsterItemClick");
         ShopManager shop = Object.FindObjectOfType<ShopManager>();
         Assert.True(Game.Until(() => shop.itemContent.childCount == 2 && shop.canPaiMaiLqGm.activeSelf));
@@ -257,6 +258,7 @@ public class JobsD2Tests
         Host.Call("ShopManager.goumaiMon");
         Host.Call("DialogisOK.okClick");
         Assert.True(Game.Until(() => Game.Message == "购买成功"));
+        Game.Settle();   // the market's list, which the purchase asks for again
         Host.Call("ShopManager.lingQuPaiMaiMonsters");
         Assert.True(Game.Until(() => Game.Message == "领取成功,获得1只生物"));
         Game.TakeItemsFromTheWarehouse();
@@ -368,7 +370,7 @@ public class JobsD2Tests
         Game.TakeItemsFromTheWarehouse();
         Host.Call("StoreHouse.exitCK");
         Host.Open("MonsterSelect");
-        Game.Settle();
+        Assert.True(Game.Until(() => Game.Answered("Monster/checkMonSkilIsBd")));   // the panel's skill check, which closes the overlay when it comes back
         Host.Call("MonsterSelect.gaiMingClick");
         Engine.Run(0.3f);
         Assert.Equal("兽族幼体", Game.Text("MonGaiMing.title"));

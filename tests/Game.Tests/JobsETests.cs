@@ -247,6 +247,7 @@ public class JobsETests
     {
         Game.NewPlayer(maoxianLevel: 18);
         Host.Open("JinJiChang");
+        Game.Settle();   // the arena's answer closes the same overlay as the defence line-up's
         Host.Call("JinJiChang.showDefendUI", "Window/dialog");
         JjDefend d = null;
         Assert.True(Game.Until(() => (d = Object.FindObjectOfType<JjDefend>()) != null && !AppGlobal.UM.loding.gameObject.activeSelf));
@@ -594,7 +595,7 @@ public class JobsETests
         f.closeRoomClick();
         Assert.Equal("确定退出房间？", AppGlobal.UM.dialogisOK.titleTxt.text);
         AppGlobal.UM.dialogisOK.okClick();
-        Assert.True(Game.Until(() => Game.Message == "已退出房间"));
+        Assert.True(Game.Until(() => Game.Message == "已退出房间" && Game.Answered("FactionFight/ReLoad")));   // and the room's poll is back, before he joins another
         Assert.False(f.fightRoom.activeSelf);
         Assert.Equal("", AppGlobal.duiWuType);
         // the second room of the list is the one joined: its captain, and its poll keeps him
@@ -681,7 +682,7 @@ public class JobsETests
         Host.Open("dialog/banpaiFight");
         FightOfFaction f = Object.FindObjectOfType<FightOfFaction>();
         f.createRoom();
-        Assert.True(Game.Until(() => f.facMap.gameObject.activeSelf));
+        Assert.True(Game.Until(() => f.roomTxt.text == "队长:" + AppGlobal.UM.nickName.text && f.facMap.gameObject.activeSelf));   // his room, before he puts a monster in
         f.battle(2);
         f.showChoose();
         f.battleEnter("2");
