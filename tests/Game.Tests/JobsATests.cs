@@ -51,7 +51,7 @@ public class JobsATests
         Host.Set("ChatGetMessage.contxt", "大家好");
         Host.Call("ChatGetMessage.sendMessageJH");
         Assert.Equal("<color=white>[世界]</color>说话人|大家好", Rows(ChatList)[0]);
-        Assert.True(Game.Until(() => Game.Log.Any(l => l.Contains("Chat/sendMessage"))));
+        Assert.True(Game.Until(() => Game.Answered("Chat/sendMessage")));
         Host.Call("ChatGetMessage.openMonster", "ChatGetMessage");
         Host.Call("ChatSelectMos.sendMsg");
         Assert.Equal("你说话太快了，休息5秒吧！", Game.Message);

@@ -144,7 +144,7 @@ public class JobsB2Tests
         Assert.Equal("60活跃度宝箱奖励", Game.Text("HuoYue/BoxRewardShow/bg/Tip"));
         Assert.Equal(2, Host.Target("HuoYue/BoxRewardShow/bg/content").transform.childCount);
         Host.Click("HuoYue/BoxRewardShow/bg/close");
-        Assert.True(Game.Until(() => Game.Log.Any(l => l.Contains("/getHuoYueBaoXiang: "))));
+        Assert.True(Game.Until(() => Game.Answered("getHuoYueBaoXiang")));
         Game.Settle();
         HuoYue hy = (HuoYue)Host.Instance("HuoYue");
         Assert.Same(hy.opendedImgs[1], hy.baoXiangs[1].image.overrideSprite);

@@ -810,7 +810,7 @@ public class JobsETests
     {
         Game.NewPlayer(maoxianLevel: 9);
         Host.Call("TalentSystem.OpenTalentSystem");
-        Assert.True(Game.Until(() => Game.Shown("TalentSystem") && Game.Log.Any(l => l.Contains("UserInfo/getTianFuInfo")) && Game.Idle()));
+        Assert.True(Game.Until(() => Game.Shown("TalentSystem") && Game.Answered("UserInfo/getTianFuInfo") && Game.Idle()));
         ItemModel[] rows = ((TalentSystem)Host.Instance("TalentSystem")).itemParent.GetComponentsInChildren<ItemModel>();
         Assert.Equal("Lv3 攻击+15 所需金币:68|Lv1 护甲+3 所需金币:32|Lv0 生命+0 所需金币:20",
             string.Join("|", rows.Select(r => r.lvTxt.text + " " + r.desTxt.text + " " + r.expText.text)));

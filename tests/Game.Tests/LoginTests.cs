@@ -79,8 +79,8 @@ public class LoginTests
     public void MainWindowPollsChatCountsStaminaAndGuardsASecondInstance()
     {
         Game.NewPlayer();
-        Assert.True(Game.Until(() => Game.Log.Any(l => l.Contains("Chat/getMessage"))));
-        Assert.True(Game.Until(() => Game.Log.Any(l => l.Contains("Chat/getRedPointMsg"))));
+        Assert.True(Game.Until(() => Game.Answered("Chat/getMessage")));
+        Assert.True(Game.Until(() => Game.Answered("Chat/getRedPointMsg")));
         string before = Host.Target("InitScenceWindowMain.huifuTiLiTxt").GetComponent<UnityEngine.UI.Text>().text;
         Assert.NotEqual("", before);
         PlayerPrefs.SetString("single", "another-instance");
