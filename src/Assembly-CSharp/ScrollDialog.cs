@@ -32,7 +32,7 @@ public class ScrollDialog : MonoBehaviour
         {
             '¤'
         });
-        if (array.Length > 1)
+        if (array.Length > 2)
         {
             text = "<color=#00F4FFFF>" + nickName + "</color>:" + array[2];
         }
