@@ -948,7 +948,7 @@ public class PKControl : MonoBehaviour
     {
         //回合技能结算
         JsonData huiHeData = JHJsonUtils.optionJson(huiHeOverInfo, huihe + "");//_huihe可能大于循环上限
-        if(huihe < pkLogo.Count || huiHeData != null)
+        if(huiHeData != null)
         {
             JsonData huiHeSkillInfo = huiHeData["huiHeSkillInfo"];
             int maxCt = 0;
