@@ -1023,11 +1023,7 @@ public class NewPlayerGuide : MonoBehaviour {
             Button tempbt = GameObject.Find("Window/dialog/handbook/monstersMask/monsters").transform.GetChild(0).GetComponent<Button>();
             tempbt.transform.parent.GetComponent<GridLayoutGroup>().enabled = false;
 
-            addEvent2(tempbt, delegate()
-            {
-                removeClickTujian2();
-               
-            }, 0.3f);
+            addEvent2(tempbt, removeClickTujian2, 0.3f);
         });
     }
     private void TuJianImage()
