@@ -16,6 +16,7 @@ public class BuZhuo : MonoBehaviour {
 	GameObject closeBtGo;
 	public GameObject effect;
 	bool isGetMonster;
+	bool hasResult;
 	public AudioClip audioSusseed;
 	public AudioClip audioFail;
 	string resultMessage = "恭喜你捕抓成功";
@@ -60,6 +61,7 @@ public class BuZhuo : MonoBehaviour {
 	}
 	void buzhua(string isdj)
 	{
+		hasResult = false;
 		AppGlobal.UM.loding.showLoding ();
 		HtppUtil hu = new HtppUtil ();
 		WWWForm wf = new WWWForm ();
@@ -70,11 +72,14 @@ public class BuZhuo : MonoBehaviour {
 	void maichu_resultHandler(WWW www,JsonData jd)
 	{
 		AppGlobal.UM.loding.closeLoding ();
+		hasResult = true;
 		if (www.error != null) {
+			resultMessage = "服务器连接失败,请检查网络";
 			AppGlobal.UM.messageRect.showMessage ("服务器连接失败,请检查网络");
 			return;
 		}
 		if (jd == null) {
+			resultMessage = "服务器连接失败,请检查网络";
 			Debug.Log ("json空的");
 			return;
 		}
@@ -115,6 +120,9 @@ public class BuZhuo : MonoBehaviour {
 			yield return new WaitForSeconds (0.07f);
 			moModel.transform.DOLocalMoveX (0,0.07f);
 			moModelShadow.transform.DOLocalMoveX (0,0.07f);
+		}
+		while (!hasResult) {
+			yield return null;
 		}
 		if (!isGetMonster) {
 			StartCoroutine (GetAwake());
