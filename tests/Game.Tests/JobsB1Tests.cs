@@ -62,7 +62,7 @@ public class JobsB1Tests
         Host.Call("CreateMoester.submit");
         Assert.Equal("请先添加3个细胞", Game.Message);
         CreateMonster();
-        Assert.Equal("恭喜创造出  <color=#>深海娜迦</color>", Game.Text("CreateMoester.resultTitle"));
+        Assert.Equal("恭喜创造出  <color=white>深海娜迦</color>", Game.Text("CreateMoester.resultTitle"));
         Assert.Equal("技能大于3(潜力)\n单属性大于4(强力)\n总属性大于10(稀有)", Game.Text("CreateMoester.resultDesTxt"));
         Assert.Equal(3, Host.Target("CreateMoester.skParent").transform.childCount);
         Assert.True(UserInfoJH.userMonsters.ContainsKey("2"));

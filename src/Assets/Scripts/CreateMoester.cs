@@ -257,7 +257,7 @@ public class CreateMoester : MonoBehaviour
         }
         else
         {
-            resultTitle.text = "恭喜创造出  <color=#>" + ms.name + "</color>";
+            resultTitle.text = "恭喜创造出  <color=white>" + ms.name + "</color>";
             resultMons.material = null;
             resultMons.transform.GetChild(0).gameObject.SetActive(false);
         }
