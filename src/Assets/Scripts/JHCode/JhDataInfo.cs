@@ -12,7 +12,7 @@ public class JhDataInfo
 
     public static int getNextVipNum(int vipLv, int rmb)
     {
-        if (vipLv > UserInfoJH.vipLvInfos.Count - 1)
+        if (vipLv >= UserInfoJH.vipLvInfos.Count - 1)
         {
             return 0;
         }
