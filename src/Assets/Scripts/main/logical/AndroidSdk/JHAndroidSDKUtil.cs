@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using System.Globalization;
 
 public class JhSDKUtils
 {
@@ -42,7 +43,7 @@ public class JhSDKUtils
             Debug.Log("非安卓");
             return;
         }
-        price = (float.Parse(price) * 100).ToString();
+        price = decimal.Round(decimal.Parse(price, CultureInfo.InvariantCulture) * 100).ToString(CultureInfo.InvariantCulture);
         mJo.Call("payOrder", orderId, price, goodsName, goodsDesc, AppGlobal.SERVER_IP + payResultUrl,
          AppGlobal.UM.vipLevel + "", AppGlobal.UM.level.text, AppGlobal.UM.blId, AppGlobal.USER_ID, AppGlobal.UM.nickName.text,
          AppGlobal.serverName);
