@@ -228,7 +228,7 @@ public class Backpacks: MonoBehaviour
                         base.gameObject.SetActive(false);
                         this.UM.setActiveForAnim(this.gaiMingGm, true, 0f, true);
                     }
-                    if (this.currentWpId == "19")
+                    else if (this.currentWpId == "19")
                     {
                         this.UM.setActiveForAnim(this.daomuGM, true, 0f, true);
                         base.gameObject.SetActive(false);
