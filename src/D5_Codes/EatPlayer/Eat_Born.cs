@@ -60,7 +60,7 @@ public class Eat_Born : MonoBehaviour {
         float pos_y = UnityEngine.Random.Range(-450f, 450f);
         RectTransform RT = Instantiate(enemy);
         RT.SetParent(transform, false);
-        RT.localPosition = new Vector3(transform.position.x,pos_y,0 );
+        RT.localPosition = new Vector3(0,pos_y,0 );
         Eat_EnemyControl EEC = RT.GetComponent<Eat_EnemyControl>();
         Image img = RT.GetComponent<Image>();
         img.overrideSprite = Eat_Mananger.Instance.modelList[EEA.Grade];
