@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 
-[SerializeField]
+[Serializable]
 public class Eat_EnemyAttribute
 {
     public float sizeRatio;//大小
