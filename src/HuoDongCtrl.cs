@@ -57,6 +57,7 @@ public class HuoDongCtrl: MonoBehaviour {
 
 	//大厅初始化
 	private void activityMsg_resultHandler(WWW www, JsonData jd) {
+		AppGlobal.UM.loding.closeLoding();
 		if (www.error != null) {
 			AppGlobal.UM.messageRect.showMessage("服务器连接失败,请检查网络");
 			return;
