@@ -279,7 +279,7 @@ public class JjDefend : MonoBehaviour
         }
         for (int i = 0; i < selectRoomParent.childCount; i++)
         {
-            int m = JHJsonUtils.optionInt(tempMonArrs[0], "p"+(i+1));
+            int m = tempMonArrs.Count > 0 ? JHJsonUtils.optionInt(tempMonArrs[0], "p"+(i+1)) : 0;
             Monsters t = null;
             if (m > 0 && UserInfoJH.userMonsters.ContainsKey(m.ToString()))
             {
