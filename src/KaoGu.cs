@@ -151,6 +151,7 @@ public class KaoGu : MonoBehaviour {
 		UM.pingBi.SetActive (true);
 		HtppUtil hu = new HtppUtil ();
 		WWWForm wf = new WWWForm ();
+		wf.AddField ("index", index);
 		hu.resultHandler += openDaoMuResult_resultHandler;
 		hu.post (AppGlobal.SERVER_IP + ServerAction.DaoMuing, wf);
 	}
