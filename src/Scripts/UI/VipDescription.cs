@@ -17,7 +17,7 @@ public class VipDescription : MonoBehaviour {
         }
         vipClick(tIndex);
 
-        if (UM.vipLevel > UserInfoJH.vipLvInfos.Count - 1) {
+        if (UM.vipLevel >= UserInfoJH.vipLvInfos.Count - 1) {
             jdSlider.maxValue = 1;
         }
         else {
