@@ -32,7 +32,8 @@ public class Talk : MonoBehaviour
         canNext = true;
         if (tk == null)
         {
-            tag();
+            if (tag != null)
+                tag();
             return;
         }
         gameObject.SetActive(true);
