@@ -356,7 +356,7 @@ public class FanZhi : MonoBehaviour
         }
         else
         {
-            resultTitle.text = "恭喜您融合出  <color=#>" + ms.name + "</color>";
+            resultTitle.text = "恭喜您融合出  <color=white>" + ms.name + "</color>";
             resultMons.material = null;
             resultMons.transform.GetChild(0).gameObject.SetActive(false);
         }
