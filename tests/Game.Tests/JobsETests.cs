@@ -406,6 +406,17 @@ public class JobsETests
     }
 
     [Fact]
+    public void AtTheLastVipLevelOfTheTableTheRechargeAndPrivilegeScreensOpen()
+    {
+        Game.NewPlayer(vipLevel: 10);   // the server's VIP table ends at VIP10
+        Host.Open("ChongZhi");
+        Game.Settle();
+        Assert.Equal(1, ((ChongZhi)Host.Instance("ChongZhi")).jdSlider.maxValue);
+        Host.Open("VipDescription");
+        Assert.Equal(1, ((VipDescription)Host.Instance("VipDescription")).jdSlider.maxValue);
+    }
+
+    [Fact]
     public void RaceItemPicksARaceTheDialogueStepsAndThePersonalityShowsWhilePressed()
     {
         Game.NewPlayer();

@@ -37,7 +37,7 @@ public class ChongZhi : MonoBehaviour {
             ttTitleTxt.text = "充值";
         }
         vipText.text = UM.vipText.text;
-        if (UM.vipLevel > UserInfoJH.vipLvInfos.Count - 1)
+        if (UM.vipLevel >= UserInfoJH.vipLvInfos.Count - 1)
         {
             jdSlider.maxValue = 1;
         }
