@@ -282,7 +282,7 @@ public class EnemyMove : MonoBehaviour
         yield return new WaitForSeconds(1 + (14 - Speed) / 5 * 0.5f);
         RectTransform Go = Instantiate(HZ) as RectTransform;
         Go.SetParent(transform, false);
-        Go.localPosition = new Vector3(transform.position.x + 23, transform.position.y, 0);
+        Go.localPosition = new Vector3(23, 0, 0);
 
         FlyPlayerController.Instance.playAudio(audioHuoZhu);
     }
