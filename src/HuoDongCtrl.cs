@@ -105,7 +105,7 @@ public class HuoDongCtrl: MonoBehaviour {
 			string isOpen = (itemData["isOpen"]).ToString();
 			string id = (itemData["type"]).ToString();
 			if (isOpen.Equals("1")) {
-				GameObject hd_left = (GameObject)Instantiate(hd_leftButton);
+				GameObject hd_left = Instantiate(hd_leftButton);
 				hd_left.transform.SetParent(leftParent, false);
 				Text left_text = hd_left.transform.Find("Text").GetComponent<Text>();
 				left_text.text = huoDongName;
@@ -322,7 +322,7 @@ public class HuoDongCtrl: MonoBehaviour {
 			}
 			int jlIconId5 = 0;
 			int isLq = JHJsonUtils.optionInt(czItemData, "isLq");
-			GameObject hd_rightCZ = (GameObject)Instantiate(hd_rightChargeItem);
+			GameObject hd_rightCZ = Instantiate(hd_rightChargeItem);
 			hd_rightCZ.transform.SetParent(hdZdCz, false);
 			Image hd_cz_img1 = hd_rightCZ.transform.Find("Image").GetComponent<Image>();
 			if (jlIconId1 != 0) {
@@ -540,7 +540,7 @@ public class HuoDongCtrl: MonoBehaviour {
 		}
 		int canEat = JHJsonUtils.optionInt(jd, "canEat");//能否吃
 		GameObject hd_obj = rightLunchUI.gameObject;
-		Transform hd_Fishfood = hd_obj.transform.Find("food").GetComponent<Transform>();
+		Transform hd_Fishfood = hd_obj.transform.Find("food");
 		//使用DoTween对这个图片进行上下缩放
 		Sequence mySequence = DOTween.Sequence();
 		float times = UnityEngine.Random.Range(0.3f, 0.8f);
@@ -794,7 +794,7 @@ public class HuoDongCtrl: MonoBehaviour {
 			string[] wps = JHJsonUtils.optionString(itemData, "czjl").Split('|');
 			int uidExist = JHJsonUtils.optionInt(itemData, "user_id");
 			int lqStatus = WhetherLqczByid(money, jd["data2"]);
-			GameObject hd_rdbCZ = (GameObject)Instantiate(hd_DanBiCZItem);
+			GameObject hd_rdbCZ = Instantiate(hd_DanBiCZItem);
 			hd_rdbCZ.transform.SetParent(hdDbCz, false);
 			for (int j = 0; j < 5; j++) {
 				Image hd_cz_img1 = hd_rdbCZ.transform.Find("Image" + (j + 1)).GetComponent<Image>();
@@ -912,7 +912,7 @@ public class HuoDongCtrl: MonoBehaviour {
 			string[] wps1 = JHJsonUtils.optionString(itemData, "xhzsjl").Split('|');
 			int xhMoney = JHJsonUtils.optionInt(itemData, "xiaohaozuanshi");
 			int lqStatus = WhetherLqxhByid(type, jd["data2"]);
-			GameObject hd_rdbCZ = (GameObject)Instantiate(hd_LJXHItem);
+			GameObject hd_rdbCZ = Instantiate(hd_LJXHItem);
 			hd_rdbCZ.transform.SetParent(hdLjxh, false);
 			for (int j = 0; j < 5; j++) {
 				Image hd_cz_img1 = hd_rdbCZ.transform.Find("Image" + (j + 1)).GetComponent<Image>();
@@ -1032,7 +1032,7 @@ public class HuoDongCtrl: MonoBehaviour {
 			string[] jzWps = JHJsonUtils.optionString(itemData, "jls").Split('|');//进阶奖励
 			int isQmLqed = JHJsonUtils.optionInt(itemData, "lqqm");//全民是否领取
 			int isJzLqed = JHJsonUtils.optionInt(itemData, "lqjz");//进阶是否领取
-			GameObject hd_swlCZ = (GameObject)Instantiate(hd_SWLItem);
+			GameObject hd_swlCZ = Instantiate(hd_SWLItem);
 			hd_swlCZ.transform.SetParent(hdSWL, false);
 			string powerNum = JHJsonUtils.optionString(itemData, "lv");
 			int maxCt = JHJsonUtils.optionInt(itemData, "maxCt");
@@ -1187,7 +1187,7 @@ public class HuoDongCtrl: MonoBehaviour {
 			int mxLv = JHJsonUtils.optionInt(itemData, "mxLv");
 			string[] wps1 = JHJsonUtils.optionString(itemData, "mxJl").Split('|');
 			int uid = JHJsonUtils.optionInt(itemData, "uid");
-			GameObject hd_swlCZ = (GameObject)Instantiate(hd_MXItem);
+			GameObject hd_swlCZ = Instantiate(hd_MXItem);
 			hd_swlCZ.transform.SetParent(hdMx, false);
 			for (int j = 0; j < 5; j++) {
 				Image hd_cz_img1 = hd_swlCZ.transform.Find("Image" + (j + 1)).GetComponent<Image>();
@@ -1328,7 +1328,7 @@ public class HuoDongCtrl: MonoBehaviour {
 
                 string targetObjectId = JHJsonUtils.optionString(itemData, "tagWpid");
                 string id = JHJsonUtils.optionString(itemData, "id");
-				GameObject hd_duihuan = (GameObject)Instantiate(hd_DuiHuanItem);
+				GameObject hd_duihuan = Instantiate(hd_DuiHuanItem);
 				hd_duihuan.transform.SetParent(hdLjxh, false);
 
 

@@ -403,7 +403,7 @@ public class MoveControl : MonoBehaviour
         jhAttUp.DOMoveY(gw.transform.position.y + 4, 2).SetDelay(0.5f);
         Destroy(jhAttUp.gameObject, 2);
         yield return new WaitForSeconds(0.5f);
-        Image shadowImage = (gw.transform.Find("Shadow").GetComponent<Image>()) as Image;
+        Image shadowImage = gw.transform.Find("Shadow").GetComponent<Image>();
         gw.enabled = true;
         if (gwId > 0)
         {

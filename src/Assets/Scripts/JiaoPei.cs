@@ -198,7 +198,7 @@ public class JiaoPei : MonoBehaviour {
 		}
         for (int i = 0; i < madatas.Count; i++)
         {
-			Transform mo = (Transform)Instantiate (jiaoPeiItem);
+			Transform mo = Instantiate (jiaoPeiItem);
 			string mid = madatas [i] ["MonId"].ToString ();
 			mo.SetParent (jpParent, false);
 			mo.Find ("img").GetComponent<Image> ().overrideSprite = JhUtils.getMonseterIcon (madatas [i] ["imageId"].ToString ());

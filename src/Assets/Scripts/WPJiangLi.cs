@@ -16,7 +16,7 @@ public class WPJiangLi : MonoBehaviour {
 
 		for (int i = 0; i < wpDatas.Count; i++) {
 			JHDataTools.addUserWuPin(wpDatas[i]);
-			Transform wp = (Transform)Instantiate (wpGmItem);
+			Transform wp = Instantiate (wpGmItem);
 			wp.SetParent (wpParent, false);
 			string skIds = wpDatas [i] ["wupinId"].ToString ();
 			wp.GetComponent<Image>().overrideSprite = JhUtils.getWuPiIcon (skIds);

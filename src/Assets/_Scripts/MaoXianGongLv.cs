@@ -57,7 +57,7 @@ public class MaoXianGongLv : MonoBehaviour {
                 continue;
             }
             dic.Add(c1[i]["id"].ToString());
-            Button item= Instantiate(maoXianItem) as Button;
+            Button item= Instantiate(maoXianItem);
             item.transform.Find("Text").GetComponent<Text>().text = c1[i]["nickName"].ToString();
             item.transform.Find("good/zan").GetComponent<Text>().text = "×" + c1[i]["good"].ToString();
             item.transform.SetParent(parentContent, false);
@@ -79,7 +79,7 @@ public class MaoXianGongLv : MonoBehaviour {
                 continue;
             }
             dic.Add(c2[i]["id"].ToString());
-            Button item = Instantiate(maoXianItem) as Button;
+            Button item = Instantiate(maoXianItem);
             item.transform.Find("Text").GetComponent<Text>().text = c2[i]["nickName"].ToString();
             item.transform.Find("good/zan").GetComponent<Text>().text = "×" + c2[i]["good"].ToString();
             item.transform.SetParent(parentContent, false);

@@ -573,7 +573,7 @@ public class NewPlayerGuide : MonoBehaviour {
 
     private void InMaoXian3Click()
     {
-        Transform temp = GameObject.Find("Window/PK/right/2/gw").GetComponent<Transform>();
+        Transform temp = GameObject.Find("Window/PK/right/2/gw").transform;
         Button bt = temp.GetComponent<Button>();
         addEvent(bt, delegate() {
             IntoMaoXian3Massage();

@@ -118,7 +118,7 @@ public class factionMap : MonoBehaviour {
                 seqSeq.Append(tween_out);
                 seqSeq.SetLoops(-1, LoopType.Yoyo);
 
-                ((RectTransform)go.GetComponent<RectTransform>()).anchoredPosition = borthEntssPoint[i % borthEntssPoint.Count];
+                go.GetComponent<RectTransform>().anchoredPosition = borthEntssPoint[i % borthEntssPoint.Count];
             }
         }
 
@@ -158,7 +158,7 @@ public class factionMap : MonoBehaviour {
                 seqSeq.Append(tween_out);
                 seqSeq.SetLoops(-1, LoopType.Yoyo);
 
-                ((RectTransform)go.GetComponent<RectTransform>()).anchoredPosition = borthEntssPoint[(i+ jsonMapInfo.Count) % borthEntssPoint.Count];
+                go.GetComponent<RectTransform>().anchoredPosition = borthEntssPoint[(i+ jsonMapInfo.Count) % borthEntssPoint.Count];
             }
         }
 

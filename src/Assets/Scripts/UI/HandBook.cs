@@ -48,7 +48,7 @@ public class HandBook : MonoBehaviour {
         clrearMon();
         var data = jd["data"];
         for (int i = 0;i < data.Count; i++) {
-            Transform tf = (Transform)Instantiate(monItem);
+            Transform tf = Instantiate(monItem);
             tf.SetParent(monParent, false);
             Image head = tf.Find("head").GetComponent<Image>();
             string mid = data[i]["id"].ToString();

@@ -590,7 +590,7 @@ public class KofFifger : MonoBehaviour
     public void openShop()
     {
         JiFenShop sp = Resources.Load<JiFenShop>("dialog/jiFenShop");
-        JiFenShop newsp = Instantiate(sp) as JiFenShop;
+        JiFenShop newsp = Instantiate(sp);
         newsp.transform.SetParent(GameObject.Find("Window/dialog").transform, false);
         newsp.initShop();
     }

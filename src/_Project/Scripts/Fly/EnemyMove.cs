@@ -210,7 +210,7 @@ public class EnemyMove : MonoBehaviour
         rig.velocity += Vector3.right * 2f;
         Image image = GetComponentInChildren<Image>();
         image.DOColor(new Color(1, 1, 1, 0), 1f);
-        GameObject go = Instantiate(deathEffect) as GameObject;
+        GameObject go = Instantiate(deathEffect);
         go.transform.SetParent(transform, false);
         go.transform.localPosition = new Vector3(0, 0, 0);
         //延迟销毁
@@ -252,7 +252,7 @@ public class EnemyMove : MonoBehaviour
             {
                 yield break;
             }
-            RectTransform Go = Instantiate(bull) as RectTransform;
+            RectTransform Go = Instantiate(bull);
             Go.SetParent(transform.parent, false);
             Go.localPosition = new Vector3(transform.localPosition.x - 80, transform.localPosition.y, 0);
             EnemyMove EM = Go.GetComponent<EnemyMove>();
@@ -280,7 +280,7 @@ public class EnemyMove : MonoBehaviour
         RectTransform HZ = huoZhu.GetComponent<RectTransform>();
         StartCoroutine(FireWarning());
         yield return new WaitForSeconds(1 + (14 - Speed) / 5 * 0.5f);
-        RectTransform Go = Instantiate(HZ) as RectTransform;
+        RectTransform Go = Instantiate(HZ);
         Go.SetParent(transform, false);
         Go.localPosition = new Vector3(23, 0, 0);
 
@@ -295,7 +295,7 @@ public class EnemyMove : MonoBehaviour
         GameObject warning = Resources.Load("Fly/warning") as GameObject;
         yield return new WaitForSeconds(0);
         RectTransform FW = warning.GetComponent<RectTransform>();
-        RectTransform Go = Instantiate(FW) as RectTransform;
+        RectTransform Go = Instantiate(FW);
         Go.SetParent(transform.parent, false);
         Go.localPosition = new Vector3(-808f, transform.localPosition.y, -20);
         Go.GetComponent<FlyWarning>().enemy = gameObject;

@@ -217,7 +217,7 @@ public class JhSetting : MonoBehaviour
 
     public void openSubmit()
     {
-        SubmitJY submitDy = (SubmitJY)GameObject.Instantiate(Resources.Load<SubmitJY>("dialog/submitJY"));
+        SubmitJY submitDy = GameObject.Instantiate(Resources.Load<SubmitJY>("dialog/submitJY"));
         submitDy.transform.SetParent(transform.parent, false);
     }
 }

@@ -622,7 +622,7 @@ public class PKControl : MonoBehaviour
                 continue;
             }
             PkEffect pff = Instantiate(peff);
-            pff.transform.transform.localPosition = new Vector3(1000, 1000, 1000);
+            pff.transform.localPosition = new Vector3(1000, 1000, 1000);
             Destroy(pff.gameObject, 1);
         }
 
@@ -646,7 +646,7 @@ public class PKControl : MonoBehaviour
                 continue;
             }
             GameObject bu = Instantiate(buff);
-            bu.transform.transform.localPosition = new Vector3(1000, 1000, 1000);
+            bu.transform.localPosition = new Vector3(1000, 1000, 1000);
             Destroy(bu, 1);
         }
         yield return 0;
