@@ -14,7 +14,7 @@ public class TK_CollisionDetection : MonoBehaviour
 
     private void OnTriggerStay2D(Collider2D collider)
     {
-        if (collider.tag == "Player")
+        if (collider.tag == TankConstDefine.playerTag)
         {
             PlayerRb2D.velocity = Vector2.down * 1f;
         }
@@ -22,7 +22,7 @@ public class TK_CollisionDetection : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collider)
     {
-        if (collider.tag == "Player")
+        if (collider.tag == TankConstDefine.playerTag)
         {
             PlayerRb2D = collider.GetComponent<Rigidbody2D>();
             warningImage.gameObject.SetActive(true);
@@ -31,7 +31,7 @@ public class TK_CollisionDetection : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collider)
     {
-        if (collider.tag == "Player")
+        if (collider.tag == TankConstDefine.playerTag)
         {
             warningImage.gameObject.SetActive(false);
         }

@@ -418,7 +418,7 @@ public class FlyPlayerController : MonoBehaviour
     }
     private void RefreshAttack()
     {
-        attackColdTimer = 4;
+        attackColdTimer = attackColdTimes;
         isColdAttack = false;
         attackMask.fillAmount = 0;
         attackBt.enabled = true;

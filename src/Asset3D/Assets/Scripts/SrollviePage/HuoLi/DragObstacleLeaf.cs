@@ -13,7 +13,7 @@ public class DragObstacleLeaf : MonoBehaviour, IDragHandler, IBeginDragHandler, 
     {
 
         drag_icon = new GameObject("icon");
-        drag_icon.tag = "ObstacleStone";
+        drag_icon.tag = TankConstDefine.StoneTag;
         drag_icon.transform.SetParent(TankGameCtrl.instance.mapLayer.transform.Find("ObstacleLayer"), false);
         RectTransform rt = drag_icon.AddComponent<RectTransform>();
         rt.pivot = new Vector2(0.5f, 0.5f);
