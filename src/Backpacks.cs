@@ -113,9 +113,9 @@ public class Backpacks: MonoBehaviour
         int childCount = this.backPackParent.childCount;
         for (int i = 0; i < childCount; i++)
         {
-            Button component = this.backPackParent.GetChild(i).GetComponent<Button>();
+            Button slotButton = this.backPackParent.GetChild(i).GetComponent<Button>();
             int index = i;
-            component.onClick.AddListener(delegate
+            slotButton.onClick.AddListener(delegate
             {
                 this.wuPinClick(index);
             });
@@ -279,8 +279,8 @@ public class Backpacks: MonoBehaviour
                                 return;
                             }
                         }
-                        int num = int.Parse(this.currentWpId);
-                        if (num >= 7001 && num <= 7007)
+                        int wpId = int.Parse(this.currentWpId);
+                        if (wpId >= 7001 && wpId <= 7007)
                         {
                             if (this.selectedUsMid == "-1")
                             {
@@ -333,7 +333,7 @@ public class Backpacks: MonoBehaviour
 		}
 		else
 		{
-			int num = JHJsonUtils.optionInt(jd, "state");
+			int state = JHJsonUtils.optionInt(jd, "state");
             if (jd["msg"].ToString() != "-1")
             {
                 this.UM.messageRect.showMessage(jd["msg"].ToString());
@@ -346,50 +346,50 @@ public class Backpacks: MonoBehaviour
 			{
 				base.StartCoroutine(this.initBackPacks(false, false));
 			}
-			if (num > 0)
+			if (state > 0)
 			{
 				int number = JHJsonUtils.optionInt(jd, "rCount");
 				JHDataTools.removeUserWuPin(this.currentUsWpId, number);
-				if (num == 12 || num == 1004)
+				if (state == 12 || state == 1004)
 				{
                     this.UM.TiLi = jd["tiLi"].ToString();
                     return;
 				}
-				else if (num == 13)
+				else if (state == 13)
 				{
 					this.UM.playAudio(this.UM.audioManager.b_god, false);
                     this.UM.jinBi.text = jd["jinbi"].ToString();
                     return;
 				}
-				else if (num == 1006 || num == 2012)
+				else if (state == 1006 || state == 2012)
 				{
                     this.UM.zuanShi.text = jd["zuanshi"].ToString();
                     return;
 				}
-				else if (num == 14)
+				else if (state == 14)
 				{
                     UserInfoJH.ShuLianDus = jd["shulianArr"];
                     return;
 				}
-				else if (num == 1007)
+				else if (state == 1007)
 				{
-					JsonData jsonData = new JsonData();
-                    jsonData.Add(jd["wpData"]);
-					this.UM.wuPinJLDig.showWuPin(jsonData);
+					JsonData wps = new JsonData();
+                    wps.Add(jd["wpData"]);
+					this.UM.wuPinJLDig.showWuPin(wps);
 					return;
 				}
-				else if (num == 1008)
+				else if (state == 1008)
 				{
                     JHDataTools.updateMonExp(jd["newMos"]);
                     return;
 				}
-				else if (num == 1100)
+				else if (state == 1100)
 				{
 					this.UM.playAudio(this.UM.audioManager.b_god, false);
                     this.UM.mingWang = jd["mingWang"].ToString();
                     return;
 				}
-				else if (num == 5001)
+				else if (state == 5001)
 				{
                     UserInfoJH.userMonsters.Remove(this.selectedUsMid);
                     this.comSelectUI.noClick();
@@ -404,19 +404,19 @@ public class Backpacks: MonoBehaviour
 					UserInfoJH.userMonsters.Remove(this.selectedUsMid);
                     comSelectUI.noClick() ;
 				}
-                JsonData jsonData2 = JHJsonUtils.optionJson(jd, "wpData");
-				if (jsonData2 != null)
+                JsonData wpData = JHJsonUtils.optionJson(jd, "wpData");
+				if (wpData != null)
 				{
-					JsonData jsonData3 = new JsonData();
-					jsonData3.Add(jsonData2);
-					this.UM.wuPinJLDig.showWuPin(jsonData3);
+					JsonData wps = new JsonData();
+					wps.Add(wpData);
+					this.UM.wuPinJLDig.showWuPin(wps);
 				}
 				else
 				{
-                    JsonData jsonData4 = JHJsonUtils.optionJson(jd, "newMos");
-					if (jsonData4 != null)
+                    JsonData newMos = JHJsonUtils.optionJson(jd, "newMos");
+					if (newMos != null)
 					{
-						JHDataTools.addUsMonster(jsonData4);
+						JHDataTools.addUsMonster(newMos);
 					}
 				}
 			}
@@ -436,12 +436,12 @@ public class Backpacks: MonoBehaviour
             this.zbType = wupinData.type;
             this.currentWpId = wupinData.wpId;
             string zhuangBeiShuXing = JHDataTools.getZhuangBeiShuXing(wupinData);
-            string text = string.Empty;
+            string equippedMark = string.Empty;
             if (wupinData.guaiWuId != "0")
             {
-                text = "(已装备)";
+                equippedMark = "(已装备)";
             }
-            this.desName.text = wupinData.name + text;
+            this.desName.text = wupinData.name + equippedMark;
             if (wupinData.gouMaiGod == 0)
             {
                 this.desGod.text = "购价:-";
@@ -455,10 +455,10 @@ public class Backpacks: MonoBehaviour
             this.desDescript.text = wupinData.description + "\n<color=#0EFF00FF>" + zhuangBeiShuXing + "</color>";
             if (wupinData.type == "盘古石")
             {
-                string text2 = wupinData.skils.Split(new char[]{'|'})[1];
-                if (text2 != "-1")
+                string skillId = wupinData.skils.Split(new char[]{'|'})[1];
+                if (skillId != "-1")
                 {
-                    this.desDescript.text = this.desDescript.text + "(" + UserInfoJH.Skills[text2].race + ")\n" + UserInfoJH.Skills[text2].description;
+                    this.desDescript.text = this.desDescript.text + "(" + UserInfoJH.Skills[skillId].race + ")\n" + UserInfoJH.Skills[skillId].description;
                 }
             }
             this.desWpTitleImage.overrideSprite = this.backPackParent.GetChild(index).Find("wuPinIcon").GetComponent<Image>().sprite;
@@ -487,23 +487,23 @@ public class Backpacks: MonoBehaviour
 			this.backpacks[i].usWpId = null;
 			this.backpacks[i].wpName.text = string.Empty;
 		}
-		int num = 0;
+		int slot = 0;
 		foreach (WupinData current in this.daoju.Values)
 		{
-			if (num > 63)
+			if (slot > 63)
 			{
 				break;
 			}
-			Image image2 = this.backpacks[num].wpBt.image;
+			Image image2 = this.backpacks[slot].wpBt.image;
 			image2.sprite = JhUtils.getWuPiIcon(current.wpId, false);
-			this.backpacks[num].wpName.text = current.name;
-			this.backpacks[num].usWpId = current.uWpId;
+			this.backpacks[slot].wpName.text = current.name;
+			this.backpacks[slot].usWpId = current.uWpId;
 			if (current.count > 1)
 			{
-				this.backpacks[num].wpNum.text = current.count.ToString();
-				backpacks[num].wpNum.gameObject.SetActive(true);
+				this.backpacks[slot].wpNum.text = current.count.ToString();
+				backpacks[slot].wpNum.gameObject.SetActive(true);
 			}
-			num++;
+			slot++;
 		}
 	}
 
@@ -524,23 +524,23 @@ public class Backpacks: MonoBehaviour
             this.backpacks[i].usWpId = null;
             this.backpacks[i].wpName.text = string.Empty;
         }
-        int num = 0;
+        int slot = 0;
         foreach (WupinData current in this.zhuangbei.Values)
         {
-            if (num >= 64)
+            if (slot >= 64)
             {
                 break;
             }
-            Image image2 = this.backpacks[num].wpBt.image;
+            Image image2 = this.backpacks[slot].wpBt.image;
             image2.sprite = JhUtils.getWuPiIcon(current.wpId, false);
-            this.backpacks[num].wpName.text = current.name;
-            this.backpacks[num].usWpId = current.uWpId;
+            this.backpacks[slot].wpName.text = current.name;
+            this.backpacks[slot].usWpId = current.uWpId;
             if (current.count > 1)
             {
-                this.backpacks[num].wpNum.text = current.count.ToString();
-                this.backpacks[num].wpNum.gameObject.SetActive(true);
+                this.backpacks[slot].wpNum.text = current.count.ToString();
+                this.backpacks[slot].wpNum.gameObject.SetActive(true);
             }
-            num++;
+            slot++;
         }
 	}
 

@@ -52,22 +52,22 @@ public class ChatGetMessage : MonoBehaviour
             UM.messageRect.showMessage("该频道是无法发言的噢！");
             return;
         }
-        string text = this.contxt.text.Trim();
-        if (text.Length < 1)
+        string msg = this.contxt.text.Trim();
+        if (msg.Length < 1)
         {
             UM.messageRect.showMessage("请输入聊天内容");
             return;
         }
-        if (text.Length > 30)
+        if (msg.Length > 30)
         {
             UM.messageRect.showMessage("最多只能输入30个字噢！");
             return;
         }
-        text = text.Replace('¤', ' ');
-        string text2 = JhUtils.checkZString(text);
-        if (text2 != null)
+        msg = msg.Replace('¤', ' ');
+        string dirtyWordMsg = JhUtils.checkZString(msg);
+        if (dirtyWordMsg != null)
         {
-            UM.messageRect.showMessage(text2);
+            UM.messageRect.showMessage(dirtyWordMsg);
             return;
         }
         if (!this.canSend)
@@ -76,13 +76,13 @@ public class ChatGetMessage : MonoBehaviour
             return;
         }
         this.contxt.text = string.Empty;
-        if (this.lastMsg == text)
+        if (this.lastMsg == msg)
         {
             UM.messageRect.showMessage("不要重复发送消息噢！");
             return;
         }
-        this.lastMsg = text;
-        this.UM.StartCoroutine(this.ieSend(text));
+        this.lastMsg = msg;
+        this.UM.StartCoroutine(this.ieSend(msg));
     }
 
     private void waitTimeSend()
@@ -116,27 +116,27 @@ public class ChatGetMessage : MonoBehaviour
             })[1]);
             return;
         }
-        string text = this.currentMsgType;
-        if (text == "全部")
+        string channel = this.currentMsgType;
+        if (channel == "全部")
         {
-            text = "世界";
+            channel = "世界";
         }
-        string text2 = string.Empty;
+        string chenHao = string.Empty;
         if (string.IsNullOrEmpty(AppGlobal.UM._selfChenHao))
         {
-            text2 = string.Empty;
+            chenHao = string.Empty;
         }
         else
         {
-            text2 = AppGlobal.UM._selfChenHao;
+            chenHao = AppGlobal.UM._selfChenHao;
         }
-        string newValue = text.Substring(0, 2);
-        string nickName = "<color=white>[" + newValue + "]</color>" + this.UM.nickName.text;
-        this.addMeg(nickName, contentTxt, AppGlobal.USER_ID, this.UM.level.text, this.UM.HeadId, this.UM.vipLevel.ToString(), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), text2);
+        string channelTag = channel.Substring(0, 2);
+        string nickName = "<color=white>[" + channelTag + "]</color>" + this.UM.nickName.text;
+        this.addMeg(nickName, contentTxt, AppGlobal.USER_ID, this.UM.level.text, this.UM.HeadId, this.UM.vipLevel.ToString(), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), chenHao);
         HtppUtil htppUtil = new HtppUtil();
         WWWForm wWWForm = new WWWForm();
         wWWForm.AddField("content", JHCodeUtil.Encrypt(contentTxt, AppGlobal.MMKey));
-        wWWForm.AddField("type", JHCodeUtil.Encrypt(text, AppGlobal.MMKey));
+        wWWForm.AddField("type", JHCodeUtil.Encrypt(channel, AppGlobal.MMKey));
         htppUtil.post(AppGlobal.SERVER_IP + ServerAction.sendMessage, wWWForm);
         htppUtil.resultHandler += new HtppUtil.ResultEvent(this.sendHu_resultHandler);
     }
@@ -230,44 +230,44 @@ public class ChatGetMessage : MonoBehaviour
             UnityEngine.Debug.Log("json空的");
             return;
         }
-        JsonData jsonData = jd["msgs"];
-        for (int i = jsonData.Count - 1; i >= 0; i--)
+        JsonData msgs = jd["msgs"];
+        for (int i = msgs.Count - 1; i >= 0; i--)
         {
-            string text = jsonData[i]["content"].ToString();
-            int num = int.Parse(jsonData[i]["id"].ToString());
-            if (this.MessageId < num && jsonData[i]["type"].ToString() == "系统消息")
+            string msgContent = msgs[i]["content"].ToString();
+            int msgId = int.Parse(msgs[i]["id"].ToString());
+            if (this.MessageId < msgId && msgs[i]["type"].ToString() == "系统消息")
             {
                 //系统公告和红包进通知栏
                 JHnotify notify = UnityEngine.GameObject.Find("Window").transform.Find("notify").GetComponent<JHnotify>();
-                this.UM.StartCoroutine(notify.addMes(text, "0", JHJsonUtils.optionString(jsonData[i], "hbId") ?? "0"));
+                this.UM.StartCoroutine(notify.addMes(msgContent, "0", JHJsonUtils.optionString(msgs[i], "hbId") ?? "0"));
             }
             if (i < 2)
             {
-                this.scrollDialog.addMeg(jsonData[i]["nickName"].ToString(), text);
+                this.scrollDialog.addMeg(msgs[i]["nickName"].ToString(), msgContent);
             }
-            if (this.MessageId < num)
+            if (this.MessageId < msgId)
             {
-                this.MessageId = num;
+                this.MessageId = msgId;
             }
-            string text2 = jsonData[i]["uid"].ToString();
-            if (!(AppGlobal.USER_ID == text2) || this.first)
+            string uid = msgs[i]["uid"].ToString();
+            if (!(AppGlobal.USER_ID == uid) || this.first)
             {
-                string vip = jsonData[i]["vipLevel"].ToString();
-                string chenHao = JHJsonUtils.optionString(jsonData[i], "name");
+                string vip = msgs[i]["vipLevel"].ToString();
+                string chenHao = JHJsonUtils.optionString(msgs[i], "name");
                 if (string.IsNullOrEmpty(chenHao))
                 {
                     chenHao = string.Empty;
                 }
                 string nickName = string.Empty;
-                if (AppGlobal.USER_ID != text2)
+                if (AppGlobal.USER_ID != uid)
                 {
-                    nickName = jsonData[i]["nickName"].ToString() + "<color=white>[" + jsonData[i]["type"].ToString().Substring(0, 2) + "]</color>";
+                    nickName = msgs[i]["nickName"].ToString() + "<color=white>[" + msgs[i]["type"].ToString().Substring(0, 2) + "]</color>";
                 }
                 else
                 {
-                    nickName = "<color=white>[" + jsonData[i]["type"].ToString().Substring(0, 2) + "]</color>" + jsonData[i]["nickName"].ToString();
+                    nickName = "<color=white>[" + msgs[i]["type"].ToString().Substring(0, 2) + "]</color>" + msgs[i]["nickName"].ToString();
                 }
-                this.addMeg(nickName, text, text2, jsonData[i]["level"].ToString(), jsonData[i]["headGid"].ToString(), vip, jsonData[i]["time"].ToString(), chenHao);
+                this.addMeg(nickName, msgContent, uid, msgs[i]["level"].ToString(), msgs[i]["headGid"].ToString(), vip, msgs[i]["time"].ToString(), chenHao);
             }
         }
         this.first = false;
@@ -325,23 +325,23 @@ public class ChatGetMessage : MonoBehaviour
                 this.SUI.showUsInfo(suid);
             });
         }
-        string[] mid = contentTxt.Split(new char[]
+        string[] parts = contentTxt.Split(new char[]
         {
             '¤'
         });
-        if (mid.Length == 4)
+        if (parts.Length == 4)
         {
-            charItem2.content.text = "<color=#2800FFFF>" + mid[2] + "</color>";
-            string glxId = mid[3];
-            if (glxId != null)
+            charItem2.content.text = "<color=#2800FFFF>" + parts[2] + "</color>";
+            string linkType = parts[3];
+            if (linkType != null)
             {
-                if (!(glxId == "SW"))
+                if (!(linkType == "SW"))
                 {
-                    if (glxId == "WP")
+                    if (linkType == "WP")
                     {
                         charItem2.btn.onClick.AddListener(delegate
                         {
-                            this.SZBD.openRealZbInfo(mid[1]);
+                            this.SZBD.openRealZbInfo(parts[1]);
                         });
                     }
                 }
@@ -349,7 +349,7 @@ public class ChatGetMessage : MonoBehaviour
                 {
                     charItem2.btn.onClick.AddListener(delegate
                     {
-                        this.UM.canMonsterInfo.getMonsterInfo(mid[1]);
+                        this.UM.canMonsterInfo.getMonsterInfo(parts[1]);
                     });
                 }
             }
@@ -421,12 +421,12 @@ public class ChatGetMessage : MonoBehaviour
                     case 3:
                         if (string.IsNullOrEmpty(AppGlobal.duiWuType))
                         {
-                            string text = AppGlobal.duiWuType;
-                            if (text == "部争")
+                            string duiWuName = AppGlobal.duiWuType;
+                            if (duiWuName == "部争")
                             {
-                                text = "部落之争";
+                                duiWuName = "部落之争";
                             }
-                            this.UM.messageRect.showMessage("你尚未加入" + text + "队伍！快加邀请小伙伴攻陷副本吧！");
+                            this.UM.messageRect.showMessage("你尚未加入" + duiWuName + "队伍！快加邀请小伙伴攻陷副本吧！");
                             return;
                         }
                         this.btInit();
@@ -468,11 +468,11 @@ public class ChatGetMessage : MonoBehaviour
             UnityEngine.Debug.Log("json空的");
             return;
         }
-        JsonData jsonData = jd["data"];
-        for (int i = jsonData.Count - 1; i >= 0; i--)
+        JsonData notices = jd["data"];
+        for (int i = notices.Count - 1; i >= 0; i--)
         {
-            string content = jsonData[i]["msg"].ToString();
-            this.addMeg("传闻", content, "-1", "99", "-1", "0", jsonData[i]["createTime"].ToString(), string.Empty);
+            string content = notices[i]["msg"].ToString();
+            this.addMeg("传闻", content, "-1", "99", "-1", "0", notices[i]["createTime"].ToString(), string.Empty);
         }
     }
 

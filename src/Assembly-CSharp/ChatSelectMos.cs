@@ -174,20 +174,20 @@ public class ChatSelectMos : MonoBehaviour
         }
         else
         {
-            foreach (WupinData current2 in UserInfoJH.userWupinList.Values)
+            foreach (WupinData wp in UserInfoJH.userWupinList.Values)
             {
-                Transform transform2 = UnityEngine.Object.Instantiate<GameObject>(this.moItem).transform;
-                Button optionBtn2 = transform2.GetComponent<Button>();
-                Image headImg2 = transform2.Find("img").GetComponent<Image>();
-                headImg2.overrideSprite = JhUtils.getWuPiIcon(current2.wpId, false);
-                Text nameAndLevel2 = transform2.Find("nameAndLevel").GetComponent<Text>();
-                WupinData mos2 = current2;
-                nameAndLevel2.text = mos2.name;
-                optionBtn2.onClick.AddListener(delegate
+                Transform item = UnityEngine.Object.Instantiate<GameObject>(this.moItem).transform;
+                Button optionBtn = item.GetComponent<Button>();
+                Image headImg = item.Find("img").GetComponent<Image>();
+                headImg.overrideSprite = JhUtils.getWuPiIcon(wp.wpId, false);
+                Text nameText = item.Find("nameAndLevel").GetComponent<Text>();
+                WupinData mos2 = wp;
+                nameText.text = mos2.name;
+                optionBtn.onClick.AddListener(delegate
                 {
                     this.ShowWpInfo(mos2);
                 });
-                transform2.SetParent(this.wpItemParent, false);
+                item.SetParent(this.wpItemParent, false);
             }
         }
     }
@@ -290,7 +290,7 @@ public class ChatSelectMos : MonoBehaviour
         this.mofa.text = "魔法:" + mos.mofa;
         this.ack.text = "攻击:" + mos.sAttack;
         this.speed.text = "速度:" + mos.speed;
-        string[] array = mos.Skills.Split(new char[]
+        string[] skillIds = mos.Skills.Split(new char[]
         {
             '|'
         });
@@ -304,15 +304,15 @@ public class ChatSelectMos : MonoBehaviour
         {
             this.nameJh.transform.GetChild(0).gameObject.SetActive(false);
         }
-        if (array.Length > 1)
+        if (skillIds.Length > 1)
         {
-            for (int i = 1; i < array.Length; i++)
+            for (int i = 1; i < skillIds.Length; i++)
             {
                 if (i > 10)
                 {
                     break;
                 }
-                this.skils[i - 1].overrideSprite = JhUtils.getSkillIcon(UserInfoJH.Skills[array[i]].id);
+                this.skils[i - 1].overrideSprite = JhUtils.getSkillIcon(UserInfoJH.Skills[skillIds[i]].id);
             }
         }
     }

@@ -23,28 +23,28 @@ public class ScrollDialog : MonoBehaviour
 
     public void addMeg(string nickName, string contentTxt)
     {
-        string text = contentTxt.Split(new char[]
+        string line = contentTxt.Split(new char[]
         {
             '\n'
         })[0];
-        int num = Mathf.Min(text.Length, 10);
-        string[] array = contentTxt.Split(new char[]
+        int shownLength = Mathf.Min(line.Length, 10);
+        string[] parts = contentTxt.Split(new char[]
         {
             '¤'
         });
-        if (array.Length > 2)
+        if (parts.Length > 2)
         {
-            text = "<color=#00F4FFFF>" + nickName + "</color>:" + array[2];
+            line = "<color=#00F4FFFF>" + nickName + "</color>:" + parts[2];
         }
-        else if (text.Length < 10)
+        else if (line.Length < 10)
         {
-            text = "<color=#00F4FFFF>" + nickName + "</color>:" + text.Substring(0, num);
+            line = "<color=#00F4FFFF>" + nickName + "</color>:" + line.Substring(0, shownLength);
         }
         else
         {
-            text = "<color=#00F4FFFF>" + nickName + "</color>:" + text.Substring(0, num) + "...";
+            line = "<color=#00F4FFFF>" + nickName + "</color>:" + line.Substring(0, shownLength) + "...";
         }
-        this.itemList.Add(text);
+        this.itemList.Add(line);
         if (this.itemList.Count > 2)
         {
             this.itemList.RemoveAt(0);
