@@ -355,10 +355,9 @@ public class ShopManager : MonoBehaviour {
                     wpCountTxt.gameObject.SetActive(false);
                     string[] skilIDs = skils.Split('|');
                     if(skilIDs.Length>1){
-                        string[] ijs = skils.Split('|');
                         itDesc.text += "\n<color=#B2B2B2FF>附带技能:</color><color=#00AAFFFF>\n";
                         for(int ip = 1;ip<skilIDs.Length;ip++){
-                            itDesc.text += "【"+UserInfoJH.Skills[ijs[ip]].name+"】";
+                            itDesc.text += "【"+UserInfoJH.Skills[skilIDs[ip]].name+"】";
                         }
                         itDesc.text += "</color>";
                     }
