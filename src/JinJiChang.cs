@@ -122,7 +122,7 @@ public class JinJiChang : MonoBehaviour {
             UM.setActiveForAnim(gameObject, false, 0, true);
             return;
         }
-        JsonData b = jd["data"];
+        JsonData opponents = jd["data"];
 
        
         //清空
@@ -142,22 +142,22 @@ public class JinJiChang : MonoBehaviour {
         {
             isFirstGM.SetActive(false);
         }
-        if (b==null)
+        if (opponents==null)
         {
             return;
         }
-        for (int i = 0; i < b.Count; i++)
+        for (int i = 0; i < opponents.Count; i++)
         {
             Direns[i].headBt.onClick.RemoveAllListeners();
-            string bid = b[i]["uid"].ToString();
-            Direns[i].headBt.image.overrideSprite = JhUtils.getMonseterModel(b[i]["headGid"].ToString());
+            string bid = opponents[i]["uid"].ToString();
+            Direns[i].headBt.image.overrideSprite = JhUtils.getMonseterModel(opponents[i]["headGid"].ToString());
 
             Direns[i].headBt.image.SetNativeSize();
 
-            string tempNickName = b[i]["nickName"].ToString();
+            string tempNickName = opponents[i]["nickName"].ToString();
             Direns[i].nameTxt.text = tempNickName;
-            Direns[i].shiWuLian.text = b[i]["level"].ToString();
-            Direns[i].paiMing.text = "排名:" + b[i]["paiMin"].ToString();
+            Direns[i].shiWuLian.text = opponents[i]["level"].ToString();
+            Direns[i].paiMing.text = "排名:" + opponents[i]["paiMin"].ToString();
             if (i == 4)
             {
                 Direns[i].paiMing.text = Direns[i].paiMing.text + "(越级)";
@@ -170,7 +170,7 @@ public class JinJiChang : MonoBehaviour {
             });
         }
 
-        if (b.Count > 0 && UM.maoxianLevel == 19 && haveYinDao)
+        if (opponents.Count > 0 && UM.maoxianLevel == 19 && haveYinDao)
         {
             haveYinDao = false;
             List<TalkContentModel> cms = new List<TalkContentModel>();

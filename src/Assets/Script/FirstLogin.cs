@@ -80,10 +80,10 @@ public class FirstLogin : MonoBehaviour
         comeEffect.SetActive(false);
         comeEffect.SetActive(true);
 
-        var bbbb = gameObject.GetComponent<AudioSource>();
-        bbbb.Stop();
-        bbbb.clip = moSounds[index];
-        bbbb.Play();
+        var audioSource = gameObject.GetComponent<AudioSource>();
+        audioSource.Stop();
+        audioSource.clip = moSounds[index];
+        audioSource.Play();
         currentIndexMo = index;
         nowMon = index;
 

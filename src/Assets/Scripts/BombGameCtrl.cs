@@ -236,10 +236,10 @@ public class BombGameCtrl : MonoBehaviour
             emptyPos.RemoveAt(random);
         }
 
-        foreach (Vector2 vector2 in girdPos)
+        foreach (Vector2 pos in girdPos)
         {
-            int row = (int) vector2.x;
-            int col = (int) vector2.y;
+            int row = (int) pos.x;
+            int col = (int) pos.y;
 
             BombGird gird = Instantiate(girdPrefab);
             gird.transform.SetParent(bgLayer, false);
@@ -677,10 +677,10 @@ public class BombGameCtrl : MonoBehaviour
     {
         if (player != null && player.currentBombCount < player.getMaxCount())
         {
-            Vector2 vector2 = player.getRowAndCol();
-            if (!isHaveBombInPos(vector2))
+            Vector2 playerPos = player.getRowAndCol();
+            if (!isHaveBombInPos(playerPos))
             {
-                player.dropBombPos((int) vector2.x, (int) vector2.y);
+                player.dropBombPos((int) playerPos.x, (int) playerPos.y);
                 AppGlobal.UM.playAudio(AppGlobal.UM.audioManager.b_OPEN);
             }
         }

@@ -111,10 +111,10 @@ public class BuZhenSelectMonster : MonoBehaviour
 
     void OnEnable()
     {
-        StartCoroutine(te());
+        StartCoroutine(ieInitSelectMos());
     }
 
-    private IEnumerator te() {
+    private IEnumerator ieInitSelectMos() {
         initSelectMos();
         yield return null;
     }

@@ -72,10 +72,10 @@ public class SignSystem : MonoBehaviour {
 			}
 		}
 		gameObject.SetActive(true);
-		int isSigend = int.Parse((userData["qDay"]).ToString());
+		int signedDays = int.Parse((userData["qDay"]).ToString());
 
 		JsonData awardInfo = jd["list"];
-		bool isX = true;
+		bool selectNotPlaced = true;
 
 		for(int i = 0;i<signItemLists.Count;i++){
 			signItemLists[i].wupin.overrideSprite = JhUtils.getWuPiIcon((awardInfo[i]["wpId"]).ToString(),false);
@@ -85,11 +85,11 @@ public class SignSystem : MonoBehaviour {
 			});
 
 			signItemLists[i].signedText.text = "×"+(awardInfo[i]["wpCount"]).ToString();
-			if(i<isSigend){
+			if(i<signedDays){
 				signItemLists[i].maskImg.gameObject.SetActive(true);
 			}else{
-				if(isX){
-					isX = !isX;
+				if(selectNotPlaced){
+					selectNotPlaced = !selectNotPlaced;
 					selectTf.SetParent(signItemLists[i].transform,false);
 				}
 			}

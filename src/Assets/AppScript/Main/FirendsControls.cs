@@ -381,9 +381,9 @@ public class FirendsControls : MonoBehaviour
             UM.messageRect.showMessage("系统好像并不想搭理你，快去添加好友吧！");
             return;
         }
-        GameObject odig = Instantiate<GameObject>(Resources.Load<GameObject>("dialog/chatSelectMos"));
-        odig.transform.SetParent(parent, false);
-        odig.GetComponent<ChatSelectMos>().isWorldChat = false;
+        GameObject selectMosGm = Instantiate<GameObject>(Resources.Load<GameObject>("dialog/chatSelectMos"));
+        selectMosGm.transform.SetParent(parent, false);
+        selectMosGm.GetComponent<ChatSelectMos>().isWorldChat = false;
     }
 
     public void sendMsgByMOS(string contenctMsg)
@@ -483,22 +483,22 @@ public class FirendsControls : MonoBehaviour
         ci.transform.SetParent(contentParent, false);
         ci.transform.SetAsFirstSibling();
         ci.nickName.text = nickName + ":";
-        string[] fgf = contentTxt.Split('¤');
-        if (fgf.Length == 4)
+        string[] parts = contentTxt.Split('¤');
+        if (parts.Length == 4)
         {
-            ci.content.text = "<color=#2800FFFF>" + fgf[2] + "</color>";
-            switch (fgf[3])
+            ci.content.text = "<color=#2800FFFF>" + parts[2] + "</color>";
+            switch (parts[3])
             {
                 case "SW":
                     ci.contentBtn.onClick.AddListener(() =>
                     {
-                        UM.canMonsterInfo.getMonsterInfo(fgf[1]);
+                        UM.canMonsterInfo.getMonsterInfo(parts[1]);
                     });
                     break;
                 case "WP":
                     ci.contentBtn.onClick.AddListener(() =>
                     {
-                        SZBD.openRealZbInfo(fgf[1]);
+                        SZBD.openRealZbInfo(parts[1]);
                     });
                     break;
             }

@@ -68,11 +68,11 @@ public class JhDataInfo
         return level;
     }
 
-    public static void setByColor(string color16, Image model) //别异
+    public static void setByColor(string byColor, Image model) //别异
     {
-        Material dashboardNeedlesMaterial = Resources.Load<Material>("jhShader/yixing"); ;
-        model.material = new Material(dashboardNeedlesMaterial);
-        model.material.SetInt("_Hue", int.Parse(color16));
+        Material yixingMaterial = Resources.Load<Material>("jhShader/yixing"); ;
+        model.material = new Material(yixingMaterial);
+        model.material.SetInt("_Hue", int.Parse(byColor));
     }
 
     public static Dictionary<int, string> PingJia = new Dictionary<int, string>();

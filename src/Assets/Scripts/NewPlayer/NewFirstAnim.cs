@@ -254,11 +254,11 @@ public class NewFirstAnim : MonoBehaviour
 		{
 			Image img = this.xiBaoGroup.GetChild(i).GetComponent<Image>();
 			img.DOFade(1f, 2f - (float)i * 0.1f).SetEase(Ease.InSine).SetDelay((float)i * 0.1f);
-			Vector3 vector = img.transform.localPosition;
+			Vector3 targetPos = img.transform.localPosition;
 			img.transform.localPosition = new Vector3(0f, -380f, 0f);
 			img.transform.localScale = Vector3.zero;
 			img.rectTransform.DOScale(Vector3.one, 2f - (float)i * 0.1f).SetEase(Ease.OutSine).SetDelay((float)i * 0.1f);
-			img.rectTransform.DOLocalMove(vector, 2f - (float)i * 0.1f, false).SetDelay((float)i * 0.1f).SetEase(Ease.OutSine);
+			img.rectTransform.DOLocalMove(targetPos, 2f - (float)i * 0.1f, false).SetDelay((float)i * 0.1f).SetEase(Ease.OutSine);
 			img.transform.GetChild(0).GetComponent<ParticleSystem>().Play();
 		}
 		this.leafEffect.GetComponent<ParticleSystem>().Stop();
@@ -266,9 +266,9 @@ public class NewFirstAnim : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		this.ChangeTalk("这些神秘的细胞会通过不同的组合，进行 <size=45>繁殖</size>、<size=45>合成</size>。", false, false);
 		yield return new WaitForSeconds(1.5f);
-		for (int i2 = 0; i2 < this.xiBaoGroup.childCount; i2++)
+		for (int i = 0; i < this.xiBaoGroup.childCount; i++)
 		{
-			this.xiBaoGroup.GetChild(i2).DOLocalMove(new Vector3(this.xiBaoGroup.GetChild(i2).localPosition.x + (float)Random.Range(-10, 10), this.xiBaoGroup.GetChild(i2).localPosition.y + (float)Random.Range(-10, 10), 0f), Random.Range(1.4f, 2f), false).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
+			this.xiBaoGroup.GetChild(i).DOLocalMove(new Vector3(this.xiBaoGroup.GetChild(i).localPosition.x + (float)Random.Range(-10, 10), this.xiBaoGroup.GetChild(i).localPosition.y + (float)Random.Range(-10, 10), 0f), Random.Range(1.4f, 2f), false).SetEase(Ease.InOutSine).SetLoops(-1, LoopType.Yoyo);
 		}
 		this.leafEffect.SetActive(false);
 		this.lightEffect.GetComponent<ParticleSystem>().Stop();
@@ -327,13 +327,13 @@ public class NewFirstAnim : MonoBehaviour
 		AppGlobal.UM.playBackMusic(this.part3Music, 0.5f);
 		this.leftPanel.gameObject.SetActive(true);
 		this.rightPanel.gameObject.SetActive(true);
-		for (int i2 = 0; i2 < 3; i2++)
+		for (int i = 0; i < 3; i++)
 		{
-			this.leftPanel.GetChild(i2).GetComponent<Image>().DOFade(1f, 0.5f);
+			this.leftPanel.GetChild(i).GetComponent<Image>().DOFade(1f, 0.5f);
 		}
-		for (int i3 = 0; i3 < 3; i3++)
+		for (int i = 0; i < 3; i++)
 		{
-			this.rightPanel.GetChild(i3).GetComponent<Image>().DOFade(1f, 0.5f);
+			this.rightPanel.GetChild(i).GetComponent<Image>().DOFade(1f, 0.5f);
 		}
 		this.leftPanel.DOLocalMove(new Vector3(-300f, 40f),0.8f, false);
 		this.rightPanel.DOLocalMove(new Vector3(300f, 40f), 0.8f, false).OnComplete(delegate()

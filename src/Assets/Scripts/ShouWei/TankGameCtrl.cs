@@ -326,16 +326,16 @@ public class TankGameCtrl : MonoBehaviour
     #region 道具拾取与生成
     public void GetStonePropNum(int num)
     {
-        Transform temp = UILayer.Find("StoneButton");
+        Transform stoneButton = UILayer.Find("StoneButton");
         if (num > 0)
         {
-            temp.gameObject.SetActive(true);
-            Text test = temp.transform.Find("temp").GetComponent<Text>();
-            test.text = "X" + num;
+            stoneButton.gameObject.SetActive(true);
+            Text countTxt = stoneButton.transform.Find("temp").GetComponent<Text>();
+            countTxt.text = "X" + num;
         }
         else
         {
-            temp.gameObject.SetActive(false);
+            stoneButton.gameObject.SetActive(false);
         }
     }
     #endregion
@@ -456,16 +456,16 @@ public class TankGameCtrl : MonoBehaviour
     /// <param name="num"></param>
     public void GetLeafPropNum(int num)
     {
-        Transform temp = UILayer.Find("LeafButton");
+        Transform leafButton = UILayer.Find("LeafButton");
         if (num > 0)
         {
-            temp.gameObject.SetActive(true);
-            Text test = temp.transform.Find("temp").GetComponent<Text>();
-            test.text = "X" + num;
+            leafButton.gameObject.SetActive(true);
+            Text countTxt = leafButton.transform.Find("temp").GetComponent<Text>();
+            countTxt.text = "X" + num;
         }
         else
         {
-            temp.gameObject.SetActive(false);
+            leafButton.gameObject.SetActive(false);
         }
     }
     /// <summary>

@@ -62,25 +62,25 @@ public class BaoXiang : MonoBehaviour {
         }
         isLq = true;
         bgClose.SetActive(true);
-        var ywb = jd["wpData"];
+        var wpData = jd["wpData"];
         baoxiangs[currentBaoXiangindex].transform.Find("border").gameObject.SetActive(true);
-        baoxiangs[currentBaoXiangindex].overrideSprite = JhUtils.getWuPiIcon(ywb["wupinId"].ToString(),false);
-        string wpId = ywb["wupinId"].ToString();
+        baoxiangs[currentBaoXiangindex].overrideSprite = JhUtils.getWuPiIcon(wpData["wupinId"].ToString(),false);
+        string wpId = wpData["wupinId"].ToString();
         baoxiangs[currentBaoXiangindex].GetComponent<Button>().onClick.AddListener(()=> {
             AppGlobal.UM.zhuangBeiDes.openZbInfo(wpId);
             Debug.Log(wpId);
         });
         showWpSelectGm.gameObject.SetActive(true);
         int j = 0;
-        var ewb = jd["ewWps"];
+        var ewWps = jd["ewWps"];
         for (int i = 0; i < 3; i++) {
             if (currentBaoXiangindex != i) {
                 baoxiangs[i].transform.Find("border").gameObject.SetActive(true);
-                baoxiangs[i].overrideSprite = JhUtils.getWuPiIcon(ewb[j].ToString(), false);
-                string ww = ewb[j].ToString();
+                baoxiangs[i].overrideSprite = JhUtils.getWuPiIcon(ewWps[j].ToString(), false);
+                string ewWpId = ewWps[j].ToString();
                 baoxiangs[i].GetComponent<Button>().onClick.AddListener(() => {
-                    AppGlobal.UM.zhuangBeiDes.openZbInfo(ww);
-                    Debug.Log(ww + "   ----");
+                    AppGlobal.UM.zhuangBeiDes.openZbInfo(ewWpId);
+                    Debug.Log(ewWpId + "   ----");
                 });
                 j++;
                 if(j > 1)
@@ -89,6 +89,6 @@ public class BaoXiang : MonoBehaviour {
             }
         }
         showWpSelectGm.localPosition = baoxiangs[currentBaoXiangindex].transform.localPosition;
-        JHDataTools.addUserWuPin(ywb);
+        JHDataTools.addUserWuPin(wpData);
     }
 }

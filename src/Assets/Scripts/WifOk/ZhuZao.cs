@@ -444,8 +444,8 @@ public class ZhuZao : MonoBehaviour
 		}
         if (isZhuangBei)
         {
-            int[] asss = { 300, 3000, 5000, 20000, 60000, 200000 };
-            needGodTxt.text = "需要:" + asss[currentLv - 1] + "金币";
+            int[] needGolds = { 300, 3000, 5000, 20000, 60000, 200000 };
+            needGodTxt.text = "需要:" + needGolds[currentLv - 1] + "金币";
         }
         else
         {

@@ -905,17 +905,17 @@ public class TongLing : MonoBehaviour
                 {
                     string cz_type = cz.Split('|')[0];
                     //加成值
-                    int memo = (int)(float.Parse(cz.Split('|')[1]) * 100);
-                    string memoS = "+" + memo;
-                    if (memo < 0)
+                    int jiaCheng = (int)(float.Parse(cz.Split('|')[1]) * 100);
+                    string jiaChengStr = "+" + jiaCheng;
+                    if (jiaCheng < 0)
                     {
-                        memoS = "-" + Mathf.Abs(memo);
+                        jiaChengStr = "-" + Mathf.Abs(jiaCheng);
                     }
                     selectRoomParent.GetChild(j).Find("title").GetComponent<Text>().text
-                            = "<size=40>" + (j + 1) + "</size>\n<color=#7EFDE2FF><size=20>(" + UserInfoJH.allSkillCanshu[cz_type] + memoS + "%)</size></color>";
+                            = "<size=40>" + (j + 1) + "</size>\n<color=#7EFDE2FF><size=20>(" + UserInfoJH.allSkillCanshu[cz_type] + jiaChengStr + "%)</size></color>";
 
                     selectRoomParent.GetChild(j).Find("des").GetComponent<Text>().text
-                        = "<size=20>(" + UserInfoJH.allSkillCanshu[cz_type] + memoS + "%)</size>";
+                        = "<size=20>(" + UserInfoJH.allSkillCanshu[cz_type] + jiaChengStr + "%)</size>";
                 }
 
             }

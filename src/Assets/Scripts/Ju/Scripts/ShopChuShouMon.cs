@@ -57,16 +57,16 @@ public class ShopChuShouMon : MonoBehaviour
             Destroy(monParent.GetChild(i).gameObject);
         }
 
-        int i1 = 0;
+        int index = 0;
         foreach (Monsters mon in UserInfoJH.userMonsters.Values)
         {
             addMonsterItem(mon);
 
-            if (i1 == 0)
+            if (index == 0)
             {
                 moSelect(mon);
             }
-            i1++;
+            index++;
         }
 
     }
@@ -215,12 +215,12 @@ public class ShopChuShouMon : MonoBehaviour
         wWWForm.AddField("userMid", JHCodeUtil.Encrypt(currentUserMosId, AppGlobal.MMKey));
         wWWForm.AddField("pic", JHCodeUtil.Encrypt(piceV.ToString(), AppGlobal.MMKey));
 
-        httUtil.resultHandler += peiPeiClick_resultHandler;
+        httUtil.resultHandler += chuShouMon_resultHandler;
         httUtil.post(AppGlobal.SERVER_IP + ServerAction.chuShouMons, wWWForm);
 
     }
 
-    void peiPeiClick_resultHandler(WWW www, JsonData jd)
+    void chuShouMon_resultHandler(WWW www, JsonData jd)
     {
         UM.loding.closeLoding();
         if (www.error != null)
