@@ -174,7 +174,7 @@ public class ChatGetMessage : MonoBehaviour
             }
             else
             {
-                yield return new WaitForSeconds((float)this.waitTime * Time.timeScale);
+                yield return new WaitForSeconds(this.waitTime * Time.timeScale);
             }
             if (this.itemList.Count > 100)
             {

@@ -748,8 +748,7 @@ public class FirendsControls : MonoBehaviour
                     for (int i = 0; i < alljson.Count; i++)
                     {
                         JsonData jd = alljson[i];
-                        string ui = "uid";
-                        if (jd[ui].ToString() == AppGlobal.USER_ID)
+                        if (jd["uid"].ToString() == AppGlobal.USER_ID)
                         {
                             jd["headGid"] = UM.HeadId;
                             jd["nickName"] = UM.nickName.text;

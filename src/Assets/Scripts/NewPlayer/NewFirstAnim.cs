@@ -253,12 +253,12 @@ public class NewFirstAnim : MonoBehaviour
 		for (int i = 0; i < this.xiBaoGroup.childCount; i++)
 		{
 			Image img = this.xiBaoGroup.GetChild(i).GetComponent<Image>();
-			img.DOFade(1f, 2f - (float)i * 0.1f).SetEase(Ease.InSine).SetDelay((float)i * 0.1f);
+			img.DOFade(1f, 2f - i * 0.1f).SetEase(Ease.InSine).SetDelay(i * 0.1f);
 			Vector3 targetPos = img.transform.localPosition;
 			img.transform.localPosition = new Vector3(0f, -380f, 0f);
 			img.transform.localScale = Vector3.zero;
-			img.rectTransform.DOScale(Vector3.one, 2f - (float)i * 0.1f).SetEase(Ease.OutSine).SetDelay((float)i * 0.1f);
-			img.rectTransform.DOLocalMove(targetPos, 2f - (float)i * 0.1f, false).SetDelay((float)i * 0.1f).SetEase(Ease.OutSine);
+			img.rectTransform.DOScale(Vector3.one, 2f - i * 0.1f).SetEase(Ease.OutSine).SetDelay(i * 0.1f);
+			img.rectTransform.DOLocalMove(targetPos, 2f - i * 0.1f, false).SetDelay(i * 0.1f).SetEase(Ease.OutSine);
 			img.transform.GetChild(0).GetComponent<ParticleSystem>().Play();
 		}
 		this.leafEffect.GetComponent<ParticleSystem>().Stop();

@@ -78,8 +78,7 @@ public class ShopChuShouMon : MonoBehaviour
     private void addMonsterItem(Monsters m)
     {
 
-        Button monItem1 = (Button)GameObject.Instantiate(this.monItem);
-        Button monItem = monItem1.GetComponent<Button>();
+        Button monItem = Instantiate(this.monItem);
         MonsterItemScript mon = monItem.gameObject.GetComponent<MonsterItemScript>();
         Sprite sp = JhUtils.getMonseterIcon(m.mid);
         mon.headImg.overrideSprite = sp;
