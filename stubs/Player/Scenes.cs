@@ -34,7 +34,7 @@ public static class Scenes
             ("Window/firents/bg/selectFirendWindow", typeof(AddFriend), false),
             ("Window/maps", typeof(MapControl), false),
             ("Window/Adventure", typeof(Adventure), false),
-            // jobs-A
+            // chat, friends, small dialogs and the battle screen
             ("Window/Chat", typeof(ChatGetMessage), false),
             ("Window/scenceWindow/scrollDialog", typeof(ScrollDialog), true),
             ("Window/Chat/chatItemMe", typeof(CharItem), true), ("Window/Chat/chatItemOther", typeof(CharItem), true),
@@ -45,8 +45,7 @@ public static class Scenes
             ("Window/dialog/createMoester/xibaoMons/cell0", typeof(CreateItemDown), true),
             ("Window/testOpenSmallGame", typeof(TestOpenSmallGame), true),
             ("Window/PkEvent/PkResultDialog", typeof(UnityEngine.UI.Image), false),
-            // jobs-B
-            // B1
+            // monsters, formation, avatar, name and the adventure's rewards
             ("Window/dialog/createMoester/xibaoMons", typeof(CreateMoester), false),
             ("Window/dialog/createMoester/resultGm", typeof(CreateMoResult), false),
             ("Window/dialog/createMoester/xibaoMons/xiBaoPlace/1", typeof(UnityEngine.UI.Image), true), ("Window/dialog/createMoester/xibaoMons/xiBaoPlace/2", typeof(UnityEngine.UI.Image), true), ("Window/dialog/createMoester/xibaoMons/xiBaoPlace/3", typeof(UnityEngine.UI.Image), true),
@@ -71,12 +70,11 @@ public static class Scenes
             ("Window/dialog/buZhens/postions/4", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/5", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/6", typeof(BuZhenDropMe), true),
             ("Window/dialog/buZhens/postions/7", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/8", typeof(BuZhenDropMe), true), ("Window/dialog/buZhens/postions/9", typeof(BuZhenDropMe), true),
             ("Window/Adventure/getRewardItem/RewardImagePanel/i0", typeof(UnityEngine.UI.Image), true), ("Window/Adventure/getRewardItem/RewardImagePanel/i1", typeof(UnityEngine.UI.Image), true), ("Window/Adventure/getRewardItem/RewardImagePanel/i2", typeof(UnityEngine.UI.Image), true), ("Window/Adventure/getRewardItem/RewardImagePanel/i3", typeof(UnityEngine.UI.Image), true),
-            // B2
+            // daily quiz, escort and daily tasks
             ("Window/dialog/daTiGm", typeof(DaTi), false),
             ("Window/dialog/huSongGm", typeof(Escort), false),
             ("Window/dialog/huoyue", typeof(HuoYue), false),
-            // jobs-C
-            // C2
+            // forging, equipment, intro, line-up; notices, shops, settings, adventure, first recharge, welfare, handbook, profile, tool bar
             ("Window/dialog/zhuZao", typeof(ZhuZao), false), ("Window/dialog/zhuZao/wpItem", typeof(WuPinGmselect), true),
             ("Window/dialog/Monsters/wpSelect", typeof(WupinSelect), true),
             ("Window/dialog/Monsters/wpSelect/wupinParent/0", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/1", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/2", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/3", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/4", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/5", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/6", typeof(UnityEngine.UI.Button), true), ("Window/dialog/Monsters/wpSelect/wupinParent/7", typeof(UnityEngine.UI.Button), true),
@@ -97,15 +95,14 @@ public static class Scenes
             ("Window/dialog/userInfo", typeof(UserScript), false),
             ("Window/dialog/userInfo/shulianParent/wangling", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/shouzu", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/najia", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/juyan", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/putong", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/jingling", typeof(UnityEngine.UI.Image), true), ("Window/dialog/userInfo/shulianParent/longzu", typeof(UnityEngine.UI.Image), true),
             ("Window/NamalTools", typeof(OpenTools), true),
-            // jobs-D
-            // D1
+            // daily hub, territory, ranked and leaderboards
             ("Window/dialog/riChang", typeof(RiChang), false),
             ("Window/dialog/lingDiGm", typeof(LingDi), false),
             ("Window/dialog/lingDiGm/parentTf/ld1", typeof(UnityEngine.UI.Button), true), ("Window/dialog/lingDiGm/parentTf/ld2", typeof(UnityEngine.UI.Button), true), ("Window/dialog/lingDiGm/parentTf/ld3", typeof(UnityEngine.UI.Button), true),
             ("Window/dialog/paiWeiGm", typeof(PaiWei), false),
             ("Window/dialog/paiWeiGm/pa1", typeof(PaiWeiModel), true), ("Window/dialog/paiWeiGm/pa2", typeof(PaiWeiModel), true),
             ("Window/dialog/paiHangBang", typeof(PaiHangBang), false),
-            // D2
+            // tower, Burning Legion, backpack, fusion, warehouse, market monster, item info, rename and titles
             ("Window/dialog/qianCengTaGm", typeof(QianChengTa), false),
             ("Window/dialog/qianCengTaGm/modelInfo", typeof(PaiWeiModel), true),
             ("Window/dialog/ranshaoGm", typeof(RanShaoJunTuan), false),
@@ -128,7 +125,7 @@ public static class Scenes
             ("Window/zhuangBeiDes", typeof(ZhuangBeiDes), false),
             ("Window/dialog/monGaiMing", typeof(MonGaiMing), false),
             ("Window/dialog/userInfo/chenHao", typeof(UserChenHao), false),
-            // jobs-E
+            // events, arena, archaeology, achievements, recharge and VIP, race item, spores, food chain and talents
             ("Window/ScenceWinowMain/fuLi", typeof(ShowFuli), true),
             ("Window/dialog/jingjichang", typeof(JinJiChang), false),
             ("Window/dialog/daomuGM", typeof(KaoGu), false),
@@ -159,26 +156,23 @@ public static class Scenes
     static readonly Dictionary<string, int> arrays = new Dictionary<string, int>
     {
         ["FirstLogin.selectItemGms"] = 5, ["FirstLogin.choiceBtList"] = 5, ["FirstLogin.moSounds"] = 5, ["FirstLogin.raceImgSprites"] = 5,
-        // jobs-A
+        // chat, friends and small dialogs
         ["ChatGetMessage.btns"] = 5, ["ChatSelectMos.skils"] = 10, ["AddFriend.tJFriends"] = 3,
         ["SmallAssistant.TogList"] = 11, ["SmallAssistant.iconOriginal"] = 14, ["SmallAssistant.zhongZuIcon"] = 7, ["evolution.Fragments"] = 4,
-        // jobs-B
-        // B1
+        // monsters and adventure
         ["CreateMoester.txtCount"] = 7, ["MonsterSelect.huiGenTxts"] = 3, ["Adventure.levelList"] = 7,
-        // B2
+        // escort and daily tasks
         ["Escort.xiangSprite"] = 4, ["HuoYue.baoXiangs"] = 5, ["HuoYue.opendedImgs"] = 5, ["HuoYue.notOpendedImgs"] = 5,
-        // jobs-C
-        // C2
+        // forging, intro, adventure, battle screen, world map and sign-in
         ["ZhuZao.addZBButtons"] = 5, ["ZhuZao.addJYButtons"] = 2, ["NewFirstAnim.bg"] = 1, ["NewFirstAnim.seaImages"] = 2, ["NewFirstAnim.bgList"] = 4, ["NewFirstAnim.smallLongSprite"] = 3,
         ["MaoXianControl.lv"] = 7, ["PKControl.bgList"] = 3, ["PKControl.nameTxts"] = 2, ["MapControl.lands"] = 7, ["SignSystem.signItemLists"] = 7,
-        // jobs-D
-        // D1
+        // leaderboards, KOF 3v3, mini-game challenge and survival game
         ["PaiHangBang.firstLeftBts"] = 4, ["KofFifger.leftImgs"] = 3, ["KofFifger.rightImgs"] = 3, ["RiskGame.gameIcons"] = 6,
         ["Eat_Mananger.enemyNumberList"] = 12,
-        // D2
+        // warehouse, catalog and fusion
         ["StoreHouse.btnTrs"] = 2, ["StoreHouse.cangKuBtImages"] = 5, ["StoreDialog.skillDesDowns"] = 10, ["EquipsHandBook.LeftButtons"] = 6,
         ["FanZhi.models"] = 2, ["FanZhi.names"] = 2, ["FanZhi.attTxts"] = 2, ["FanZhi.skParents"] = 2,
-        // jobs-E
+        // server-opening sign-in, archaeology, recharge, spores and food chain
         ["KaiFuSignSys.signItemLists"] = 7, ["KaiFuSignSys.signs"] = 7, ["KaiFuSignSys.signImage"] = 2,
         ["KaoGu.muImgs"] = 9,
         ["ChongZhi.czLockGms"] = 6,
@@ -192,17 +186,15 @@ public static class Scenes
     // serialized references that the scenes point at the same object as another field of the script ("Type.fieldN" -> field)
     static readonly Dictionary<string, string> same = new Dictionary<string, string>
     {
-        // jobs-B
-        // B1
+        // monster panel
         ["MonsterSelect.huiGenTxts0"] = "hgLiLiang", ["MonsterSelect.huiGenTxts1"] = "hgMinJie", ["MonsterSelect.huiGenTxts2"] = "ghMoLi",
-        // B2
+        // daily tasks
         ["HuoYue.huSong"] = "huSongGm",
-        // jobs-C
+        // tool bar
         ["OpenTools.paihangGm"] = "paiHangBang",
-        // jobs-D
-        // D2
+        // backpack
         ["Backpacks.monsterDG"] = "Monsters",
-        // jobs-E
+        // welfare button and world map
         ["ShowFuli.CZJM"] = "chongzhi",
         ["MapControl.lands0"] = "luoSenDe", ["MapControl.lands1"] = "baiYangGu", ["MapControl.lands2"] = "daLaRan", ["MapControl.lands3"] = "bianYuan",
         ["MapControl.lands4"] = "heiSe", ["MapControl.lands5"] = "hanYu", ["MapControl.lands6"] = "chengHai",
@@ -211,7 +203,7 @@ public static class Scenes
     // plain values that the scene sets on serialized fields of its scripts ("object/path.field" -> value)
     static readonly Dictionary<string, string> values = new Dictionary<string, string>
     {
-        // jobs-E
+        // talents
         ["Window/dialog/TalentSystem/itemParent/AttackTal.itemFd"] = "sAttack", ["Window/dialog/TalentSystem/itemParent/AttackTal.itemName"] = "攻击",
         ["Window/dialog/TalentSystem/itemParent/DefenseTal.itemFd"] = "sHujia", ["Window/dialog/TalentSystem/itemParent/DefenseTal.itemName"] = "护甲",
         ["Window/dialog/TalentSystem/itemParent/LifeTal.itemFd"] = "shengming", ["Window/dialog/TalentSystem/itemParent/LifeTal.itemName"] = "生命",

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// The mini-games that OtherGameManager starts for a game coin: bomberman (BombGameCtrl), the guardian (TankGameCtrl) and the fly game
-/// (FlyPlayerController, whose round JobsETests plays).
+/// (FlyPlayerController, whose round EventsHallTests plays).
 public class MiniGamesTests
 {
     static BombGameCtrl Bomb { get { return BombGameCtrl.instance; } }
@@ -203,8 +203,8 @@ public class MiniGamesTests
     {
         Game.NewPlayer();
         Host.Call("OtherGameManager.openFlyGame");
-        Assert.True(Game.Until(() => JobsETests.Fly != null && JobsETests.Fly.gameObject.activeInHierarchy));
-        FlyPlayerController fly = JobsETests.Fly;
+        Assert.True(Game.Until(() => EventsHallTests.Fly != null && EventsHallTests.Fly.gameObject.activeInHierarchy));
+        FlyPlayerController fly = EventsHallTests.Fly;
         Engine.Run(0.2f);
         Host.Click("FlyPlayerController.startPanel/BeginButton");
         Host.Call("FlyPlayerController.Jump");
@@ -219,14 +219,14 @@ public class MiniGamesTests
         for (int i = 0; i < 100 && fly.gameStates == GameStates.Run; i++)
         {
             bullet = fly.enemyBorn.GetComponentsInChildren<EnemyMove>().FirstOrDefault(e => e.name == "Bullet(Clone)") ?? bullet;
-            float arrive = bullet == null ? -1 : (JobsETests.Px(bullet).x - JobsETests.Px(fly.player.transform).x) / (bullet.Speed * 100);
-            JobsETests.FlyToward(JobsETests.Px(bullet ?? enemy3).y, false, arrive);
+            float arrive = bullet == null ? -1 : (EventsHallTests.Px(bullet).x - EventsHallTests.Px(fly.player.transform).x) / (bullet.Speed * 100);
+            EventsHallTests.FlyToward(EventsHallTests.Px(bullet ?? enemy3).y, false, arrive);
         }
         Assert.NotNull(bullet);
         Assert.Equal(GameStates.Pause, fly.gameStates);
-        Vector3 d = JobsETests.Px(bullet) - JobsETests.Px(fly.player.transform);
+        Vector3 d = EventsHallTests.Px(bullet) - EventsHallTests.Px(fly.player.transform);
         Assert.True(System.Math.Abs(d.x) < 60 && System.Math.Abs(d.y) < 60, "hit from " + d);
-        Assert.True(JobsETests.Px(enemy3).x - JobsETests.Px(fly.player.transform).x > 120);   // the bullet, not the Enemy3 itself
+        Assert.True(EventsHallTests.Px(enemy3).x - EventsHallTests.Px(fly.player.transform).x > 120);   // the bullet, not the Enemy3 itself
         Assert.True(Game.Until(() => fly.startPanel.activeSelf, 10));
         Assert.Equal(GameStates.Stop, fly.gameStates);
     }

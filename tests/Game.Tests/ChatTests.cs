@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Part A: chat, friends, battle, the assistant, the snake game and small dialogs, as the Player reaches them.
-public class JobsATests
+/// The chat's channel tabs, the ticker and public chat, as the Player reaches them; the classes below cover friends,
+/// the assistant and small dialogs, the snake game and fights with friends.
+public class ChatTests
 {
 
     /// The chat rows under a list, newest first: "nick|content".
@@ -67,8 +68,8 @@ public class JobsATests
         Assert.True(Game.Until(() => Object.FindObjectOfType<ChatSelectMos>() == null));
     }
 }
-/// Part A: friends, private chat, system messages.
-public class JobsAFriendTests
+/// Friends, private chat, system messages.
+public class FriendTests
 {
 
     static FirendsControls FC { get { return Object.FindObjectOfType<FirendsControls>(); } }
@@ -158,8 +159,8 @@ public class JobsAFriendTests
     }
 }
 
-/// Part A: the assistant, the cell tooltip, the ID check, feedback and the evolution animation.
-public class JobsADialogTests
+/// The assistant, the cell tooltip, the ID check, feedback and the evolution animation.
+public class DialogTests
 {
     static string[] Items(SmallAssistant sa, string text)
     {
@@ -263,8 +264,8 @@ public class JobsADialogTests
     }
 }
 
-/// Part A: the snake mini-game and the developer shortcut that opens a mini-game.
-public class JobsASnakeTests
+/// The snake mini-game and the developer shortcut that opens a mini-game.
+public class SnakeTests
 {
     static SnakeItem[] Things() { return SnakeGameCtrl.instance.thingsLayer.Cast<Transform>().Select(t => t.GetComponent<SnakeItem>()).Where(s => s != null).ToArray(); }
 
@@ -326,8 +327,8 @@ public class JobsASnakeTests
     }
 }
 
-/// Part A: fights with friends and the battle screen that plays them.
-public class JobsABattleTests
+/// Fights with friends and the battle screen that plays them.
+public class FriendBattleTests
 {
     static FirendsControls FC { get { return Object.FindObjectOfType<FirendsControls>(); } }
     static PKControl PC { get { return Object.FindObjectOfType<PKControl>(); } }

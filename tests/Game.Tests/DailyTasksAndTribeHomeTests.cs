@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Part B, jobs 26-47, 50 and 51: daily quiz, duel king, escort, daily tasks and chests, the tribe, the tribe-war map,
+/// Daily quiz, duel king, escort, daily tasks and chests, the tribe, the tribe-war map,
 /// the red packet and the new-player guide.
-public class JobsB2Tests
+public class DailyTasksAndTribeHomeTests
 {
 
 
@@ -125,7 +125,7 @@ public class JobsB2Tests
         Assert.Equal("护送1次财宝", rows.GetChild(1).Find("title").GetComponent<Text>().text);
         Assert.Equal("可领取", rows.GetChild(1).Find("bt").GetChild(0).GetComponent<Text>().text);
 
-        // J33: the main task
+        // the main task
         ClickChild(rows, 0, "bt");
         Assert.True(Game.Said("主线任务完成!"));
         Assert.True(Game.Shown("WPJiangLi"));
@@ -133,13 +133,13 @@ public class JobsB2Tests
         Assert.Equal("[主线]<color=#35FD50FF>布阵2只生物</color>", rows.GetChild(0).Find("title").GetComponent<Text>().text);
         Assert.Equal("说明", rows.GetChild(0).Find("bt").GetChild(0).GetComponent<Text>().text);
 
-        // J32: a finished task's reward
+        // a finished task's reward
         ClickChild(rows, 1, "bt");
         Assert.True(Game.Said("领取成功,金币+800"));
         Assert.Equal("10800", AppGlobal.UM.jinBi.text);
         Assert.Equal("已领取", rows.GetChild(rows.childCount - 1).Find("bt").GetChild(0).GetComponent<Text>().text);
 
-        // J34: the chests, every 30 points; the first is already open
+        // the chests, every 30 points; the first is already open
         Host.Call("HuoYue.openBox", "1");
         Assert.Equal("60活跃度宝箱奖励", Game.Text("HuoYue/BoxRewardShow/bg/Tip"));
         Assert.Equal(2, Host.Target("HuoYue/BoxRewardShow/bg/content").transform.childCount);
@@ -155,7 +155,7 @@ public class JobsB2Tests
         Host.Click("HuoYue/BoxRewardShow/bg/close");
         Assert.Equal("对不起，你的活跃度不足，赶紧去完成任务吧！", Game.Message);
 
-        // J35: rewards waiting elsewhere, from the red points
+        // rewards waiting elsewhere, from the red points
         Host.Call("HuoYue.ShowRewardTipsPanel");
         Transform tips = Host.Target("HuoYue.TipsList").transform;
         Assert.Equal(new[] { "可领取成就奖励", "可领取护送财宝奖励", "可领取部落工资" },
@@ -256,7 +256,7 @@ public class JobsB2Tests
     public void TribeIsBuiltUpItsShopSellsRequestsAreAnsweredAndATribeIsRaided()
     {
         Game.FoundATribe();
-        // J39: build up with 1 of the races
+        // build up with 1 of the races
         Host.Call("InBuLuo.click", "2");
         Host.Call("InBuLuo.jianShe", "1");
         Assert.True(Game.Shown("InBuLuo.shuLianDuGm"));
@@ -265,7 +265,7 @@ public class JobsB2Tests
         Assert.Equal("9000", AppGlobal.UM.jinBi.text);
         Assert.Equal("10", UserInfoJH.ShuLianDus["shouzu"].ToString());
 
-        // J40: the contribution shop
+        // the contribution shop
         Host.Call("InBuLuo.click", "3");
         Assert.True(Game.Until(() => Game.Text("InBuLuo.currentGongXianTxt") == "当前可用贡献度：1200"));
         Host.Call("InBuLuo.buyGoods", "1");
@@ -275,7 +275,7 @@ public class JobsB2Tests
         Assert.Equal("当前可用贡献度：1000", Game.Text("InBuLuo.currentGongXianTxt"));
         Assert.Contains(UserInfoJH.userWupinList.Values, w => w.wpId == "2003");
 
-        // J41: join requests
+        // join requests
         Host.Call("InBuLuo.click", "4");
         Game.Settle();
         Host.Call("InBuLuo.optShenQing", "1");
@@ -289,7 +289,7 @@ public class JobsB2Tests
         Host.Call("InBuLuo.clearAllSq");
         Assert.True(Game.Said("已拒绝所有申请"));
 
-        // J42: raid another tribe
+        // raid another tribe
         Host.Call("InBuLuo.click", "5");
         Assert.True(Game.Until(() => Game.Text("InBuLuo.blQiangTitleTxt") == "当前部落资源:8600"));
         Host.Click("InBuLuo.qiangduoItemParent/qiangduoItem(Clone)/val3");
@@ -335,7 +335,7 @@ public class JobsB2Tests
         Assert.Equal("星辰部落", war.buluoName);
         Assert.True(Game.Until(() => Host.Instance("BuLuo") == null));
 
-        // J47: the war map's rooms; only a room's captain may challenge, and a fighting room can't be challenged
+        // the war map's rooms; only a room's captain may challenge, and a fighting room can't be challenged
         Host.Call("FightOfFaction.OpenMap");
         Assert.True(Game.Said("挂机地图已开启,等待对手"));
         Transform rooms = Host.Target("factionMap.mapContent").transform;

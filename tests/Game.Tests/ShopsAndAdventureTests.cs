@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Part C: notices and red packets, shops, training, settings, adventure, sign-in, profile, forging, line-up, legion, temple.
-public class JobsCTests
+/// Notices and red packets, shops, training, settings, adventure, sign-in, profile.
+public class ShopsAndAdventureTests
 {
 
     [Fact]

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Part C (C2): forging and fusing, equipment and Pangu stones, the line-up and formations, the intro, the legion, the temple.
-public class JobsC2Tests
+/// Forging and fusing, equipment and Pangu stones, the line-up and formations, the intro, the legion, the temple.
+public class ForgingLegionAndTempleTests
 {
 
     /// Ten gene or equipment draws on the draw screen; the drawn items go to the bag.
@@ -284,7 +284,7 @@ public class JobsC2Tests
     public void LegionCaptainChallengesAMonsterOfTheMapWithTheMonsterHePutIn()
     {
         Game.NewPlayer("魔兽队长", level: 32);
-        JobsB1Tests.CreateMonster();   // a second monster, out of the line-up
+        MonsterTests.CreateMonster();   // a second monster, out of the line-up
         OldLegion legion = OpenLegion();
         Host.Call("OldLegion.createJT");
         Assert.True(Game.Until(() => legion.roomTitle.text == "队长:魔兽队长"));

@@ -1,8 +1,9 @@
 using UnityEngine;
 using Xunit;
 
-/// The classes the first commit lacked, as the jobs use them.
-public class OwnClassesTests
+/// The server's red points, shown on the main window and cleared when set to zero, and the head icon, the monster-head
+/// sprite of the chosen race.
+public class RedPointAndHeadIconTests
 {
     [Fact]
     public void RedPointsFromTheServerShowOnTheMainWindowAndClearWhenSetToZero()

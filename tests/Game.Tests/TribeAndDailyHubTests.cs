@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Part D, jobs 1-20 and 25-27 (with part A J19): tribe, tribe boss and warehouse, KOF 3v3, territory, the daily hub,
+/// Tribe, tribe boss and warehouse, KOF 3v3, territory, the daily hub,
 /// server-opening activities, guides, leaderboards, ranked, the mini-game challenge and the survival mini-game.
-public class JobsD1Tests
+public class TribeAndDailyHubTests
 {
 
 
@@ -124,7 +124,7 @@ public class JobsD1Tests
     public void Kof3v3SetsTheLineUpFightsASeriesAndOpensThePointsShop()
     {
         Game.NewPlayer(level: 25, maoxianLevel: 2);
-        JobsB1Tests.CreateMonster();   // a second monster, out of the line-up: the one picked
+        MonsterTests.CreateMonster();   // a second monster, out of the line-up: the one picked
         Host.Call("CloseGameObject.closeGM", "CreateMoester");
         Host.Open("RiChang");
         Assert.False(Game.Shown("RiChang.pk3v3Mask"));

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Part B (B1): creating and managing monsters, the formation, capture, the player's avatar and name, the adventure maps.
-public class JobsB1Tests
+/// Creating and managing monsters, the formation, capture, the player's avatar and name, the adventure maps.
+public class MonsterTests
 {
     static string Txt(Transform t) { return t.GetComponent<Text>().text; }
 

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Part E: the events hall and its tabs, sign-in, arena, tribe war, achievements, recharge, spores, talents, draws, food chain, fly game.
-public class JobsETests
+/// The events hall and its tabs, sign-in, arena, tribe war, achievements, recharge, spores, talents, draws, food chain, fly game.
+public class EventsHallTests
 {
     static string Txt(Transform t, string path) { return t.Find(path).GetComponent<Text>().text; }
     static string Txt(GameObject g) { return g.GetComponent<Text>().text; }
@@ -689,7 +689,7 @@ public class JobsETests
     public void TribeWarFromHisOwnRoomIsFoughtByTheMonsterHePutInUnderHisTribesName()
     {
         Game.FoundATribe("岩心部落", "juyan");
-        JobsB1Tests.CreateMonster();   // a second monster, out of the line-up
+        MonsterTests.CreateMonster();   // a second monster, out of the line-up
         Host.Open("dialog/banpaiFight");
         FightOfFaction f = Object.FindObjectOfType<FightOfFaction>();
         f.createRoom();

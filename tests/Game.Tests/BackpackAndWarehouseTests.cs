@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Part D, jobs 21-24 and 28-42: tower, Burning Legion, backpack, warehouse, market monster, item info, catalog,
+/// Tower, Burning Legion, backpack, warehouse, market monster, item info, catalog,
 /// rename, fusion, the monster picker and titles.
-public class JobsD2Tests
+public class BackpackAndWarehouseTests
 {
 
 
