@@ -458,14 +458,14 @@ public class MoveControl : MonoBehaviour
             gjGw = lefts[gwP - 1];
             tagM = lefts[pkPostion -1];
             gjLan = leftMoTiaos[gwP - 1];
-            gjXue = rightXueTiaos[gwP - 1];
+            gjXue = leftXueTiaos[gwP - 1];
         }
         else
         {
             gjGw = rights[gwP - 1];
             tagM = rights[pkPostion - 1];
             gjLan = rightMoTiaos[gwP - 1];
-            gjXue = leftXueTiaos[gwP - 1];
+            gjXue = rightXueTiaos[gwP - 1];
         }
         var skills = gjData["beiGjTji"] as JsonData;
         JsonData huiheSkArrs = gjData["huiHeSills"];
